@@ -17,6 +17,44 @@ namespace Interop.Runtime
         public static string Message21 = "SystemData";
         public static string Message22 = "000000000";
 
+        /// <summary>
+        /// MD5 of the UTF-8 bytes of text, as 32 upper-case hex digits (the registration key of a user ID).
+        /// </summary>
+        public static string MD5(string text)
+        {
+            byte[] hash = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(text));
+            return BitConverter.ToString(hash).Replace("-", "");
+        }
+
+        /// <summary>
+        /// Makes the 92x92 thumbnail of the picture in imageStream (closed afterwards), saves it at
+        /// thumbPath as a plain JPEG and returns it.
+        /// </summary>
+        public static System.Drawing.Image GetThumImage(System.IO.Stream imageStream, string thumbPath)
+        {
+            System.Drawing.Bitmap thumb = new System.Drawing.Bitmap(92, 92);
+            using (System.Drawing.Image source = System.Drawing.Image.FromStream(imageStream))
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(thumb))
+            {
+                double scale = Math.Min(92.0 / source.Width, 92.0 / source.Height);
+                int w = Math.Max(1, (int)(source.Width * scale)), h = Math.Max(1, (int)(source.Height * scale));
+                g.Clear(System.Drawing.Color.White);
+                g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                g.DrawImage(source, (92 - w) / 2, (92 - h) / 2, w, h);
+            }
+            imageStream.Close();
+            thumb.Save(thumbPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+            return thumb;
+        }
+
+        /// <summary>
+        /// A new unique file name (no folder) for an imported picture.
+        /// </summary>
+        public static string GetFileName()
+        {
+            return System.DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N") + ".jpg";
+        }
+
 
         #region 计算密码
         public static string GetA(string str, bool flag)

@@ -660,7 +660,7 @@ namespace GALDALOR.DORSANO
 			// Label is null when the edit ends without a change, so nothing is written.
 			if(e.Label==null)return;
 			// A blank name cancels the edit, and the node keeps its old text.
-			if(e.Label.Trim()==String.Empty)
+			if(e.Label.Trim()==string.Empty)
 				e.CancelEdit=true;
 			else
 			{

@@ -80,8 +80,8 @@ namespace ZaldeBex
 		#region 属性
 		public static string AppPath=System.AppDomain.CurrentDomain.BaseDirectory;
 		public static FormsCollection Forms =new FormsCollection(); 
-		public static String CurrentFormName = string.Empty; //保存当前窗体名称
-		public static String ActiveFormName = string.Empty; //保存被激活窗体名称
+		public static string CurrentFormName = string.Empty; //保存当前窗体名称
+		public static string ActiveFormName = string.Empty; //保存被激活窗体名称
 		public static Boolean IsPrint = true;
 		public static string UserName = string.Empty;
 		public static string WebUrl = string.Empty;

@@ -29,7 +29,7 @@ namespace ZaldeBex
 				MainForm.UserID=ini.IniReadValue("Company","ID");
 				//用户码
 				string key=ini.IniReadValue("Company","Key");
-				if(MainForm.UserID=="" || Interop.Runtime.MD5(MainForm.UserID)!=key)
+				if(MainForm.UserID=="" || Interop.Runtime.Public.MD5(MainForm.UserID)!=key)
 				{
 					//弹出注册界面
 					Register frm=new Register();
@@ -48,7 +48,7 @@ namespace ZaldeBex
 		//获取灰级狗系列号
 		public static string GetDogSN()
 		{
-			Interop.Runtime.Dog dog=new Interop.Runtime.Dog(100);
+			MainForm.Dog dog=new MainForm.Dog(100);
 			//从0开始读
 			unsafe
 			{

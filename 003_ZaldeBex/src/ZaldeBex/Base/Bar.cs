@@ -187,7 +187,7 @@ namespace ZaldeBex.Base
 
 		}
 
-		public ContextMenu PlayContextMenu
+		public System.Windows.Forms.ContextMenu PlayContextMenu
 		{
 			set { playMenu = value;}
 		}
