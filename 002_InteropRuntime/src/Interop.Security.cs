@@ -43,7 +43,7 @@ namespace Interop.Runtime
                 g.DrawImage(source, (92 - w) / 2, (92 - h) / 2, w, h);
             }
             imageStream.Close();
-            thumb.Save(thumbPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+            using (System.IO.FileStream fs = new System.IO.FileStream(thumbPath, System.IO.FileMode.Create)) thumb.Save(fs, System.Drawing.Imaging.ImageFormat.Jpeg);
             return thumb;
         }
 

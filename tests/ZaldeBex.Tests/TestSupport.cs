@@ -117,8 +117,8 @@ namespace ZaldeBex.Tests
 		{
 			Handler[] list;
 			lock (handlers) list = handlers.ToArray();
-			Form[] forms = new Form[Application.OpenForms.Count];
-			Application.OpenForms.CopyTo(forms, 0);
+			List<Form> forms = new List<Form>();
+			foreach (Form f in Application.OpenForms) forms.Add(f);
 			foreach (Handler h in list)
 				foreach (Form f in forms)
 				{

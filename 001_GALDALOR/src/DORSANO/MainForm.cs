@@ -39,7 +39,7 @@ namespace GALDALOR.DORSANO
 			//
 			InitializeComponent();
 			// The path ends with a backslash so file names can be appended directly.
-			FilePath=AppDomain.CurrentDomain.BaseDirectory+"\\"+"data"+"\\"+"production\\";
+			FilePath=AppDomain.CurrentDomain.BaseDirectory+"\\"+"Data"+"\\"+"Production\\";
 			this.listViewService.SelectedIndexChanged += new System.EventHandler(this.listViewService_SelectedIndexChanged);
 			this.listViewService.DoubleClick += new System.EventHandler(this.listViewService_DoubleClick);
 			this.treeView1.BeforeLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView1_BeforeLabelEdit);
@@ -305,7 +305,7 @@ namespace GALDALOR.DORSANO
 			this.linkNew.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
 			this.linkNew.Location = new System.Drawing.Point(16, 24);
 			this.linkNew.Name = "linkNew";
-			this.linkNew.Size = new System.Drawing.Size(96, 16);
+			this.linkNew.Size = new System.Drawing.Size(96, 24);
 			this.linkNew.TabIndex = 0;
 			this.linkNew.TabStop = true;
 			this.linkNew.Text = "新添图像";

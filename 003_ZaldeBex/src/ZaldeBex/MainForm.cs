@@ -297,7 +297,7 @@ namespace ZaldeBex
 
 		private void Form1_Load(object sender, System.EventArgs e)
 		{
-			UserName=iniFile.IniReadValue("Company","Name");
+			try{UserName=Encoding.UTF8.GetString(System.Convert.FromBase64String(iniFile.IniReadValue("Company","Name")));}catch{}
 			UserID=iniFile.IniReadValue("Company","ID");
 			Forms.Add(this);
 			this.notifyIcon1.MouseClick +=new MouseEventHandler(notifyIcon1_MouseClick);

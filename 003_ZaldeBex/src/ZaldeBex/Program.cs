@@ -21,6 +21,8 @@ namespace ZaldeBex
 				Interop.Runtime.IniFile ini=new Interop.Runtime.IniFile(AppDomain.CurrentDomain.BaseDirectory+"\\gcs.dll");
 				//网址
 				MainForm.WebUrl="http://software.example/";
+				string url=ini.IniReadValue("Web","Url");
+				if(url!="")MainForm.WebUrl=url;
 				try{
 					MainForm.UserName=System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(ini.IniReadValue("Company","Name")));
 				}

@@ -950,7 +950,6 @@ namespace ZaldeBex.houseMeterial
                     SubPageForm2.Amount = "0";
                     materialImageListSubMessage.Amount = "0";
                     SubPageForm2.SubID = "";
-                    SubPageForm2.PartName = "";
                     SubPageForm2.Unit = string.Empty;
                     SubPageForm2.SubBName = string.Empty;
                     SubPageForm2.Price = "0";

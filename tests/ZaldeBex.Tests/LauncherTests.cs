@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZaldeBex.Tests
+{
+	/// <summary>
+	/// The launcher: registration dialog, tray, and the maker's web service (stubs/webservice/server.py started on a
+	/// free loopback port with a root folder of the test's own). gcs.dll is restored after every test.
+	/// </summary>
+	public class LauncherTests : IDisposable
+	{
+		static readonly string Ini = Path.Combine(TestEnv.AppDir, "gcs.dll");
+		readonly byte[] savedIni = File.ReadAllBytes(Ini);
+		Process server;
+		string root;
+
+		public void Dispose()
+		{
+			Ui.Reset();
+			if (server != null) { try { server.Kill(); } catch { } server.Dispose(); }
+			if (root != null) Directory.Delete(root, true);
+			File.WriteAllBytes(Ini, savedIni);
+		}
+
+		/// <summary>Starts the web service stand-in on a free port; returns its address.</summary>
+		string StartServer()
+		{
+			string dir = TestEnv.AppDir;
+			while (!File.Exists(Path.Combine(dir, "stubs", "webservice", "server.py"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			root = Path.Combine(Path.GetTempPath(), "h4web" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(root, "messages"));
+			Directory.CreateDirectory(Path.Combine(root, "files"));
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(dir, "stubs", "webservice", "server.py") + "\" " + port + " \"" + root + "\"") { UseShellExecute = false, RedirectStandardError = true });
+			server.BeginErrorReadLine();
+			for (int i = 0; i < 100; i++)
+			{
+				try { using (new TcpClient("127.0.0.1", port)) break; }
+				catch (SocketException) { Thread.Sleep(50); }
+			}
+			return "http://127.0.0.1:" + port;
+		}
+
+		static void SetCompany(string id, string key)
+		{
+			Interop.Runtime.IniFile ini = new Interop.Runtime.IniFile(AppDomain.CurrentDomain.BaseDirectory + "\\gcs.dll");
+			ini.IniWriteValue("Company", "ID", id);
+			ini.IniWriteValue("Company", "Key", key);
+		}
+
+		static T Field<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+		}
+
+		static bool Wait(Func<bool> done)
+		{
+			for (int i = 0; i < 50 && !done(); i++) Ui.Pump(100);
+			return done();
+		}
+
+		/// <summary>Opens the launcher as Program does after the licence check, clicks a launcher button and lets
+		/// act handle the dialog it opens.</summary>
+		static void FromLauncher<T>(string button, Action<T> act) where T : Form
+		{
+			Ui.Run(() =>
+			{
+				MainForm main = new MainForm();
+				main.Show();
+				try
+				{
+					Ui.WhenShown<T>(f => { act(f); f.Close(); });
+					TestEnv.Click(Field<Control>(main, button));
+				}
+				finally { main.Close(); }
+			});
+		}
+
+		[Fact]
+		public void Register_RefusesWrongKeyAndEmptyField_AndWritesNothing()
+		{
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				Ui.DismissMessageBoxes(texts);
+				Register frm = new Register();
+				frm.Show();
+				frm.Controls["textName"].Text = "测试装饰公司";
+				frm.Controls["textID"].Text = "T100";
+				frm.Controls["textKey"].Text = "0123456789ABCDEF0123456789ABCDEF";
+				TestEnv.Click(frm.Controls["buttonOK"]);
+				Ui.Pump();
+				Assert.Equal(DialogResult.None, frm.DialogResult);
+				frm.Controls["textID"].Text = "";
+				frm.Controls["textKey"].Text = "ABC";
+				TestEnv.Click(frm.Controls["buttonOK"]);
+				Ui.Pump();
+				Assert.Equal(DialogResult.None, frm.DialogResult);
+				TestEnv.Click(frm.Controls["buttonCancel"]);
+				Assert.Equal(DialogResult.Cancel, frm.DialogResult);
+				frm.Close();
+			});
+			Assert.Equal(2, texts.Count);
+			Assert.Contains("注册码不正确", texts[0]);
+			Assert.Contains("不能为空", texts[1]);
+			Assert.Equal(savedIni, File.ReadAllBytes(Ini));
+		}
+
+		[Fact]
+		public void Min_HidesTrackedWindows_AndTrayOpenShowsThem()
+		{
+			MainForm.WebUrl = "http://127.0.0.1:1";
+			Ui.Run(() =>
+			{
+				MainForm main = new MainForm();
+				main.Show();
+				Form work = new Form();
+				work.Name = "WorkWindow";
+				work.Show();
+				MainForm.Forms.Add(work);
+				try
+				{
+					MainForm.ActiveFormName = "WorkWindow";
+					MainForm.Min();
+					Assert.False(main.Visible);
+					Assert.False(work.Visible);
+					Field<ToolStripMenuItem>(main, "toolStripMenuItemOpen").PerformClick();
+					Assert.True(main.Visible);
+					Assert.True(work.Visible);
+				}
+				finally { work.Close(); main.Close(); }
+			});
+		}
+
+		[Fact]
+		public void CallHttp_RefusedByLicenceServer_ClearsIdAndKey()
+		{
+			MainForm.WebUrl = StartServer();
+			SetCompany("T200", "NOT-A-KEY");
+			Interop.Runtime.IniFile ini = new Interop.Runtime.IniFile(Ini);
+			Ui.Run(() =>
+			{
+				MainForm main = new MainForm();
+				main.Show();
+				try { Assert.True(Wait(() => ini.IniReadValue("Company", "ID") == "")); }
+				finally { main.Close(); }
+			});
+			Assert.Equal("", ini.IniReadValue("Company", "Key"));
+			Assert.Equal("T200", MainForm.UserID);
+		}
+
+		[Fact]
+		public void NetMessage_ShowsTheMessagesServedForTheId()
+		{
+			MainForm.WebUrl = StartServer();
+			File.WriteAllText(Path.Combine(root, "messages", "T300.txt"), "总部通知：新样品已到\n请及时查看", Encoding.UTF8);
+			File.WriteAllText(Path.Combine(root, "messages", "T301.txt"), "别家的消息", Encoding.UTF8);
+			SetCompany("T300", "");
+			string shown = null;
+			FromLauncher<NetMessage>("ButtonZBXX", f =>
+			{
+				Control text = f.Controls["textMessage"];
+				Wait(() => !text.Text.StartsWith("正在接收"));
+				shown = text.Text;
+			});
+			Assert.Equal("总部通知：新样品已到\r\n请及时查看", shown);
+		}
+
+		[Fact]
+		public void NetMessage_WithoutAnswer_SaysSo()
+		{
+			MainForm.WebUrl = "http://127.0.0.1:1";
+			SetCompany("T300", "");
+			string shown = null;
+			FromLauncher<NetMessage>("ButtonZBXX", f =>
+			{
+				Control text = f.Controls["textMessage"];
+				Wait(() => !text.Text.StartsWith("正在接收"));
+				shown = text.Text;
+			});
+			Assert.StartsWith("不能连接总部服务器", shown);
+		}
+
+		[Fact]
+		public void WebForm_DownloadsTheChosenListedFile()
+		{
+			MainForm.WebUrl = StartServer();
+			byte[] data = new byte[300000];
+			new Random(4).NextBytes(data);
+			File.WriteAllBytes(Path.Combine(root, "files", "价目表 2024.dat"), data);
+			File.WriteAllText(Path.Combine(root, "files", "a.txt"), "a");
+			string target = Path.Combine(TestEnv.AppDir, "download", "价目表 2024.dat");
+			if (File.Exists(target)) File.Delete(target);
+			List<string> errors = new List<string>();
+			Ui.DismissMessageBoxes(errors);
+			int progress = 0;
+			FromLauncher<download.WebForm>("ButtonJJSC", f =>
+			{
+				ListBox list = (ListBox)f.Controls["listFiles"];
+				Wait(() => list.Items.Count == 2);
+				list.SelectedItem = "价目表 2024.dat";
+				TestEnv.Click(f.Controls["buttonDownload"]);
+				Wait(() => f.Controls["labelStatus"].Text.StartsWith("下载完成"));
+				progress = ((ProgressBar)f.Controls["progressBar"]).Value;
+			});
+			Assert.Empty(errors);
+			Assert.Equal(100, progress);
+			Assert.Equal(data, File.ReadAllBytes(target));
+			File.Delete(target);
+		}
+	}
+}

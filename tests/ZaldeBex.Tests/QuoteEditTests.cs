@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZaldeBex.Work;
+
+namespace ZaldeBex.Tests
+{
+	/// <summary>Editing a quote in QuotedPrice: the category picker (Select), mode A's amount box, the non-standard item editor.</summary>
+	public class QuoteEditTests : IDisposable
+	{
+		public void Dispose()
+		{
+			Ui.Reset();
+		}
+
+		static T F<T>(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (f != null) return (T)f.GetValue(o);
+			}
+			throw new MissingFieldException(name);
+		}
+
+		/// <summary>Clicks the base dialog's skinned button with this caption (确定 / 取消).</summary>
+		static void Press(Form dialog, string caption)
+		{
+			TestEnv.Click(Ui.All(dialog).OfType<BELRIZO.Button.Button1>().First(b => b.ButtonText == caption));
+		}
+
+		/// <summary>Customer 李四 of designer u1 and three products; optionally one saved mode-A line (P2, amount 2).</summary>
+		static void Arrange(bool savedLine)
+		{
+			Db.Clear("Customer");
+			Db.Clear("Product");
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('李四','u1','三室','120','2024-01-01 10:00:00')");
+			Db.Exec("Product", "insert into product (number,class,name,spec,model,unit,price,price1,memo1) values ('P1','基础工程','地面找平','','','平方米',20,12,'先清理基层')");
+			Db.Exec("Product", "insert into product (number,class,name,spec,model,unit,price,price1,memo1) values ('P2','基础工程','墙面拆除','','','平方米',15,8,'')");
+			Db.Exec("Product", "insert into product (number,class,name,spec,model,unit,price,price1,memo1) values ('P3','墙漆工程','乳胶漆','','','平方米',30,20,'')");
+			if (savedLine)
+				Db.Exec("Customer", "insert into info (customerName,subCode,workMode,ProductClass,ProductNumber,ProductName,ProductSpec,ProductUnit,ProductAmount,ProductPrice,ProductPrice1,memo1,replaceFlag) values ('李四','u1','A','基础工程','P2','墙面拆除','','平方米',2,15,8,'',0)");
+		}
+
+		static QuotedPrice Open()
+		{
+			QuotedPrice quote = new QuotedPrice();
+			quote.UserName = "u1";
+			quote.Show();
+			Ui.Pump(100);
+			// The "当前是 A 模式" notice is not part of these jobs.
+			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+				if (f is Interop.Library.MessageWindow) f.Close();
+			return quote;
+		}
+
+		static void ClickCategory(QuotedPrice quote, int button)
+		{
+			TestEnv.Click(F<Panel>(quote, "panelButton" + button).Controls[0]);
+			Ui.Pump(100);
+		}
+
+		[Fact]
+		public void Select_AddsTickedProductsToTheQuote_OnlyOnce()
+		{
+			Arrange(true);
+			Ui.Run(() =>
+			{
+				QuotedPrice quote = Open();
+				try
+				{
+					List<string> listed = new List<string>();
+					Ui.WhenShown<Select>(s =>
+					{
+						ListView list = F<ListView>(s, "listViewProduct");
+						foreach (ListViewItem item in list.Items) { listed.Add(item.Text + (item.ForeColor == Color.Gray ? "*" : "")); item.Checked = true; }
+						Press(s, "确定");
+					});
+					ClickCategory(quote, 1);
+					// Only 基础工程 products are offered; 墙面拆除 is already on the quote.
+					Assert.Equal(new[] { "地面找平", "墙面拆除*" }, listed);
+					Assert.True(quote.IsChangeData);
+					DataRow[] rows = quote.xTable.Select("ProductClass='基础工程'", "ProductNumber");
+					Assert.Equal(2, rows.Length);
+					Assert.Equal("P1", rows[0]["ProductNumber"]);
+					Assert.Equal(20.0, rows[0]["ProductPrice"]);
+					Assert.Equal(12.0, rows[0]["ProductPrice1"]);
+					Assert.Equal("先清理基层", rows[0]["memo1"]);
+					Assert.Equal(DBNull.Value, rows[0]["ProductAmount"]);
+					Assert.Equal(2, F<ListView>(quote, "ListViewBJD").Items.Count);
+					Assert.Equal("30", F<System.Windows.Forms.Label>(quote, "GCJE").Text);
+
+					// Picking the same products again adds nothing.
+					Ui.WhenShown<Select>(s =>
+					{
+						foreach (ListViewItem item in F<ListView>(s, "listViewProduct").Items) item.Checked = true;
+						Press(s, "确定");
+					});
+					ClickCategory(quote, 1);
+					Assert.Equal(2, quote.xTable.Rows.Count);
+				}
+				finally { quote.IsChangeData = false; quote.Dispose(); }
+			});
+		}
+
+		[Fact]
+		public void ModeA_TypedAmount_SetsLineAmountAndTotals_SelectingALineIsNoChange()
+		{
+			Arrange(true);
+			Ui.Run(() =>
+			{
+				QuotedPrice quote = Open();
+				try
+				{
+					ListView list = F<ListView>(quote, "ListViewBJD");
+					list.Items[0].Selected = true;
+					Ui.Pump(50);
+					TextBox box = F<TextBox>(F<ModeA>(quote, "ControlModeA"), "textBoxAmount");
+					Assert.True(box.Enabled);
+					Assert.Equal("2", box.Text);
+					Assert.False(quote.IsChangeData);
+
+					box.Text = "12.5";
+					Assert.True(quote.IsChangeData);
+					Assert.Equal(187.5, Convert.ToDouble(quote.xTable.Rows[0]["ProductJe"]));
+					Assert.Equal("187.5", list.Items[0].SubItems[3].Text);
+					Assert.Equal("187.5", F<System.Windows.Forms.Label>(quote, "GCJE").Text);
+					Assert.Equal("187.5", F<System.Windows.Forms.Label>(quote, "GCJE1").Text);
+
+					// Text that is not yet a number leaves the amount alone.
+					box.Text = ".";
+					Assert.Equal(12.5, Convert.ToDouble(quote.xTable.Rows[0]["ProductAmount"]));
+
+					list.Items[0].Selected = false;
+					Ui.Pump(50);
+					Assert.False(box.Enabled);
+				}
+				finally { quote.IsChangeData = false; quote.Dispose(); }
+			});
+		}
+
+		[Fact]
+		public void NoStandard_RefusesEmptyNameAndBadPrice_AddsThenEditsOneItem()
+		{
+			Arrange(false);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice quote = Open();
+				try
+				{
+					Ui.DismissMessageBoxes(texts);
+					Ui.WhenShown<noStandard>(n =>
+					{
+						F<TextBox>(n, "textBoxPrice").Text = "150";
+						Press(n, "确定");
+						F<TextBox>(n, "textBoxName").Text = "吊顶修补";
+						F<TextBox>(n, "textBoxPrice").Text = "1百";
+						Press(n, "确定");
+						Assert.Equal(0, quote.xTable.Rows.Count);
+						F<TextBox>(n, "textBoxPrice").Text = "150";
+						F<TextBox>(n, "textBoxUnit").Text = "项";
+						Press(n, "确定");
+						// Added; the editor stays open and empty for the next item.
+						Assert.Equal("", F<TextBox>(n, "textBoxName").Text);
+						Press(n, "取消");
+					});
+					ClickCategory(quote, 6);
+					Assert.Equal(2, texts.Count);
+					Assert.Contains("名称", texts[0]);
+					Assert.Contains("数字", texts[1]);
+					Assert.Equal(1, quote.xTable.Rows.Count);
+					Assert.Equal("150", F<System.Windows.Forms.Label>(quote, "GCJE6").Text);
+
+					ListView list = F<ListView>(quote, "ListViewBJD");
+					list.Items[0].Selected = true;
+					Ui.Pump(50);
+					Ui.WhenShown<noStandard>(n =>
+					{
+						Assert.Equal("吊顶修补", F<TextBox>(n, "textBoxName").Text);
+						Assert.Equal("项", F<TextBox>(n, "textBoxUnit").Text);
+						F<TextBox>(n, "textBoxPrice").Text = "180";
+						Press(n, "确定");
+					});
+					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+					Ui.Pump(100);
+					Assert.Equal(1, quote.xTable.Rows.Count);
+					Assert.Equal(180.0, quote.xTable.Rows[0]["ProductPrice"]);
+					Assert.Equal("180", F<System.Windows.Forms.Label>(quote, "GCJE6").Text);
+				}
+				finally { quote.IsChangeData = false; quote.Dispose(); }
+			});
+		}
+	}
+}

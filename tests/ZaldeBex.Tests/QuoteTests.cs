@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZaldeBex.Work;
+using WorkMaterial = ZaldeBex.Work.Material;
+
+namespace ZaldeBex.Tests
+{
+	/// <summary>
+	/// The quote screens as the launcher opens them: saving a mode-A quote, removing a work part in mode B,
+	/// the customer dialogs, and Material's main-material quantities.
+	/// </summary>
+	public class QuoteTests : IDisposable
+	{
+		const string User = "u7";
+
+		public QuoteTests()
+		{
+			Db.Clear("Customer");
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('张三',?,'三室','120','2024-01-01 10:00:00')", User);
+		}
+
+		public void Dispose()
+		{
+			Ui.Reset();
+			Ui.Run(() =>
+			{
+				List<Form> open = new List<Form>();
+				foreach (Form f in Application.OpenForms) open.Add(f);
+				foreach (Form f in open)
+					if (f is QuotedPrice || f is WorkMaterial) f.Dispose();
+			});
+		}
+
+		static void Line(string mode, string cls, string number, string name, double amount, double price)
+		{
+			Db.Exec("Customer", "insert into info (customerName,subCode,workMode,ProductClass,ProductNumber,ProductName,ProductSpec,ProductUnit,ProductAmount,ProductPrice,ProductPrice1,ProductJe,memo1,replaceFlag) values ('张三',?,?,?,?,?,'','平方米',?,?,0,?,'',0)",
+				User, mode, cls, number, name, amount, price, amount * price);
+		}
+
+		static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+		}
+
+		static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+		{
+			foreach (Control c in Ui.All(parent))
+				if (c is T && match((T)c)) return (T)c;
+			throw new InvalidOperationException("no " + typeof(T).Name);
+		}
+
+		static void ClickDialog(Form f, string caption)
+		{
+			TestEnv.Click(Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption));
+		}
+
+		static void ToolbarClick(Form f, string tip)
+		{
+			ToolBar bar = (ToolBar)Field(f, "toolBar");
+			foreach (ToolBarButton b in bar.Buttons)
+				if (b.ToolTipText == tip || tip == null)
+					typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(b) });
+		}
+
+		static QuotedPrice Open()
+		{
+			QuotedPrice q = new QuotedPrice { UserName = User };
+			q.Show();
+			Ui.Pump();
+			return q;
+		}
+
+		static DataRow Row(QuotedPrice q, string number)
+		{
+			foreach (DataRow r in q.xTable.Rows)
+				if (r["ProductNumber"].ToString() == number) return r;
+			return null;
+		}
+
+		[Fact]
+		public void ModeAQuoteSavedWithAmountsReadsBack()
+		{
+			Line("A", "基础工程", "P1", "地面找平", 0, 12.5);
+			Line("A", "墙漆工程", "P2", "乳胶漆", 0, 30);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				ListView list = (ListView)Field(q, "ListViewBJD");
+				TextBox amount = Find<TextBox>((Control)Field(q, "ControlModeA"), t => true);
+				list.Items[0].Selected = true;
+				Ui.Pump(100);
+				amount.Text = "4";
+				list.Items[1].Selected = true;
+				Ui.Pump(100);
+				amount.Text = "2";
+				Assert.Equal("110", ((Label)Field(q, "GCJE")).Text);
+				Ui.DismissMessageBoxes(texts);
+				ToolbarClick(q, "保存");
+				q.Dispose();
+				q = Open();
+				Assert.Equal("张三", q.CustomerName);
+				Assert.Equal(2, q.xTable.Rows.Count);
+				Assert.Equal(4.0, Row(q, "P1")["ProductAmount"]);
+				Assert.Equal(50.0, Row(q, "P1")["ProductJE"]);
+				Assert.Equal(60.0, Row(q, "P2")["ProductJE"]);
+				Assert.Equal("110", ((Label)Field(q, "GCJE")).Text);
+			});
+			Assert.Contains("数据保存成功", texts);
+			DataTable saved = Db.Query("Customer", "select ProductJe from info where ProductNumber='P1' and workMode='A'");
+			Assert.Equal(50.0, saved.Rows[0][0]);
+		}
+
+		[Fact]
+		public void RemovingWorkPartDropsItsQuantitiesAndLineAmount()
+		{
+			Line("B", "基础工程", "P1", "地面找平", 5, 10);
+			Line("B", "墙漆工程", "P2", "乳胶漆", 4, 30);
+			Db.Exec("Customer", "insert into customerPart (userName,customerName,customerPart,partSort) values (?,'张三','客厅',1),(?,'张三','餐厅',2)", User, User);
+			Db.Exec("Customer", "insert into partInfo (productNumber,workPart,productAmount,subCode,customerName) values ('P1','客厅',2,?,'张三'),('P1','餐厅',3,?,'张三'),('P2','餐厅',4,?,'张三')", User, User, User);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Assert.Equal(QuotedPrice.WorkModes.B, q.WorkMode);
+				// P1 is shown (its part table cached), P2 is not.
+				((ListView)Field(q, "ListViewBJD")).Items[0].Selected = true;
+				Ui.Pump(100);
+				Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = DialogResult.Yes; });
+				Ui.WhenShown<WorkPart>(w =>
+				{
+					ListBox right = Find<ListBox>(w, l => l.Name == "listBoxRight");
+					right.SelectedIndex = right.Items.IndexOf("餐厅");
+					TestEnv.Click(Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonRight"));
+					ClickDialog(w, "确定");
+				});
+				TestEnv.Click(Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				Ui.Pump(300);
+				Assert.Equal(2.0, Row(q, "P1")["ProductAmount"]);
+				Assert.Equal(20.0, Row(q, "P1")["ProductJe"]);
+				Assert.Equal(0.0, Row(q, "P2")["ProductJe"]);
+				Assert.Equal("20", ((Label)Field(q, "GCJE")).Text);
+				Ui.DismissMessageBoxes(texts);
+				ToolbarClick(q, "保存");
+			});
+			Assert.Contains("数据保存成功", texts);
+			Assert.Equal(1, Db.Query("Customer", "select * from customerPart where customerName='张三'").Rows.Count);
+			Assert.Equal(0, Db.Query("Customer", "select * from partInfo where workPart='餐厅'").Rows.Count);
+			Assert.Equal(20.0, Db.Query("Customer", "select ProductJe from info where ProductNumber='P1'").Rows[0][0]);
+		}
+
+		[Fact]
+		public void CustomerSavedAsNewNameCarriesItsLines()
+		{
+			Line("A", "基础工程", "P1", "地面找平", 3, 10);
+			Line("B", "基础工程", "P1", "地面找平", 5, 10);
+			Db.Exec("Customer", "insert into customerPart (userName,customerName,customerPart,partSort) values (?,'张三','客厅',1)", User);
+			Db.Exec("Customer", "insert into partInfo (productNumber,workPart,productAmount,subCode,customerName) values ('P1','客厅',5,?,'张三')", User);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Ui.DismissMessageBoxes(texts);
+				Ui.WhenShown<CustomerSaveAs>(d =>
+				{
+					TextBox name = Find<TextBox>(d, t => true);
+					name.Text = "张三";
+					ClickDialog(d, "确定");
+					name.Text = "李四";
+					ClickDialog(d, "确定");
+				});
+				((MenuItem)Field(q, "menuItemSaveAs")).PerformClick();
+				Assert.Equal("李四", q.CustomerName);
+				Assert.Equal(1, q.xTable.Rows.Count);
+				Assert.Equal(QuotedPrice.WorkModes.B, q.WorkMode);
+				Assert.Equal(50.0, q.xTable.Rows[0]["ProductJE"]);
+			});
+			Assert.True(texts.Exists(t => t.Contains("已经存在")));
+			Assert.Equal(1, Db.Query("Customer", "select * from customer where customerName='张三'").Rows.Count);
+			Assert.Equal("三室", Db.Query("Customer", "select customerHomeStyle from customer where customerName='李四'").Rows[0][0]);
+			Assert.Equal(2, Db.Query("Customer", "select * from info where customerName='李四'").Rows.Count);
+			Assert.Equal(5.0, Db.Query("Customer", "select productAmount from partInfo p join customerPart c on c.customerName=p.customerName and c.customerPart=p.workPart where p.customerName='李四'").Rows[0][0]);
+		}
+
+		[Fact]
+		public void CustomerManageRefusesEmptyOrExistingNameThenAddsAndEdits()
+		{
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Ui.DismissMessageBoxes(texts);
+				Ui.WhenShown<CustomerManage>(d =>
+				{
+					ClickDialog(d, "确定");
+					TextBox[] boxes = { Find<TextBox>(d, t => t.Name == "textName"), Find<TextBox>(d, t => t.Name == "textHX"), Find<TextBox>(d, t => t.Name == "textArea") };
+					boxes[0].Text = "张三";
+					ClickDialog(d, "确定");
+					Assert.True(d.Visible);
+					boxes[0].Text = "王五";
+					boxes[1].Text = "两室";
+					boxes[2].Text = "90";
+					ClickDialog(d, "确定");
+				});
+				((MenuItem)Field(q, "menuItemAddCustomer")).PerformClick();
+				Assert.Equal("王五", q.CustomerName);
+				Assert.Equal("两室", ((Label)Field(q, "labelHX")).Text);
+				Ui.WhenShown<CustomerManage>(d =>
+				{
+					Find<TextBox>(d, t => t.Name == "textArea").Text = "95";
+					ClickDialog(d, "确定");
+				});
+				q.GetType().GetMethod("labelCustomerName_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(q, new object[] { null, null });
+				Assert.Equal("95", ((Label)Field(q, "labelArea")).Text);
+			});
+			Assert.Equal(2, texts.Count);
+			DataTable row = Db.Query("Customer", "select customerHomeStyle,customerHomeArea from customer where customerName='王五' and subCode=?", User);
+			Assert.Equal(1, row.Rows.Count);
+			Assert.Equal("95", row.Rows[0][1]);
+		}
+
+		[Fact]
+		public void MaterialQuantitiesSavedReadBackForThatCustomer()
+		{
+			Db.Clear("Resource");
+			Db.Exec("Resource", "insert into ResourceType (TypeNumber,TypeName,unit,type) values ('T1','地砖','平方米','主材'),('T2','墙砖','平方米','主材')");
+			Db.Exec("Resource", "insert into ResourceUsage (TypeNumber,TypeUsage) values ('T1','客厅'),('T1','厨房')");
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				WorkMaterial m = new WorkMaterial { UserName = User, CustomerName = "张三", WorkMode = "A" };
+				m.Show();
+				Ui.Pump();
+				DataGrid grid = (DataGrid)Field(m, "dataGrid");
+				DataTable x = (DataTable)Field(m, "xTable");
+				DataGridTextBoxColumn amount = (DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles["TypeAmount"];
+				for (int i = 0; i < x.Rows.Count; i++)
+				{
+					string key = x.Rows[i]["TypeNumber"] + "|" + x.Rows[i]["TypeUsage"];
+					if (key != "T1|厨房" && key != "T2|") continue;
+					grid.CurrentCell = new DataGridCell(i, 4);
+					amount.TextBox.Text = key == "T2|" ? "5" : "12.5";
+				}
+				Ui.DismissMessageBoxes(texts);
+				ToolbarClick(m, null);
+				Ui.Pump(300);
+				m.Dispose();
+				m = new WorkMaterial { UserName = User, CustomerName = "张三", WorkMode = "A" };
+				m.Show();
+				Ui.Pump();
+				x = (DataTable)Field(m, "xTable");
+				Dictionary<string, string> got = new Dictionary<string, string>();
+				foreach (DataRow r in x.Rows) got[r["TypeNumber"] + "|" + r["TypeUsage"]] = r["typeAmount"].ToString();
+				Assert.Equal("", got["T1|客厅"]);
+				Assert.Equal("12.5", got["T1|厨房"]);
+				Assert.Equal("5", got["T2|"]);
+			});
+			Assert.Contains("保存成功", texts);
+		}
+	}
+}
