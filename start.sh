@@ -6,5 +6,5 @@ dotnet build ZaldeBex.csproj -nologo -v:q || exit 1
 python3 stubs/webservice/server.py 18765 &
 WEB=$!
 trap 'kill $WEB' EXIT
-export PATH="$PWD/stubs/bin:$PATH" MONO_IOMAP=all
+export PATH="$PWD/stubs/bin:$PATH" MONO_IOMAP=all FONTCONFIG_FILE="$PWD/build/fonts.conf"
 cd bin/Debug/net48 && mono ZaldeBex.exe

@@ -8,7 +8,7 @@ rm -f $OUT/Data/*.mdb $OUT/gcs.dll
 dotnet build tests/ZaldeBex.Tests -nologo -v:q || exit 1
 RUNNER=$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 LOG=$(mktemp)
-(cd $OUT && MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono "$RUNNER" ZaldeBex.Tests.dll -parallel none -noshadow "$@") | tee "$LOG"
+(export FONTCONFIG_FILE="$PWD/build/fonts.conf"; cd $OUT && MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono "$RUNNER" ZaldeBex.Tests.dll -parallel none -noshadow "$@") | tee "$LOG"
 rc=${PIPESTATUS[0]}
 set -- $(grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" "$LOG" | tail -1 | tr -dc '0-9 ')
 rm -f "$LOG"

@@ -59,19 +59,33 @@ namespace GALDALOR
 			this.pictureBoxImage.Name = "pictureBoxImage";
 			this.pictureBoxImage.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
 			this.pictureBoxImage.TabStop = false;
+			this.pictureBoxImage.Click += new System.EventHandler(this.pictureBoxImage_Click);
 			// 
 			// ShowImage
 			// 
 			this.BackColor = System.Drawing.Color.Black;
 			this.ClientSize = new System.Drawing.Size(800, 600);
 			this.Controls.Add(this.pictureBoxImage);
+			this.KeyPreview = true;
 			this.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(134)));
 			this.MinimizeBox = false;
 			this.Name = "ShowImage";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "查看图像";
+			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ShowImage_KeyDown);
 			this.ResumeLayout(false);
+		}
+
+		// 单击图像或按 Esc 关闭（窗口可能没有标题栏）。
+		private void pictureBoxImage_Click(object sender, System.EventArgs e)
+		{
+			this.Close();
+		}
+
+		private void ShowImage_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if(e.KeyCode==Keys.Escape)this.Close();
 		}
 	}
 }

@@ -127,6 +127,8 @@ namespace ZaldeBex.Tests
 				Raise(list, "OnDoubleClick", EventArgs.Empty);
 				Assert.True(shown);
 			});
+			File.Delete(red);
+			File.Delete(green);
 		}
 
 		[Fact]

@@ -28,6 +28,17 @@ namespace ZaldeBex.Tests
 			throw new MissingFieldException(name);
 		}
 
+		/// <summary>Runs act on the dialog when it shows (posted, outside the timer's handler, when post is true, so the
+		/// timer can still answer messages the dialog opens); the dialog is closed afterwards if act left it open.</summary>
+		static void Answer<T>(Action<T> act, bool post = false) where T : Form
+		{
+			Ui.WhenShown<T>(f =>
+			{
+				MethodInvoker run = delegate { try { act(f); } finally { if (f.Visible) f.Close(); } };
+				if (post) f.BeginInvoke(run); else run();
+			});
+		}
+
 		/// <summary>Clicks the base dialog's skinned button with this caption (确定 / 取消).</summary>
 		static void Press(Form dialog, string caption)
 		{
@@ -75,7 +86,7 @@ namespace ZaldeBex.Tests
 				try
 				{
 					List<string> listed = new List<string>();
-					Ui.WhenShown<Select>(s =>
+					Answer<Select>(s =>
 					{
 						ListView list = F<ListView>(s, "listViewProduct");
 						foreach (ListViewItem item in list.Items) { listed.Add(item.Text + (item.ForeColor == Color.Gray ? "*" : "")); item.Checked = true; }
@@ -96,7 +107,7 @@ namespace ZaldeBex.Tests
 					Assert.Equal("30", F<System.Windows.Forms.Label>(quote, "GCJE").Text);
 
 					// Picking the same products again adds nothing.
-					Ui.WhenShown<Select>(s =>
+					Answer<Select>(s =>
 					{
 						foreach (ListViewItem item in F<ListView>(s, "listViewProduct").Items) item.Checked = true;
 						Press(s, "确定");
@@ -155,7 +166,7 @@ namespace ZaldeBex.Tests
 				try
 				{
 					Ui.DismissMessageBoxes(texts);
-					Ui.WhenShown<noStandard>(n =>
+					Answer<noStandard>(n =>
 					{
 						F<TextBox>(n, "textBoxPrice").Text = "150";
 						Press(n, "确定");
@@ -169,7 +180,7 @@ namespace ZaldeBex.Tests
 						// Added; the editor stays open and empty for the next item.
 						Assert.Equal("", F<TextBox>(n, "textBoxName").Text);
 						Press(n, "取消");
-					});
+					}, true);
 					ClickCategory(quote, 6);
 					Assert.Equal(2, texts.Count);
 					Assert.Contains("名称", texts[0]);
@@ -180,7 +191,7 @@ namespace ZaldeBex.Tests
 					ListView list = F<ListView>(quote, "ListViewBJD");
 					list.Items[0].Selected = true;
 					Ui.Pump(50);
-					Ui.WhenShown<noStandard>(n =>
+					Answer<noStandard>(n =>
 					{
 						Assert.Equal("吊顶修补", F<TextBox>(n, "textBoxName").Text);
 						Assert.Equal("项", F<TextBox>(n, "textBoxUnit").Text);

@@ -70,7 +70,7 @@ namespace ZaldeBex.Tests
 		{
 			QuotedPrice q = new QuotedPrice { UserName = User };
 			q.Show();
-			Ui.Pump();
+			Ui.Pump(2300);
 			return q;
 		}
 
@@ -95,6 +95,7 @@ namespace ZaldeBex.Tests
 				list.Items[0].Selected = true;
 				Ui.Pump(100);
 				amount.Text = "4";
+				list.Items[0].Selected = false;
 				list.Items[1].Selected = true;
 				Ui.Pump(100);
 				amount.Text = "2";
@@ -130,7 +131,7 @@ namespace ZaldeBex.Tests
 				// P1 is shown (its part table cached), P2 is not.
 				((ListView)Field(q, "ListViewBJD")).Items[0].Selected = true;
 				Ui.Pump(100);
-				Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = DialogResult.Yes; });
+				Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = DialogResult.Yes; f.Close(); });
 				Ui.WhenShown<WorkPart>(w =>
 				{
 					ListBox right = Find<ListBox>(w, l => l.Name == "listBoxRight");
@@ -178,12 +179,24 @@ namespace ZaldeBex.Tests
 				Assert.Equal(1, q.xTable.Rows.Count);
 				Assert.Equal(QuotedPrice.WorkModes.B, q.WorkMode);
 				Assert.Equal(50.0, q.xTable.Rows[0]["ProductJE"]);
+				// Parts chosen now belong to the new customer.
+				Ui.WhenShown<WorkPart>(w =>
+				{
+					ListBox left = Find<ListBox>(w, l => l.Name == "listBoxLeft");
+					left.SelectedIndex = left.Items.IndexOf("书房");
+					TestEnv.Click(Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonLeft"));
+					ClickDialog(w, "确定");
+				});
+				TestEnv.Click(Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				ToolbarClick(q, "保存");
 			});
 			Assert.True(texts.Exists(t => t.Contains("已经存在")));
 			Assert.Equal(1, Db.Query("Customer", "select * from customer where customerName='张三'").Rows.Count);
 			Assert.Equal("三室", Db.Query("Customer", "select customerHomeStyle from customer where customerName='李四'").Rows[0][0]);
 			Assert.Equal(2, Db.Query("Customer", "select * from info where customerName='李四'").Rows.Count);
 			Assert.Equal(5.0, Db.Query("Customer", "select productAmount from partInfo p join customerPart c on c.customerName=p.customerName and c.customerPart=p.workPart where p.customerName='李四'").Rows[0][0]);
+			Assert.Equal(1, Db.Query("Customer", "select * from customerPart where customerName='张三'").Rows.Count);
+			Assert.Equal(2, Db.Query("Customer", "select * from customerPart where customerName='李四'").Rows.Count);
 		}
 
 		[Fact]

@@ -110,12 +110,13 @@ namespace ZaldeBex.Tests
 				{
 					form.CustomerParts = Parts();
 					form.WorkPartChange += (s, dt, rem) => changed = true;
-					Ui.WhenShown<WorkPart>(f =>
+					// Posted, so the message window's own loop runs outside the (non re-entrant) timer of Ui.
+					Ui.WhenShown<WorkPart>(f => f.BeginInvoke((MethodInvoker)delegate
 					{
 						TestEnv.Click(DialogButton(f, "确定"));
 						stayedOpen = f.Visible && !f.IsDisposed;
 						TestEnv.Click(DialogButton(f, "取消"));
-					});
+					}));
 					form.ShowDialog();
 				}
 			});

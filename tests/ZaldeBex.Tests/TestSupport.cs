@@ -21,7 +21,7 @@ namespace ZaldeBex.Tests
 		static Exception pending;
 		static readonly List<Handler> handlers = new List<Handler>();
 
-		class Handler { public Func<Form, bool> Match; public Action<Form> Act; public bool Once; }
+		class Handler { public Func<Form, bool> Match; public Action<Form> Act; public bool Once; public HashSet<Form> Seen = new HashSet<Form>(); }
 
 		static void Start()
 		{
@@ -122,10 +122,17 @@ namespace ZaldeBex.Tests
 			foreach (Handler h in list)
 				foreach (Form f in forms)
 				{
-					if (f == host || f.IsDisposed || !f.Visible || !h.Match(f)) continue;
+					if (f == host || f.IsDisposed || !f.Visible || h.Seen.Contains(f) || !h.Match(f)) continue;
+					h.Seen.Add(f);
 					if (h.Once) lock (handlers) handlers.Remove(h);
-					try { h.Act(f); }
-					catch (Exception ex) { pending = ex; }
+					// Posted, so that a modal window opened by the action does not stall this timer.
+					Handler run = h;
+					Form form = f;
+					host.BeginInvoke((MethodInvoker)delegate
+					{
+						try { run.Act(form); }
+						catch (Exception ex) { pending = ex; }
+					});
 					break;
 				}
 		}

@@ -138,6 +138,7 @@ namespace ZaldeBex.Work
 		}
 		public void LoadCustomerPart(string UserName,string CustomerName)
 		{
+			this.UserName=UserName;this.CustomerName=CustomerName;
 			string MD=ZaldeBex.Work.Data.PartToString();
 			MD="'"+","+MD+",'";
 			string sql="select customerPart,'' as partAmount from customerpart where userName='"+Quote(UserName)+"' and customerName='"+Quote(CustomerName)+"' "+
@@ -163,6 +164,7 @@ namespace ZaldeBex.Work
 			Style2.TextBox.KeyPress +=new KeyPressEventHandler(TextBox_KeyPress);
 			Style2.TextBox.TextChanged +=new EventHandler(TextBox_TextChanged);
 			ts.GridColumnStyles.AddRange(new DataGridColumnStyle[]{pc,Style2});
+			DataGrid.TableStyles.Clear();
 			DataGrid.TableStyles.Add(ts); 
 			DataGrid.Enabled =false;
 		}

@@ -52,9 +52,9 @@ namespace ZaldeBex.Work
 			// 
 			this.labelTitle.Font = new System.Drawing.Font("宋体", 10.5F, System.Drawing.FontStyle.Bold);
 			this.labelTitle.ForeColor = System.Drawing.SystemColors.ButtonHighlight;
-			this.labelTitle.Location = new System.Drawing.Point(18, 6);
+			this.labelTitle.Location = new System.Drawing.Point(18, 4);
 			this.labelTitle.Name = "labelTitle";
-			this.labelTitle.Size = new System.Drawing.Size(300, 18);
+			this.labelTitle.Size = new System.Drawing.Size(300, 22);
 			this.labelTitle.TabIndex = 21;
 			this.labelTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
