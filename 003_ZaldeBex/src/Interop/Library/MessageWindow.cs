@@ -65,7 +65,8 @@ namespace Interop.Library
 		{
 			timer.Stop();
 			timer.Dispose();
-			Close();
+			// Dispose, not Close: under Mono a window disabled by another's modal loop ignores Close.
+			Dispose();
 		}
 	}
 }
