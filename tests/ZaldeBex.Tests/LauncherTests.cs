@@ -31,11 +31,18 @@ namespace ZaldeBex.Tests
 			File.WriteAllBytes(Ini, savedIni);
 		}
 
-		/// <summary>Starts the web service stand-in on a free port; returns its address.</summary>
-		string StartServer()
+		/// <summary>The repository folder (holding stubs/), found by walking up from the test dll's folder.</summary>
+		static string RepoDir()
 		{
 			string dir = TestEnv.AppDir;
 			while (!File.Exists(Path.Combine(dir, "stubs", "webservice", "server.py"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			return dir;
+		}
+
+		/// <summary>Starts the web service stand-in on a free port; returns its address.</summary>
+		string StartServer()
+		{
+			string dir = RepoDir();
 			root = Path.Combine(Path.GetTempPath(), "h4web" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(root, "messages"));
 			Directory.CreateDirectory(Path.Combine(root, "files"));
@@ -86,6 +93,39 @@ namespace ZaldeBex.Tests
 				}
 				finally { main.Close(); }
 			});
+		}
+
+		[Fact]
+		public void LauncherButtons_OpenTheirScreens_AndCopyrightOpensMakersSite()
+		{
+			MainForm.WebUrl = "http://127.0.0.1:1";
+			List<Form> shown = new List<Form>();
+			FromLauncher<Base.Production>("ButtonDORSANO", shown.Add);
+			// the quote screen's "当前是 A 模式" notice is owned by it
+			FromLauncher<Work.QuotedPrice>("ButtonJSGJ", f => { shown.Add(f); foreach (Form o in f.OwnedForms) o.Close(); });
+			FromLauncher<Demo.SelectCustomer>("ButtonKHYS", shown.Add);
+			Assert.Equal(3, shown.Count);
+			string path = Environment.GetEnvironmentVariable("PATH"), log = Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("PATH", Path.Combine(RepoDir(), "stubs", "bin") + ":" + path);
+			Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+			try
+			{
+				Ui.Run(() =>
+				{
+					MainForm main = new MainForm();
+					main.Show();
+					try { TestEnv.Click(Field<Control>(main, "label1")); }
+					finally { main.Close(); }
+				});
+				for (int i = 0; i < 50 && new FileInfo(log).Length == 0; i++) Thread.Sleep(100);
+				Assert.Equal("http://www.decor-service.example\n", File.ReadAllText(log));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+				Environment.SetEnvironmentVariable("IEXPLORE_LOG", null);
+				File.Delete(log);
+			}
 		}
 
 		[Fact]

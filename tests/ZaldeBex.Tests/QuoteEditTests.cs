@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -180,7 +181,7 @@ namespace ZaldeBex.Tests
 						// Added; the editor stays open and empty for the next item.
 						Assert.Equal("", F<TextBox>(n, "textBoxName").Text);
 						Press(n, "取消");
-					}, true);
+					});
 					ClickCategory(quote, 6);
 					Assert.Equal(2, texts.Count);
 					Assert.Contains("名称", texts[0]);
@@ -206,6 +207,59 @@ namespace ZaldeBex.Tests
 				}
 				finally { quote.IsChangeData = false; quote.Dispose(); }
 			});
+		}
+
+		[Fact]
+		public void ImageWH_PictureAddedToAProduct_IsStoredAndShownByItsMemo()
+		{
+			Arrange(false);
+			string jpg = Path.Combine(Path.GetTempPath(), "h10_" + Guid.NewGuid().ToString("N") + ".jpg");
+			using (Bitmap b = new Bitmap(400, 300))
+			{
+				using (Graphics g = Graphics.FromImage(b)) g.Clear(Color.Red);
+				b.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
+			}
+			Action<Control, string, EventArgs> raise = (c, m, e) => c.GetType().GetMethod(m, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+			Color shown = Color.Empty;
+			Ui.Run(() =>
+			{
+				QuotedPrice quote = Open();
+				try
+				{
+					// From the 基础工程 picker: 图片维护 for 地面找平 imports the picture, then 工艺说明 shows it on the 材料 tab.
+					Answer<Select>(s =>
+					{
+						F<ListView>(s, "listViewProduct").Items[0].Selected = true;
+						Answer<GALDALOR.GCBJ.ImageWH>(w =>
+						{
+							Ui.WhenShown(f => f.Text == "Open", d =>
+							{
+								Ui.All(d).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = jpg;
+								Ui.All(d).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+							});
+							LinkLabel add = F<LinkLabel>(w, "linkNew");
+							raise(add, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(add.Links[0]));
+							Assert.Single(F<ListView>(w, "listViewService").Items);
+						});
+						TestEnv.Click(F<LinkLabel>(s, "linkImage"));
+						Answer<ZaldeBex.Demo.Memo>(m =>
+						{
+							raise(Ui.All(m).OfType<Interop.Library.TabControl>().Single(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 80, 12, 0));
+							Bitmap img = (Bitmap)F<PictureBox>(m, "pictureBoxImage").Image;
+							if (img != null) shown = img.GetPixel(img.Width / 2, img.Height / 2);
+						});
+						TestEnv.Click(F<LinkLabel>(s, "linkMemo"));
+					});
+					ClickCategory(quote, 1);
+				}
+				finally { quote.IsChangeData = false; quote.Dispose(); File.Delete(jpg); }
+			});
+			DataTable rows = Db.Query("Product", "select fileName from productinfo where number='P1' and class='选用材料'");
+			Assert.Equal(1, rows.Rows.Count);
+			string[] kept = Directory.GetFiles(Path.Combine(TestEnv.AppDir, "Data", "Product"), "*" + rows.Rows[0][0]);
+			Assert.Equal(2, kept.Length);
+			kept.ToList().ForEach(File.Delete);
+			Assert.True(shown.R > 180 && shown.G < 80, shown.ToString());
 		}
 	}
 }

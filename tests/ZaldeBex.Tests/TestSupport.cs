@@ -54,7 +54,9 @@ namespace ZaldeBex.Tests
 				try { action(); }
 				catch (Exception e) { error = e; }
 			});
-			if (error == null) { error = pending; pending = null; }
+			Exception late = pending;
+			pending = null;
+			if (error == null) error = late;
 			if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
 		}
 

@@ -270,7 +270,7 @@ namespace GALDALOR.GCBJ
 		{
 			// GetImage, SaveImage and DeleteFile all build paths from this, so they depend on Load
 			// having run.
-			FilePath = System.AppDomain.CurrentDomain.BaseDirectory+@"\data\Product\";
+			FilePath = System.AppDomain.CurrentDomain.BaseDirectory+@"\Data\Product\";
 			this.listViewService.DoubleClick+=new EventHandler(listViewService_DoubleClick);
 			InitListView();
 		}
