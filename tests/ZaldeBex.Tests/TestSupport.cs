@@ -77,7 +77,10 @@ namespace ZaldeBex.Tests
 
 		public static void WhenShown(Func<Form, bool> match, Action<Form> act)
 		{
-			lock (handlers) handlers.Add(new Handler { Match = match, Act = act, Once = true });
+			// Only a form that appears from now on: windows left open by earlier tests do not count.
+			Handler h = new Handler { Match = match, Act = act, Once = true };
+			foreach (Form f in Application.OpenForms) h.Seen.Add(f);
+			lock (handlers) handlers.Add(h);
 		}
 
 		/// <summary>Closes every message box (and skinned message window) from now on, keeping its text.</summary>
