@@ -30,11 +30,6 @@ namespace ZaldeBex.Tests
 			Ui.Run(() => { foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) if (f.Name == "Production" || f.Name == "CustomerLook") f.Dispose(); });
 		}
 
-		static T Field<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
 		static void Raise(Control c, string method, EventArgs e)
 		{
 			c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
@@ -79,7 +74,7 @@ namespace ZaldeBex.Tests
 
 		static void Select(UserControl lib, string typeName)
 		{
-			TreeView tree = Field<TreeView>(lib, "treeView1");
+			TreeView tree = TestEnv.Field<TreeView>(lib, "treeView1");
 			tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == typeName);
 		}
 
@@ -96,14 +91,14 @@ namespace ZaldeBex.Tests
 					Ui.All(d).OfType<TextBox>().Single().Text = "客厅";
 					Ui.All(d).OfType<Button>().Single(b => b.Text == "确定").PerformClick();
 				});
-				TestEnv.Click(Field<Button>(lib, "buttonAdd"));
+				TestEnv.Click(TestEnv.Field<Button>(lib, "buttonAdd"));
 				Select(lib, "客厅");
 				Ui.WhenShown(f => f.Text == "Open", d =>
 				{
 					Ui.All(d).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = "\"" + red + "\" \"" + green + "\"";
 					Ui.All(d).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
 				});
-				Link(Field<LinkLabel>(lib, "linkNew"));
+				Link(TestEnv.Field<LinkLabel>(lib, "linkNew"));
 
 				DataTable rows = Db.Query("Production", "select r.ImageName,r.Name from resource r join ResourceType t on t.TypeNumber=r.TypeNumber where t.TypeName='客厅' order by r.ImageSort");
 				Assert.Equal(2, rows.Rows.Count);
@@ -112,7 +107,7 @@ namespace ZaldeBex.Tests
 				Assert.Equal(orig.Take(32).Reverse(), kept.Take(32));
 				Assert.True(File.Exists(Path.Combine(Folder, "small_" + rows.Rows[0]["ImageName"])), "small");
 
-				ListView list = Field<ListView>(lib, "listViewService");
+				ListView list = TestEnv.Field<ListView>(lib, "listViewService");
 				Assert.Equal(2, list.Items.Count);
 				Assert.Equal(2, list.LargeImageList.Images.Count);
 				Assert.True(IsColor(list.LargeImageList.Images[0], Color.Red), "thumb");
@@ -162,15 +157,15 @@ namespace ZaldeBex.Tests
 				ZaldeBex.Base.Production form;
 				UserControl lib = OpenLibrary(out form);
 				Select(lib, "卧室");
-				ListView list = Field<ListView>(lib, "listViewService");
+				ListView list = TestEnv.Field<ListView>(lib, "listViewService");
 				list.Items[2].Selected = true;
-				Assert.False(Field<LinkLabel>(lib, "linkDown").Enabled);
-				Link(Field<LinkLabel>(lib, "linkUp"));
+				Assert.False(TestEnv.Field<LinkLabel>(lib, "linkDown").Enabled);
+				Link(TestEnv.Field<LinkLabel>(lib, "linkUp"));
 				Assert.True(list.Items[1].Selected, "selected");
 				Assert.True(IsColor(list.LargeImageList.Images[1], Color.Blue));
 				list.Items[1].Selected = false;
 				list.Items[0].Selected = true;
-				Link(Field<LinkLabel>(lib, "linkDown"));
+				Link(TestEnv.Field<LinkLabel>(lib, "linkDown"));
 				Assert.True(IsColor(list.LargeImageList.Images[0], Color.Blue));
 			});
 			DataTable rows = Db.Query("Production", "select ImageSort from resource order by ID");
@@ -188,8 +183,8 @@ namespace ZaldeBex.Tests
 				UserControl lib = OpenLibrary(out form);
 				Select(lib, "书房");
 				Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = DialogResult.Yes; f.Close(); });
-				TestEnv.Click(Field<Button>(lib, "buttonDelete"));
-				TreeView tree = Field<TreeView>(lib, "treeView1");
+				TestEnv.Click(TestEnv.Field<Button>(lib, "buttonDelete"));
+				TreeView tree = TestEnv.Field<TreeView>(lib, "treeView1");
 				Assert.Equal(new[] { "厨房" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 
 				Ui.WhenShown<GALDALOR.DORSANO.AddType>(d =>
@@ -197,9 +192,9 @@ namespace ZaldeBex.Tests
 					Ui.All(d).OfType<TextBox>().Single().Text = "阳台";
 					Ui.All(d).OfType<Button>().Single(b => b.Text == "确定").PerformClick();
 				});
-				TestEnv.Click(Field<Button>(lib, "buttonAdd"));
+				TestEnv.Click(TestEnv.Field<Button>(lib, "buttonAdd"));
 				Select(lib, "阳台");
-				Assert.Equal(0, Field<ListView>(lib, "listViewService").Items.Count);
+				Assert.Equal(0, TestEnv.Field<ListView>(lib, "listViewService").Items.Count);
 			});
 			Assert.Equal("3", Db.Query("Production", "select TypeNumber from ResourceType where TypeName='阳台'").Rows[0][0]);
 		}
@@ -223,16 +218,16 @@ namespace ZaldeBex.Tests
 				PictureBox box = look.Controls.OfType<PictureBox>().Single();
 				Assert.Equal(3, bar.PageCount);
 				Assert.True(IsColor(box.Image, Color.Red));
-				TestEnv.Click(Field<Control>(bar, "NextPage"));
+				TestEnv.Click(TestEnv.Field<Control>(bar, "NextPage"));
 				Assert.Equal(1, bar.PageNo);
 				Assert.True(IsColor(box.Image, Color.Lime));
 
-				System.Windows.Forms.ContextMenu menu = Field<System.Windows.Forms.ContextMenu>(bar, "playMenu");
+				System.Windows.Forms.ContextMenu menu = TestEnv.Field<System.Windows.Forms.ContextMenu>(bar, "playMenu");
 				Assert.Equal(new[] { "A 客厅", "B 卧室", "-", "工程报价", "主材选择", "家居选择" }, menu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
 				menu.MenuItems[1].PerformClick();
 				Assert.Equal(2, bar.PageNo);
 				Assert.True(IsColor(box.Image, Color.Blue));
-				Assert.False(Field<Control>(bar, "NextPage").Enabled);
+				Assert.False(TestEnv.Field<Control>(bar, "NextPage").Enabled);
 
 				ZaldeBex.Work.QuotedPrice quote = null;
 				Ui.WhenShown<ZaldeBex.Work.QuotedPrice>(q => { quote = q; q.Close(); });

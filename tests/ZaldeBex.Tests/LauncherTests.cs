@@ -67,11 +67,6 @@ namespace ZaldeBex.Tests
 			ini.IniWriteValue("Company", "Key", key);
 		}
 
-		static T Field<T>(object o, string name)
-		{
-			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
 		static bool Wait(Func<bool> done)
 		{
 			for (int i = 0; i < 50 && !done(); i++) Ui.Pump(100);
@@ -89,7 +84,7 @@ namespace ZaldeBex.Tests
 				try
 				{
 					Ui.WhenShown<T>(f => { act(f); f.Close(); });
-					TestEnv.Click(Field<Control>(main, button));
+					TestEnv.Click(TestEnv.Field<Control>(main, button));
 				}
 				finally { main.Close(); }
 			});
@@ -114,7 +109,7 @@ namespace ZaldeBex.Tests
 				{
 					MainForm main = new MainForm();
 					main.Show();
-					try { TestEnv.Click(Field<Control>(main, "label1")); }
+					try { TestEnv.Click(TestEnv.Field<Control>(main, "label1")); }
 					finally { main.Close(); }
 				});
 				for (int i = 0; i < 50 && new FileInfo(log).Length == 0; i++) Thread.Sleep(100);
@@ -176,7 +171,7 @@ namespace ZaldeBex.Tests
 					MainForm.Min();
 					Assert.False(main.Visible);
 					Assert.False(work.Visible);
-					Field<ToolStripMenuItem>(main, "toolStripMenuItemOpen").PerformClick();
+					TestEnv.Field<ToolStripMenuItem>(main, "toolStripMenuItemOpen").PerformClick();
 					Assert.True(main.Visible);
 					Assert.True(work.Visible);
 				}
@@ -201,13 +196,10 @@ namespace ZaldeBex.Tests
 			Assert.Equal("T200", MainForm.UserID);
 		}
 
-		[Fact]
-		public void NetMessage_ShowsTheMessagesServedForTheId()
+		/// <summary>The text NetMessage shows for that company ID, opened from the ZBXX button.</summary>
+		static string MessagesShownFor(string id)
 		{
-			MainForm.WebUrl = StartServer();
-			File.WriteAllText(Path.Combine(root, "messages", "T300.txt"), "总部通知：新样品已到\n请及时查看", Encoding.UTF8);
-			File.WriteAllText(Path.Combine(root, "messages", "T301.txt"), "别家的消息", Encoding.UTF8);
-			SetCompany("T300", "");
+			SetCompany(id, "");
 			string shown = null;
 			FromLauncher<NetMessage>("ButtonZBXX", f =>
 			{
@@ -215,6 +207,16 @@ namespace ZaldeBex.Tests
 				Wait(() => !text.Text.StartsWith("正在接收"));
 				shown = text.Text;
 			});
+			return shown;
+		}
+
+		[Fact]
+		public void NetMessage_ShowsTheMessagesServedForTheId()
+		{
+			MainForm.WebUrl = StartServer();
+			File.WriteAllText(Path.Combine(root, "messages", "T300.txt"), "总部通知：新样品已到\n请及时查看", Encoding.UTF8);
+			File.WriteAllText(Path.Combine(root, "messages", "T301.txt"), "别家的消息", Encoding.UTF8);
+			string shown = MessagesShownFor("T300");
 			Assert.Equal("总部通知：新样品已到\r\n请及时查看", shown);
 		}
 
@@ -222,14 +224,7 @@ namespace ZaldeBex.Tests
 		public void NetMessage_WithoutAnswer_SaysSo()
 		{
 			MainForm.WebUrl = "http://127.0.0.1:1";
-			SetCompany("T300", "");
-			string shown = null;
-			FromLauncher<NetMessage>("ButtonZBXX", f =>
-			{
-				Control text = f.Controls["textMessage"];
-				Wait(() => !text.Text.StartsWith("正在接收"));
-				shown = text.Text;
-			});
+			string shown = MessagesShownFor("T300");
 			Assert.StartsWith("不能连接总部服务器", shown);
 		}
 

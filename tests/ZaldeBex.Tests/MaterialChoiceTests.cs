@@ -21,11 +21,6 @@ namespace ZaldeBex.Tests
 			return ms.ToArray();
 		}
 
-		static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
-		{
-			return Ui.All(parent).OfType<T>().FirstOrDefault(c => match == null || match(c));
-		}
-
 		static List<System.Windows.Forms.Button> Buttons(Control parent, string text)
 		{
 			return Ui.All(parent).OfType<System.Windows.Forms.Button>().Where(b => b.Text == text).ToList();
@@ -34,7 +29,7 @@ namespace ZaldeBex.Tests
 		/// <summary>Double-clicks the first card of the card list, as the user opens a card's products.</summary>
 		static void OpenFirstCard(Form form)
 		{
-			ListView cards = Find<ListView>(form, l => l.Visible && l.Parent != null && l.Parent.Name == "panelImage");
+			ListView cards = Ui.Find<ListView>(form, l => l.Visible && l.Parent != null && l.Parent.Name == "panelImage");
 			cards.Items[0].Selected = true;
 			typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cards, new object[] { EventArgs.Empty });
 			Ui.Pump(100);
@@ -75,7 +70,7 @@ namespace ZaldeBex.Tests
 				Material.FrmCustomerMaterial form = OpenMaterial();
 				try
 				{
-					BELRIZO.MaterialItemList list = Find<BELRIZO.MaterialItemList>(form);
+					BELRIZO.MaterialItemList list = Ui.Find<BELRIZO.MaterialItemList>(form);
 					TestEnv.Click(Buttons(list, "选定")[0]);
 					Ui.Pump(100);
 					DataTable row = Db.Query("Customer", "select ResourceImageID,resourcePrice,resourceJE,resourceName,ResourceClassCards from resourceInfo");
@@ -84,9 +79,9 @@ namespace ZaldeBex.Tests
 					Assert.Equal(426.0, (double)row.Rows[0]["resourceJE"]);
 					Assert.Equal("砖0", row.Rows[0]["resourceName"]);
 					Assert.Equal("品牌A", row.Rows[0]["ResourceClassCards"]);
-					ListView types = Find<ListView>(form, l => l.Name == "listViewType");
+					ListView types = Ui.Find<ListView>(form, l => l.Name == "listViewType");
 					Assert.Equal("426", types.Items[0].SubItems[4].Text);
-					Assert.Equal("426", Find<Label>(form, l => l.Name == "LabelZJE").Text);
+					Assert.Equal("426", Ui.Find<Label>(form, l => l.Name == "LabelZJE").Text);
 					Assert.True(list.SelectedItem.Selected);
 
 					// 取消 clears the choice and the money again
@@ -113,7 +108,7 @@ namespace ZaldeBex.Tests
 					Material.FrmCustomerMaterial form = OpenMaterial();
 					try
 					{
-						BELRIZO.MaterialItemList list = Find<BELRIZO.MaterialItemList>(form);
+						BELRIZO.MaterialItemList list = Ui.Find<BELRIZO.MaterialItemList>(form);
 						TestEnv.Click(Buttons(list, "选定")[0]);
 						Ui.Pump(300);
 						Assert.False(list.SelectedItem.Selected);
@@ -135,8 +130,8 @@ namespace ZaldeBex.Tests
 				Material.FrmCustomerMaterial form = OpenMaterial();
 				try
 				{
-					BELRIZO.MaterialItemList list = Find<BELRIZO.MaterialItemList>(form);
-					BELRIZO.PageChangeToolBar bar = Find<BELRIZO.PageChangeToolBar>(form);
+					BELRIZO.MaterialItemList list = Ui.Find<BELRIZO.MaterialItemList>(form);
+					BELRIZO.PageChangeToolBar bar = Ui.Find<BELRIZO.PageChangeToolBar>(form);
 					Assert.Equal(12, Buttons(list, "选定").Count);
 					Assert.False(Buttons(bar, "上一页")[0].Enabled);
 					TestEnv.Click(Buttons(bar, "下一页")[0]);
@@ -144,7 +139,7 @@ namespace ZaldeBex.Tests
 					Assert.Equal(2, list.PageNo);
 					Assert.Equal(2, bar.PageNo);
 					Assert.Single(Buttons(list, "选定"));
-					Assert.NotNull(Find<Label>(list, l => l.Text == "砖12"));
+					Assert.NotNull(Ui.Find<Label>(list, l => l.Text == "砖12"));
 					Assert.False(Buttons(bar, "下一页")[0].Enabled);
 				}
 				finally { form.Dispose(); }
@@ -174,7 +169,7 @@ namespace ZaldeBex.Tests
 				try
 				{
 					OpenFirstCard(form);
-					BELRIZO.MaterialItemList list = Find<BELRIZO.MaterialItemList>(form);
+					BELRIZO.MaterialItemList list = Ui.Find<BELRIZO.MaterialItemList>(form);
 					TestEnv.Click(Buttons(list, "选定")[0]);
 					DataTable main = Db.Query("Customer", "select resourceName,resourceCard,resourcePart,resourceTypeID from resourceJJMain where customerName='张三'");
 					Assert.Equal("整体橱柜", main.Rows[0]["resourceName"]);
@@ -182,19 +177,19 @@ namespace ZaldeBex.Tests
 
 					TestEnv.Click(Buttons(list, "分项")[0]);
 					Ui.Pump(100);
-					BELRIZO.SubMessage sub = Find<BELRIZO.SubMessage>(form);
-					Find<TextBox>(sub).Text = "2";
+					BELRIZO.SubMessage sub = Ui.Find<BELRIZO.SubMessage>(form);
+					Ui.Find<TextBox>(sub).Text = "2";
 					TestEnv.Click(Buttons(sub.SubList, "选定")[0]);
 					Ui.Pump(100);
 					DataTable jj = Db.Query("Customer", "select resourceName,resourceBName,resourceAmount,resourceJE from resourceJJ where customerName='张三'");
 					Assert.Equal("台面", jj.Rows[0]["resourceName"]);
 					Assert.Equal("石英石", jj.Rows[0]["resourceBName"]);
 					Assert.Equal(1600.0, (double)jj.Rows[0]["resourceJE"]);
-					Label total = Find<Label>(form, l => l.Name == "labelZJE");
+					Label total = Ui.Find<Label>(form, l => l.Name == "labelZJE");
 					Assert.Equal("1600", total.Text);
 
 					// a changed quantity is saved with the chosen material and the total follows
-					Find<TextBox>(sub).Text = "3";
+					Ui.Find<TextBox>(sub).Text = "3";
 					TestEnv.Click(Buttons(sub, "修改工程量")[0]);
 					Ui.Pump(100);
 					Assert.Equal(2400.0, (double)Db.Query("Customer", "select resourceJE from resourceJJ").Rows[0][0]);
@@ -202,7 +197,7 @@ namespace ZaldeBex.Tests
 
 					// cancelling the material and choosing another keeps the row under its part
 					TestEnv.Click(Buttons(sub.SubList, "取消")[0]);
-					Find<TextBox>(sub).Text = "2";
+					Ui.Find<TextBox>(sub).Text = "2";
 					TestEnv.Click(Buttons(sub.SubList, "选定")[1]);
 					Ui.Pump(100);
 					jj = Db.Query("Customer", "select resourcePart,resourceBName,resourceJE from resourceJJ");

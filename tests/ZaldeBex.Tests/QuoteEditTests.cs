@@ -19,16 +19,6 @@ namespace ZaldeBex.Tests
 			Ui.Reset();
 		}
 
-		static T F<T>(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) return (T)f.GetValue(o);
-			}
-			throw new MissingFieldException(name);
-		}
-
 		/// <summary>Runs act on the dialog when it shows (posted, outside the timer's handler, when post is true, so the
 		/// timer can still answer messages the dialog opens); the dialog is closed afterwards if act left it open.</summary>
 		static void Answer<T>(Action<T> act, bool post = false) where T : Form
@@ -73,7 +63,7 @@ namespace ZaldeBex.Tests
 
 		static void ClickCategory(QuotedPrice quote, int button)
 		{
-			TestEnv.Click(F<Panel>(quote, "panelButton" + button).Controls[0]);
+			TestEnv.Click(TestEnv.Field<Panel>(quote, "panelButton" + button).Controls[0]);
 			Ui.Pump(100);
 		}
 
@@ -89,7 +79,7 @@ namespace ZaldeBex.Tests
 					List<string> listed = new List<string>();
 					Answer<Select>(s =>
 					{
-						ListView list = F<ListView>(s, "listViewProduct");
+						ListView list = TestEnv.Field<ListView>(s, "listViewProduct");
 						foreach (ListViewItem item in list.Items) { listed.Add(item.Text + (item.ForeColor == Color.Gray ? "*" : "")); item.Checked = true; }
 						Press(s, "确定");
 					});
@@ -104,13 +94,13 @@ namespace ZaldeBex.Tests
 					Assert.Equal(12.0, rows[0]["ProductPrice1"]);
 					Assert.Equal("先清理基层", rows[0]["memo1"]);
 					Assert.Equal(DBNull.Value, rows[0]["ProductAmount"]);
-					Assert.Equal(2, F<ListView>(quote, "ListViewBJD").Items.Count);
-					Assert.Equal("30", F<System.Windows.Forms.Label>(quote, "GCJE").Text);
+					Assert.Equal(2, TestEnv.Field<ListView>(quote, "ListViewBJD").Items.Count);
+					Assert.Equal("30", TestEnv.Field<System.Windows.Forms.Label>(quote, "GCJE").Text);
 
 					// Picking the same products again adds nothing.
 					Answer<Select>(s =>
 					{
-						foreach (ListViewItem item in F<ListView>(s, "listViewProduct").Items) item.Checked = true;
+						foreach (ListViewItem item in TestEnv.Field<ListView>(s, "listViewProduct").Items) item.Checked = true;
 						Press(s, "确定");
 					});
 					ClickCategory(quote, 1);
@@ -129,10 +119,10 @@ namespace ZaldeBex.Tests
 				QuotedPrice quote = Open();
 				try
 				{
-					ListView list = F<ListView>(quote, "ListViewBJD");
+					ListView list = TestEnv.Field<ListView>(quote, "ListViewBJD");
 					list.Items[0].Selected = true;
 					Ui.Pump(50);
-					TextBox box = F<TextBox>(F<ModeA>(quote, "ControlModeA"), "textBoxAmount");
+					TextBox box = TestEnv.Field<TextBox>(TestEnv.Field<ModeA>(quote, "ControlModeA"), "textBoxAmount");
 					Assert.True(box.Enabled);
 					Assert.Equal("2", box.Text);
 					Assert.False(quote.IsChangeData);
@@ -141,8 +131,8 @@ namespace ZaldeBex.Tests
 					Assert.True(quote.IsChangeData);
 					Assert.Equal(187.5, Convert.ToDouble(quote.xTable.Rows[0]["ProductJe"]));
 					Assert.Equal("187.5", list.Items[0].SubItems[3].Text);
-					Assert.Equal("187.5", F<System.Windows.Forms.Label>(quote, "GCJE").Text);
-					Assert.Equal("187.5", F<System.Windows.Forms.Label>(quote, "GCJE1").Text);
+					Assert.Equal("187.5", TestEnv.Field<System.Windows.Forms.Label>(quote, "GCJE").Text);
+					Assert.Equal("187.5", TestEnv.Field<System.Windows.Forms.Label>(quote, "GCJE1").Text);
 
 					// Text that is not yet a number leaves the amount alone.
 					box.Text = ".";
@@ -169,17 +159,17 @@ namespace ZaldeBex.Tests
 					Ui.DismissMessageBoxes(texts);
 					Answer<noStandard>(n =>
 					{
-						F<TextBox>(n, "textBoxPrice").Text = "150";
+						TestEnv.Field<TextBox>(n, "textBoxPrice").Text = "150";
 						Press(n, "确定");
-						F<TextBox>(n, "textBoxName").Text = "吊顶修补";
-						F<TextBox>(n, "textBoxPrice").Text = "1百";
+						TestEnv.Field<TextBox>(n, "textBoxName").Text = "吊顶修补";
+						TestEnv.Field<TextBox>(n, "textBoxPrice").Text = "1百";
 						Press(n, "确定");
 						Assert.Equal(0, quote.xTable.Rows.Count);
-						F<TextBox>(n, "textBoxPrice").Text = "150";
-						F<TextBox>(n, "textBoxUnit").Text = "项";
+						TestEnv.Field<TextBox>(n, "textBoxPrice").Text = "150";
+						TestEnv.Field<TextBox>(n, "textBoxUnit").Text = "项";
 						Press(n, "确定");
 						// Added; the editor stays open and empty for the next item.
-						Assert.Equal("", F<TextBox>(n, "textBoxName").Text);
+						Assert.Equal("", TestEnv.Field<TextBox>(n, "textBoxName").Text);
 						Press(n, "取消");
 					});
 					ClickCategory(quote, 6);
@@ -187,23 +177,23 @@ namespace ZaldeBex.Tests
 					Assert.Contains("名称", texts[0]);
 					Assert.Contains("数字", texts[1]);
 					Assert.Equal(1, quote.xTable.Rows.Count);
-					Assert.Equal("150", F<System.Windows.Forms.Label>(quote, "GCJE6").Text);
+					Assert.Equal("150", TestEnv.Field<System.Windows.Forms.Label>(quote, "GCJE6").Text);
 
-					ListView list = F<ListView>(quote, "ListViewBJD");
+					ListView list = TestEnv.Field<ListView>(quote, "ListViewBJD");
 					list.Items[0].Selected = true;
 					Ui.Pump(50);
 					Answer<noStandard>(n =>
 					{
-						Assert.Equal("吊顶修补", F<TextBox>(n, "textBoxName").Text);
-						Assert.Equal("项", F<TextBox>(n, "textBoxUnit").Text);
-						F<TextBox>(n, "textBoxPrice").Text = "180";
+						Assert.Equal("吊顶修补", TestEnv.Field<TextBox>(n, "textBoxName").Text);
+						Assert.Equal("项", TestEnv.Field<TextBox>(n, "textBoxUnit").Text);
+						TestEnv.Field<TextBox>(n, "textBoxPrice").Text = "180";
 						Press(n, "确定");
 					});
 					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
 					Ui.Pump(100);
 					Assert.Equal(1, quote.xTable.Rows.Count);
 					Assert.Equal(180.0, quote.xTable.Rows[0]["ProductPrice"]);
-					Assert.Equal("180", F<System.Windows.Forms.Label>(quote, "GCJE6").Text);
+					Assert.Equal("180", TestEnv.Field<System.Windows.Forms.Label>(quote, "GCJE6").Text);
 				}
 				finally { quote.IsChangeData = false; quote.Dispose(); }
 			});
@@ -229,7 +219,7 @@ namespace ZaldeBex.Tests
 					// From the 基础工程 picker: 图片维护 for 地面找平 imports the picture, then 工艺说明 shows it on the 材料 tab.
 					Answer<Select>(s =>
 					{
-						F<ListView>(s, "listViewProduct").Items[0].Selected = true;
+						TestEnv.Field<ListView>(s, "listViewProduct").Items[0].Selected = true;
 						Answer<GALDALOR.GCBJ.ImageWH>(w =>
 						{
 							Ui.WhenShown(f => f.Text == "Open", d =>
@@ -237,18 +227,18 @@ namespace ZaldeBex.Tests
 								Ui.All(d).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = jpg;
 								Ui.All(d).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
 							});
-							LinkLabel add = F<LinkLabel>(w, "linkNew");
+							LinkLabel add = TestEnv.Field<LinkLabel>(w, "linkNew");
 							raise(add, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(add.Links[0]));
-							Assert.Single(F<ListView>(w, "listViewService").Items);
+							Assert.Single(TestEnv.Field<ListView>(w, "listViewService").Items);
 						});
-						TestEnv.Click(F<LinkLabel>(s, "linkImage"));
+						TestEnv.Click(TestEnv.Field<LinkLabel>(s, "linkImage"));
 						Answer<ZaldeBex.Demo.Memo>(m =>
 						{
 							raise(Ui.All(m).OfType<Interop.Library.TabControl>().Single(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 80, 12, 0));
-							Bitmap img = (Bitmap)F<PictureBox>(m, "pictureBoxImage").Image;
+							Bitmap img = (Bitmap)TestEnv.Field<PictureBox>(m, "pictureBoxImage").Image;
 							if (img != null) shown = img.GetPixel(img.Width / 2, img.Height / 2);
 						});
-						TestEnv.Click(F<LinkLabel>(s, "linkMemo"));
+						TestEnv.Click(TestEnv.Field<LinkLabel>(s, "linkMemo"));
 					});
 					ClickCategory(quote, 1);
 				}

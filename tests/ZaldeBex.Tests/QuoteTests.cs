@@ -41,26 +41,14 @@ namespace ZaldeBex.Tests
 				User, mode, cls, number, name, amount, price, amount * price);
 		}
 
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-		}
-
-		static T Find<T>(Control parent, Func<T, bool> match) where T : Control
-		{
-			foreach (Control c in Ui.All(parent))
-				if (c is T && match((T)c)) return (T)c;
-			throw new InvalidOperationException("no " + typeof(T).Name);
-		}
-
 		static void ClickDialog(Form f, string caption)
 		{
-			TestEnv.Click(Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption));
+			TestEnv.Click(Ui.Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption));
 		}
 
 		static void ToolbarClick(Form f, string tip)
 		{
-			ToolBar bar = (ToolBar)Field(f, "toolBar");
+			ToolBar bar = TestEnv.Field<ToolBar>(f, "toolBar");
 			foreach (ToolBarButton b in bar.Buttons)
 				if (b.ToolTipText == tip || tip == null)
 					typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(b) });
@@ -90,8 +78,8 @@ namespace ZaldeBex.Tests
 			Ui.Run(() =>
 			{
 				QuotedPrice q = Open();
-				ListView list = (ListView)Field(q, "ListViewBJD");
-				TextBox amount = Find<TextBox>((Control)Field(q, "ControlModeA"), t => true);
+				ListView list = TestEnv.Field<ListView>(q, "ListViewBJD");
+				TextBox amount = Ui.Find<TextBox>(TestEnv.Field<Control>(q, "ControlModeA"), t => true);
 				list.Items[0].Selected = true;
 				Ui.Pump(100);
 				amount.Text = "4";
@@ -99,7 +87,7 @@ namespace ZaldeBex.Tests
 				list.Items[1].Selected = true;
 				Ui.Pump(100);
 				amount.Text = "2";
-				Assert.Equal("110", ((Label)Field(q, "GCJE")).Text);
+				Assert.Equal("110", (TestEnv.Field<Label>(q, "GCJE")).Text);
 				Ui.DismissMessageBoxes(texts);
 				ToolbarClick(q, "保存");
 				q.Dispose();
@@ -109,7 +97,7 @@ namespace ZaldeBex.Tests
 				Assert.Equal(4.0, Row(q, "P1")["ProductAmount"]);
 				Assert.Equal(50.0, Row(q, "P1")["ProductJE"]);
 				Assert.Equal(60.0, Row(q, "P2")["ProductJE"]);
-				Assert.Equal("110", ((Label)Field(q, "GCJE")).Text);
+				Assert.Equal("110", (TestEnv.Field<Label>(q, "GCJE")).Text);
 			});
 			Assert.Contains("数据保存成功", texts);
 			DataTable saved = Db.Query("Customer", "select ProductJe from info where ProductNumber='P1' and workMode='A'");
@@ -129,22 +117,22 @@ namespace ZaldeBex.Tests
 				QuotedPrice q = Open();
 				Assert.Equal(QuotedPrice.WorkModes.B, q.WorkMode);
 				// P1 is shown (its part table cached), P2 is not.
-				((ListView)Field(q, "ListViewBJD")).Items[0].Selected = true;
+				(TestEnv.Field<ListView>(q, "ListViewBJD")).Items[0].Selected = true;
 				Ui.Pump(100);
 				Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = DialogResult.Yes; f.Close(); });
 				Ui.WhenShown<WorkPart>(w =>
 				{
-					ListBox right = Find<ListBox>(w, l => l.Name == "listBoxRight");
+					ListBox right = Ui.Find<ListBox>(w, l => l.Name == "listBoxRight");
 					right.SelectedIndex = right.Items.IndexOf("餐厅");
-					TestEnv.Click(Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonRight"));
+					TestEnv.Click(Ui.Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonRight"));
 					ClickDialog(w, "确定");
 				});
-				TestEnv.Click(Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
 				Ui.Pump(300);
 				Assert.Equal(2.0, Row(q, "P1")["ProductAmount"]);
 				Assert.Equal(20.0, Row(q, "P1")["ProductJe"]);
 				Assert.Equal(0.0, Row(q, "P2")["ProductJe"]);
-				Assert.Equal("20", ((Label)Field(q, "GCJE")).Text);
+				Assert.Equal("20", (TestEnv.Field<Label>(q, "GCJE")).Text);
 				Ui.DismissMessageBoxes(texts);
 				ToolbarClick(q, "保存");
 			});
@@ -168,13 +156,13 @@ namespace ZaldeBex.Tests
 				Ui.DismissMessageBoxes(texts);
 				Ui.WhenShown<CustomerSaveAs>(d =>
 				{
-					TextBox name = Find<TextBox>(d, t => true);
+					TextBox name = Ui.Find<TextBox>(d, t => true);
 					name.Text = "张三";
 					ClickDialog(d, "确定");
 					name.Text = "李四";
 					ClickDialog(d, "确定");
 				});
-				((MenuItem)Field(q, "menuItemSaveAs")).PerformClick();
+				(TestEnv.Field<MenuItem>(q, "menuItemSaveAs")).PerformClick();
 				Assert.Equal("李四", q.CustomerName);
 				Assert.Equal(1, q.xTable.Rows.Count);
 				Assert.Equal(QuotedPrice.WorkModes.B, q.WorkMode);
@@ -182,12 +170,12 @@ namespace ZaldeBex.Tests
 				// Parts chosen now belong to the new customer.
 				Ui.WhenShown<WorkPart>(w =>
 				{
-					ListBox left = Find<ListBox>(w, l => l.Name == "listBoxLeft");
+					ListBox left = Ui.Find<ListBox>(w, l => l.Name == "listBoxLeft");
 					left.SelectedIndex = left.Items.IndexOf("书房");
-					TestEnv.Click(Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonLeft"));
+					TestEnv.Click(Ui.Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonLeft"));
 					ClickDialog(w, "确定");
 				});
-				TestEnv.Click(Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
 				ToolbarClick(q, "保存");
 			});
 			Assert.True(texts.Exists(t => t.Contains("已经存在")));
@@ -210,7 +198,7 @@ namespace ZaldeBex.Tests
 				Ui.WhenShown<CustomerManage>(d =>
 				{
 					ClickDialog(d, "确定");
-					TextBox[] boxes = { Find<TextBox>(d, t => t.Name == "textName"), Find<TextBox>(d, t => t.Name == "textHX"), Find<TextBox>(d, t => t.Name == "textArea") };
+					TextBox[] boxes = { Ui.Find<TextBox>(d, t => t.Name == "textName"), Ui.Find<TextBox>(d, t => t.Name == "textHX"), Ui.Find<TextBox>(d, t => t.Name == "textArea") };
 					boxes[0].Text = "张三";
 					ClickDialog(d, "确定");
 					Assert.True(d.Visible);
@@ -219,16 +207,16 @@ namespace ZaldeBex.Tests
 					boxes[2].Text = "90";
 					ClickDialog(d, "确定");
 				});
-				((MenuItem)Field(q, "menuItemAddCustomer")).PerformClick();
+				(TestEnv.Field<MenuItem>(q, "menuItemAddCustomer")).PerformClick();
 				Assert.Equal("王五", q.CustomerName);
-				Assert.Equal("两室", ((Label)Field(q, "labelHX")).Text);
+				Assert.Equal("两室", (TestEnv.Field<Label>(q, "labelHX")).Text);
 				Ui.WhenShown<CustomerManage>(d =>
 				{
-					Find<TextBox>(d, t => t.Name == "textArea").Text = "95";
+					Ui.Find<TextBox>(d, t => t.Name == "textArea").Text = "95";
 					ClickDialog(d, "确定");
 				});
 				q.GetType().GetMethod("labelCustomerName_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(q, new object[] { null, null });
-				Assert.Equal("95", ((Label)Field(q, "labelArea")).Text);
+				Assert.Equal("95", (TestEnv.Field<Label>(q, "labelArea")).Text);
 			});
 			Assert.Equal(2, texts.Count);
 			DataTable row = Db.Query("Customer", "select customerHomeStyle,customerHomeArea from customer where customerName='王五' and subCode=?", User);
@@ -248,8 +236,8 @@ namespace ZaldeBex.Tests
 				WorkMaterial m = new WorkMaterial { UserName = User, CustomerName = "张三", WorkMode = "A" };
 				m.Show();
 				Ui.Pump();
-				DataGrid grid = (DataGrid)Field(m, "dataGrid");
-				DataTable x = (DataTable)Field(m, "xTable");
+				DataGrid grid = TestEnv.Field<DataGrid>(m, "dataGrid");
+				DataTable x = TestEnv.Field<DataTable>(m, "xTable");
 				DataGridTextBoxColumn amount = (DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles["TypeAmount"];
 				for (int i = 0; i < x.Rows.Count; i++)
 				{
@@ -265,7 +253,7 @@ namespace ZaldeBex.Tests
 				m = new WorkMaterial { UserName = User, CustomerName = "张三", WorkMode = "A" };
 				m.Show();
 				Ui.Pump();
-				x = (DataTable)Field(m, "xTable");
+				x = TestEnv.Field<DataTable>(m, "xTable");
 				Dictionary<string, string> got = new Dictionary<string, string>();
 				foreach (DataRow r in x.Rows) got[r["TypeNumber"] + "|" + r["TypeUsage"]] = r["typeAmount"].ToString();
 				Assert.Equal("", got["T1|客厅"]);

@@ -19,11 +19,6 @@ namespace ZaldeBex.Tests
 			Ui.Reset();
 		}
 
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-		}
-
 		static void Call(object o, string method, object arg)
 		{
 			Type t = o.GetType();
@@ -32,16 +27,9 @@ namespace ZaldeBex.Tests
 			m.Invoke(o, new object[] { arg });
 		}
 
-		static T Find<T>(Control parent, Predicate<T> match) where T : Control
-		{
-			foreach (Control c in Ui.All(parent))
-				if (c is T && match((T)c)) return (T)c;
-			throw new InvalidOperationException("no " + typeof(T).Name);
-		}
-
 		static BELRIZO.Button.Button1 DialogButton(Form f, string caption)
 		{
-			return Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption);
+			return Ui.Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption);
 		}
 
 		static MouseEventArgs Mouse(int x, int y)
@@ -76,14 +64,14 @@ namespace ZaldeBex.Tests
 					List<int> asked = new List<int>();
 					bar.Closed += s => closed++;
 					bar.PageChanged += (s, n) => asked.Add(n);
-					Interop.Library.ImageButton next = Find<Interop.Library.ImageButton>(bar, b => b.Text == "下一页");
-					Assert.False(Find<Interop.Library.ImageButton>(bar, b => b.Text == "上一页").Enabled);
+					Interop.Library.ImageButton next = Ui.Find<Interop.Library.ImageButton>(bar, b => b.Text == "下一页");
+					Assert.False(Ui.Find<Interop.Library.ImageButton>(bar, b => b.Text == "上一页").Enabled);
 					Assert.True(next.Enabled);
 
 					TestEnv.Click(next);
 					Assert.Equal(new[] { 1 }, asked.ToArray());
 					Assert.Equal(0, closed);
-					TestEnv.Click(Find<Interop.Library.ImageButton>(bar, b => b.Text == "Close"));
+					TestEnv.Click(Ui.Find<Interop.Library.ImageButton>(bar, b => b.Text == "Close"));
 					Assert.Equal(1, closed);
 					Assert.Equal(1, asked.Count);
 				}
@@ -138,9 +126,9 @@ namespace ZaldeBex.Tests
 					form.WorkPartChange += (s, dt, rem) => { result = dt; removed = rem; };
 					Ui.WhenShown<WorkPart>(f =>
 					{
-						ListBox left = (ListBox)Field(f, "listBoxLeft");
+						ListBox left = TestEnv.Field<ListBox>(f, "listBoxLeft");
 						left.SelectedIndex = 0;
-						TestEnv.Click((Control)Field(f, "buttonLeft"));
+						TestEnv.Click(TestEnv.Field<Control>(f, "buttonLeft"));
 						TestEnv.Click(DialogButton(f, "确定"));
 						if (result == null) f.Close();
 					});
@@ -162,9 +150,9 @@ namespace ZaldeBex.Tests
 				using (Bitmap bmp = new Bitmap(300, 40))
 				using (Graphics g = Graphics.FromImage(bmp))
 				{
-					MenuItem add = (MenuItem)Field(q, "menuItemAddCustomer");
-					MenuItem saveAs = (MenuItem)Field(q, "menuItemSaveAs");
-					MenuItem separator = (MenuItem)Field(q, "menuItem2");
+					MenuItem add = TestEnv.Field<MenuItem>(q, "menuItemAddCustomer");
+					MenuItem saveAs = TestEnv.Field<MenuItem>(q, "menuItemSaveAs");
+					MenuItem separator = TestEnv.Field<MenuItem>(q, "menuItem2");
 					MeasureItemEventArgs m = new MeasureItemEventArgs(g, add.Index);
 					MeasureItemEventArgs mLong = new MeasureItemEventArgs(g, saveAs.Index);
 					MeasureItemEventArgs mSep = new MeasureItemEventArgs(g, separator.Index);
@@ -199,9 +187,9 @@ namespace ZaldeBex.Tests
 				{
 					memo.Show();
 					Ui.Pump();
-					TextBox text = (TextBox)Field(memo, "textBoxGY");
-					PictureBox picture = (PictureBox)Field(memo, "pictureBoxImage");
-					Interop.Library.TabControl tab = Find<Interop.Library.TabControl>(memo, t => true);
+					TextBox text = TestEnv.Field<TextBox>(memo, "textBoxGY");
+					PictureBox picture = TestEnv.Field<PictureBox>(memo, "pictureBoxImage");
+					Interop.Library.TabControl tab = Ui.Find<Interop.Library.TabControl>(memo, t => true);
 					List<string> picked = new List<string>();
 					tab.SelectedIndexChanged += (s, t) => picked.Add(t);
 					Assert.True(text.Visible);

@@ -118,6 +118,14 @@ namespace ZaldeBex.Tests
 			}
 		}
 
+		/// <summary>The first control of type T under parent that match accepts (any, without match).</summary>
+		public static T Find<T>(Control parent, Func<T, bool> match = null) where T : Control
+		{
+			foreach (Control c in All(parent))
+				if (c is T && (match == null || match((T)c))) return (T)c;
+			throw new InvalidOperationException("no " + typeof(T).Name);
+		}
+
 		static void Tick(object sender, EventArgs e)
 		{
 			Handler[] list;
@@ -201,6 +209,17 @@ namespace ZaldeBex.Tests
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, Interop.Runtime.Images.Convert(ms.ToArray()));
 			return path;
+		}
+
+		/// <summary>The value of a field of o, declared by its class or a base class, public or not.</summary>
+		public static T Field<T>(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(o);
+			}
+			throw new MissingFieldException(name);
 		}
 
 		/// <summary>Raises the control's Click as a user's click does.</summary>
