@@ -255,5 +255,30 @@ namespace ZaldeBex.Tests
 			Assert.Equal(data, File.ReadAllBytes(target));
 			File.Delete(target);
 		}
+
+		[Fact]
+		public void WebForm_FailedDownloadKeepsTheEarlierCopy()
+		{
+			MainForm.WebUrl = StartServer();
+			File.WriteAllText(Path.Combine(root, "files", "a.txt"), "new");
+			string target = Path.Combine(TestEnv.AppDir, "download", "a.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.WriteAllText(target, "earlier");
+			List<string> errors = new List<string>();
+			Ui.DismissMessageBoxes(errors);
+			FromLauncher<download.WebForm>("ButtonJJSC", f =>
+			{
+				ListBox list = (ListBox)f.Controls["listFiles"];
+				Wait(() => list.Items.Count == 1);
+				// withdrawn by the head office while the list still shows it
+				File.Delete(Path.Combine(root, "files", "a.txt"));
+				TestEnv.Click(f.Controls["buttonDownload"]);
+				Wait(() => errors.Count > 0);
+			});
+			Assert.Contains("(404) Not Found", errors[0]);
+			Assert.Equal("earlier", File.ReadAllText(target));
+			Assert.Equal(new[] { target }, Directory.GetFiles(Path.GetDirectoryName(target), "a.txt*"));
+			File.Delete(target);
+		}
 	}
 }

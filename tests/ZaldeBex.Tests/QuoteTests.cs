@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 using ZaldeBex.Work;
@@ -261,6 +264,90 @@ namespace ZaldeBex.Tests
 				Assert.Equal("5", got["T2|"]);
 			});
 			Assert.Contains("保存成功", texts);
+		}
+
+		/// <summary>The launcher (gcs.dll naming User as its designer) opens the quote screen as a user does; act
+		/// runs in it. Returns whether the launcher works again, with no quote or material screen left, once 报价
+		/// has returned.</summary>
+		static bool FromLauncherQuote(Action<QuotedPrice> act)
+		{
+			string ini = Path.Combine(TestEnv.AppDir, "gcs.dll");
+			byte[] saved = File.ReadAllBytes(ini);
+			new Interop.Runtime.IniFile(AppDomain.CurrentDomain.BaseDirectory + "\\gcs.dll").IniWriteValue("Company", "Name", Convert.ToBase64String(Encoding.UTF8.GetBytes(User)));
+			MainForm.WebUrl = "http://127.0.0.1:1";
+			bool usable = false;
+			try
+			{
+				Ui.Run(() =>
+				{
+					MainForm main = new MainForm();
+					main.Show();
+					Ui.Pump();
+					Ui.WhenShown<QuotedPrice>(act);
+					TestEnv.Click(TestEnv.Field<Control>(main, "ButtonJSGJ"));
+					Ui.Pump();
+					usable = main.Enabled && main.CanFocus;
+					foreach (Form f in Application.OpenForms) usable &= !(f is QuotedPrice || f is WorkMaterial) || !f.Visible;
+					main.Close();
+				});
+			}
+			finally { File.WriteAllBytes(ini, saved); }
+			return usable;
+		}
+
+		static void ClickButton3(Form f, string caption)
+		{
+			TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(f, b => b.ButtonText == caption));
+		}
+
+		[Fact]
+		public void ClosingMaterialOpenedFromQuote_LeavesTheLauncherWorking()
+		{
+			List<string> texts = new List<string>();
+			Ui.DismissMessageBoxes(texts);
+			bool usable = FromLauncherQuote(q =>
+			{
+				Ui.WhenShown<WorkMaterial>(m => TestEnv.Click(Ui.Find<BELRIZO.Button.Close1>(m)));
+				ClickButton3(q, "进入材料报价");
+			});
+			Assert.Contains("您确定要退出《工作通道》吗？", texts);
+			Assert.True(usable);
+		}
+
+		[Fact]
+		public void CustomerChosenInMaterial_ShowsItsQuantitiesThenItsQuoteLines()
+		{
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('李四',?,'两室','90','2024-02-01 10:00:00')", User);
+			Line("B", "基础工程", "P1", "地面找平", 3, 10);
+			Db.Exec("Customer", "insert into info (customerName,subCode,workMode,ProductClass,ProductNumber,ProductName,ProductAmount,ProductPrice,replaceFlag) values ('李四',?,'B','墙漆工程','P2','乳胶漆',4,30,0)", User);
+			Db.Exec("Customer", "insert into resourceInfo (customerName,subCode,resourceType,ResourceNumber,resourceUsage,resourceAmount) values ('张三',?,'主材','T1','',7),('李四',?,'主材','T1','',9)", User, User);
+			Db.Clear("Resource");
+			Db.Exec("Resource", "insert into ResourceType (TypeNumber,TypeName,unit,type) values ('T1','地砖','平方米','主材')");
+			List<string> texts = new List<string>();
+			Ui.DismissMessageBoxes(texts);
+			List<string> seen = new List<string>();
+			bool usable = FromLauncherQuote(q =>
+			{
+				seen.Add(q.CustomerName);
+				Ui.WhenShown<WorkMaterial>(m =>
+				{
+					Ui.WhenShown<QuotedPrice>(q2 =>
+					{
+						seen.Add(q2.CustomerName + ":" + (q2.xTable.Rows.Count == 1 ? q2.xTable.Rows[0]["ProductNumber"] : q2.xTable.Rows.Count));
+						TestEnv.Click(Ui.Find<BELRIZO.Button.Close1>(q2));
+					});
+					try
+					{
+						seen.Add(TestEnv.Field<DataTable>(m, "xTable").Rows[0]["typeAmount"].ToString());
+						TestEnv.Field<System.Windows.Forms.ContextMenu>(m, "contextMenuCustomer").MenuItems.Cast<MenuItem>().First(i => i.Text == "张三").PerformClick();
+						seen.Add(TestEnv.Field<DataTable>(m, "xTable").Rows[0]["typeAmount"].ToString());
+					}
+					finally { ClickButton3(m, "进入工程报价"); }
+				});
+				ClickButton3(q, "进入材料报价");
+			});
+			Assert.Equal(new[] { "李四", "9", "7", "张三:P1" }, seen);
+			Assert.True(usable);
 		}
 	}
 }

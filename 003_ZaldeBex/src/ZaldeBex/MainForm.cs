@@ -123,6 +123,7 @@ namespace ZaldeBex
 				{
 					components.Dispose();
 				}
+				notifyIcon1.Dispose();
 			}
 			base.Dispose(disposing);
 		}

@@ -414,11 +414,11 @@ namespace ZaldeBex.Work
         }
         private void closeButton_Click(object sender, EventArgs e)
         {
-            // The form is disposed only after the user confirms with OK; Cancel leaves it open.
+            // The form is closed only after the user confirms with OK; Cancel leaves it open.
             if (DialogResult.OK == MessageBox.Show("您确定要退出《工作通道》吗？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
             {
                 MainForm.Forms.Remove(this);
-                Dispose();
+                Close();
             }
         }
         private static string SqlText(string value)
@@ -567,6 +567,7 @@ namespace ZaldeBex.Work
 	    capStyle4,
         capStyle });
 
+            dataGrid.TableStyles.Clear();
             dataGrid.TableStyles.Add(dataGridTableStyle);
         }
         private void SetDataTableValue(string number, double amount)

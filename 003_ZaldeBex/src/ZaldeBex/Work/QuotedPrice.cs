@@ -673,10 +673,10 @@ namespace ZaldeBex.Work {
                 }
             }
             this.InitButton();
-            // When IsChangeCustomer is false, the caller has already set CustomerName, so the most
-            // recent customer is not looked up. The customer buttons and the mode switch are
-            // disabled too.
-            if (this.IsChangeCustomer) {
+            // When the caller has already set CustomerName (and WorkMode), as the main-material
+            // screen and the customer demonstration do, the most recent customer is not looked up.
+            // When IsChangeCustomer is false, the customer buttons and the mode switch are disabled.
+            if (this.IsChangeCustomer && this.CustomerName == string.Empty) {
                 this.InitCustomer();
             }
             this.SelectType.SelectedIndex = 0;
@@ -716,7 +716,7 @@ namespace ZaldeBex.Work {
                 if (DialogResult.OK == MessageBox.Show("您确定要退出《工作通道》吗？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question)) {
                     base.DialogResult = DialogResult.OK;
                     MainForm.Forms.Remove(this);
-                    base.Dispose();
+                    base.Close();
                 }
             } else {
                 switch (MessageBox.Show("数据已经改变，你确认要保存吗？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question)) {
@@ -730,7 +730,7 @@ namespace ZaldeBex.Work {
                 }
                 base.DialogResult = DialogResult.OK;
                 MainForm.Forms.Remove(this);
-                base.Dispose();
+                base.Close();
             }
         }
 

@@ -159,7 +159,7 @@ namespace ZaldeBex.download
 				progressBar.Value=0;
 				labelStatus.Text="正在下载 "+name+" ……";
 				client.DownloadFileAsync(new Uri(MainForm.WebUrl+"/Download.aspx?file="+Uri.EscapeDataString(name)),
-					Path.Combine(DownloadPath,Path.GetFileName(name)),name);
+					Path.Combine(DownloadPath,Path.GetFileName(name))+".part",name);
 			}
 			catch(Exception ex)
 			{
@@ -174,6 +174,10 @@ namespace ZaldeBex.download
 
 		private void client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
 		{
+			// The file came down under a temporary name; only a complete download replaces the earlier copy.
+			string file=Path.Combine(DownloadPath,Path.GetFileName((string)e.UserState));
+			if(e.Cancelled || e.Error!=null)File.Delete(file+".part");
+			else{File.Delete(file);File.Move(file+".part",file);}
 			if(IsDisposed || e.Cancelled)return;
 			if(e.Error!=null)
 			{
@@ -181,7 +185,7 @@ namespace ZaldeBex.download
 				return;
 			}
 			progressBar.Value=100;
-			labelStatus.Text="下载完成："+Path.Combine(DownloadPath,Path.GetFileName((string)e.UserState));
+			labelStatus.Text="下载完成："+file;
 		}
 
 		private void ShowError(string text,Exception ex)
