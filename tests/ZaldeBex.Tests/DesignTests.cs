@@ -173,6 +173,31 @@ namespace ZaldeBex.Tests
 		}
 
 		[Fact]
+		public void APictureWithoutItsFileLeavesTheOthersTheirThumbnailsAndFree()
+		{
+			Db.Exec("Production", "insert into ResourceType (TypeNumber,TypeName) values ('1','卧室')");
+			Db.Exec("Production", "insert into resource (TypeNumber,ImageName,ImageSort,Name) values ('1','gone.jpg',1,'gone.jpg')");
+			AddPicture("1", 2, Color.Red);
+			AddPicture("1", 3, Color.Lime);
+			Ui.Run(() =>
+			{
+				ZaldeBex.Base.Production form;
+				UserControl lib = OpenLibrary(out form);
+				Select(lib, "卧室");
+				ListView list = TestEnv.Field<ListView>(lib, "listViewService");
+				Assert.Equal(2, list.Items.Count);
+				Assert.True(IsColor(list.LargeImageList.Images[list.Items[0].ImageIndex], Color.Red), "red");
+				Assert.True(IsColor(list.LargeImageList.Images[list.Items[1].ImageIndex], Color.Lime), "lime");
+				// A second listing reads the thumbnails made by the first, and must leave them free.
+				TreeView tree = TestEnv.Field<TreeView>(lib, "treeView1");
+				tree.SelectedNode = tree.Nodes[0];
+				Select(lib, "卧室");
+				foreach (string small in Directory.GetFiles(Folder, "small_*"))
+					File.Open(small, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+			});
+		}
+
+		[Fact]
 		public void DeletedCategoryLeavesTheTreeAndItsNumberIsNotReused()
 		{
 			Db.Exec("Production", "insert into ResourceType (TypeNumber,TypeName) values ('1','厨房'),('2','书房')");
@@ -186,6 +211,9 @@ namespace ZaldeBex.Tests
 				TestEnv.Click(TestEnv.Field<Button>(lib, "buttonDelete"));
 				TreeView tree = TestEnv.Field<TreeView>(lib, "treeView1");
 				Assert.Equal(new[] { "厨房" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+				// The rebuilt tree has no selection, so neither button may be clicked on it.
+				Assert.False(TestEnv.Field<Button>(lib, "buttonDelete").Enabled, "delete");
+				Assert.False(TestEnv.Field<Button>(lib, "buttonUpdate").Enabled, "update");
 
 				Ui.WhenShown<GALDALOR.DORSANO.AddType>(d =>
 				{

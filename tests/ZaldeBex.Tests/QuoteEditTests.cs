@@ -251,5 +251,43 @@ namespace ZaldeBex.Tests
 			kept.ToList().ForEach(File.Delete);
 			Assert.True(shown.R > 180 && shown.G < 80, shown.ToString());
 		}
+
+		[Fact]
+		public void ImageWH_APictureWithoutItsFile_LeavesTheOthersTheirThumbnailsAndFree()
+		{
+			Arrange(false);
+			Db.Exec("Product", "insert into productInfo ([number],[FileName],[class]) values ('P1','gone.jpg','选用材料')");
+			List<string> files = new List<string>();
+			foreach (Color c in new[] { Color.Red, Color.Lime })
+			{
+				string name = Guid.NewGuid().ToString("N") + ".jpg";
+				files.Add(TestEnv.WritePicture("Product", name, 400, 300, c));
+				files.Add(Path.Combine(Path.GetDirectoryName(files[0]), "small_" + name));
+				Db.Exec("Product", "insert into productInfo ([number],[FileName],[class]) values ('P1',?,'选用材料')", name);
+			}
+			Ui.Run(() =>
+			{
+				// As 图片维护 in the picker opens it for the ticked product.
+				GALDALOR.GCBJ.ImageWH w = new GALDALOR.GCBJ.ImageWH();
+				w.TypeNumber = "P1";
+				w.Show();
+				try
+				{
+					ListView list = TestEnv.Field<ListView>(w, "listViewService");
+					Func<int, Color> thumb = i => ((Bitmap)list.LargeImageList.Images[list.Items[i].ImageIndex]).GetPixel(46, 46);
+					Assert.Equal(2, list.Items.Count);
+					Assert.True(thumb(0).R > 180 && thumb(0).G < 80, thumb(0).ToString());
+					Assert.True(thumb(1).G > 180 && thumb(1).R < 80, thumb(1).ToString());
+					// Switching groups back lists the product again from the thumbnails the first listing made.
+					TestEnv.Field<RadioButton>(w, "radioButton2").Checked = true;
+					TestEnv.Field<RadioButton>(w, "radioButton1").Checked = true;
+					Assert.Equal(2, list.Items.Count);
+					foreach (string small in files.Where(f => Path.GetFileName(f).StartsWith("small_")))
+						File.Open(small, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+				}
+				finally { w.Dispose(); }
+			});
+			files.ForEach(File.Delete);
+		}
 	}
 }

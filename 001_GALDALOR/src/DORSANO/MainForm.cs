@@ -363,7 +363,7 @@ namespace GALDALOR.DORSANO
 				if(image!=null)
 				{
 					imageList.Images.Add(image);
-					ListViewItem item=new ListViewItem(dt.Rows[i]["ImageSort"].ToString(),i);
+					ListViewItem item=new ListViewItem(dt.Rows[i]["ImageSort"].ToString(),imageList.Images.Count-1);
 					item.SubItems.Add(dt.Rows[i]["ID"].ToString());
 					item.SubItems.Add(dt.Rows[i]["ImageSort"].ToString());
 					item.Tag=dt.Rows[i]["ImageName"].ToString();
@@ -395,9 +395,10 @@ namespace GALDALOR.DORSANO
 				}
 				else
 				{
-					System.IO.FileStream fs=new System.IO.FileStream(FilePath+"small_"+filename,System.IO.FileMode.Open,System.IO.FileAccess.Read);
-					Bitmap bmp=new Bitmap(fs);
-					return bmp;
+					// A copy is returned, so that the stream and the thumbnail file are released.
+					using(System.IO.FileStream fs=new System.IO.FileStream(FilePath+"small_"+filename,System.IO.FileMode.Open,System.IO.FileAccess.Read))
+					using(Bitmap bmp=new Bitmap(fs))
+						return new Bitmap(bmp);
 				}
 			}
 			else
@@ -594,6 +595,8 @@ namespace GALDALOR.DORSANO
 		public void IntTree()
 		{
 			listViewService.Items.Clear();
+			buttonDelete.Enabled=false;
+			buttonUpdate.Enabled=false;
 			panel1.Enabled=false;
 			treeView1.Nodes.Clear();
 			// The root node has no Tag. A null Tag is what AfterSelect, BeforeLabelEdit and

@@ -318,7 +318,7 @@ namespace GALDALOR.GCBJ
 				{	
 					imageList.Images.Add(image1);
 			
-					ListViewItem lt = new ListViewItem(dt.Rows[i]["Name"].ToString(),i);
+					ListViewItem lt = new ListViewItem(dt.Rows[i]["Name"].ToString(),imageList.Images.Count-1);
 					lt.SubItems.Add(dt.Rows[i]["ID"].ToString());
 					
 					lt.Tag=dt.Rows[i]["ImageName"].ToString();
@@ -345,9 +345,10 @@ namespace GALDALOR.GCBJ
 				}
 				else
 				{
-					fs=new FileStream(FilePath+"small_"+filename,FileMode.Open,FileAccess.Read);
-					Bitmap bit = new Bitmap(fs);
-					return bit;
+					// A copy is returned, so that the stream and the thumbnail file are released.
+					using(fs=new FileStream(FilePath+"small_"+filename,FileMode.Open,FileAccess.Read))
+					using(Bitmap bit = new Bitmap(fs))
+						return new Bitmap(bit);
 				}
 			}
 			return null;
