@@ -146,8 +146,8 @@ namespace ZaldeBex.Tests
 			});
 		}
 
-		[Fact]
-		public void ChoosingFurnishingAndComponentMaterialWritesRowsAndTotal()
+		/// <summary>One 家居 category J1 (橱柜, part 厨房) with card 品牌B holding 整体橱柜, whose component 台面 comes in 石英石 or 大理石.</summary>
+		static void ArrangeHouse()
 		{
 			Db.Clear("HouseMaterial");
 			Db.Clear("Customer");
@@ -159,13 +159,25 @@ namespace ZaldeBex.Tests
 			Db.Exec("HouseMaterial", "insert into resourceName (resourceNumber,resourceName) values ('J1','台面')");
 			Db.Exec("HouseMaterial", "insert into resourceFx (typeNumber,classCards,houseName,name,materialName,price,spec,unit) values ('J1','品牌B','整体橱柜','台面','石英石',800,'20mm','米')");
 			Db.Exec("HouseMaterial", "insert into resourceFx (typeNumber,classCards,houseName,name,materialName,price,spec,unit) values ('J1','品牌B','整体橱柜','台面','大理石',500,'20mm','米')");
+		}
+
+		static houseMeterial.HouseCustomerMaterial OpenHouse()
+		{
+			houseMeterial.HouseCustomerMaterial form = new houseMeterial.HouseCustomerMaterial();
+			form.CustomerName = "张三";
+			form.UserName = "u1";
+			form.Show();
+			Ui.Pump(100);
+			return form;
+		}
+
+		[Fact]
+		public void ChoosingFurnishingAndComponentMaterialWritesRowsAndTotal()
+		{
+			ArrangeHouse();
 			Ui.Run(() =>
 			{
-				houseMeterial.HouseCustomerMaterial form = new houseMeterial.HouseCustomerMaterial();
-				form.CustomerName = "张三";
-				form.UserName = "u1";
-				form.Show();
-				Ui.Pump(100);
+				houseMeterial.HouseCustomerMaterial form = OpenHouse();
 				try
 				{
 					OpenFirstCard(form);
@@ -205,6 +217,100 @@ namespace ZaldeBex.Tests
 					Assert.Equal("厨房", jj.Rows[0]["resourcePart"]);
 					Assert.Equal("大理石", jj.Rows[0]["resourceBName"]);
 					Assert.Equal("1000", total.Text);
+				}
+				finally { form.Dispose(); }
+			});
+		}
+
+		[Fact]
+		public void UsageChosenAfterTypeListLostItsSelectionShowsThatUsage()
+		{
+			ArrangeResource(1, 12);
+			Db.Exec("Customer", "update resourceInfo set resourceUsage='客厅'");
+			Db.Exec("Customer", "insert into resourceInfo (customerName,subCode,resourceType,ResourceNumber,resourceUsage,resourceAmount,resourcePrice,ResourceImageID) values ('张三','u1','主材','01','厨房',20,0,0)");
+			Ui.Run(() =>
+			{
+				Material.FrmCustomerMaterial form = OpenMaterial();
+				try
+				{
+					// a click on the blank part of the type list clears its selection; the type stays highlighted
+					Ui.Find<ListView>(form, l => l.Name == "listViewType").SelectedItems.Clear();
+					Ui.Find<ListBox>(form, l => l.Parent is ListBoxMenu).SelectedIndex = 1;
+					Assert.Equal("20", Ui.Find<Label>(form, l => l.Name == "labelAmount").Text);
+				}
+				finally { form.Dispose(); }
+			});
+		}
+
+		[Fact]
+		public void CategoryListWithoutSelectionStillGoesBackAndRestores()
+		{
+			ArrangeHouse();
+			Ui.Run(() =>
+			{
+				houseMeterial.HouseCustomerMaterial form = OpenHouse();
+				try
+				{
+					ZaldeBex.ContextMenu cards = TestEnv.Field<ZaldeBex.ContextMenu>(form, "CardsMenu");
+					System.Windows.Forms.ContextMenu menu = TestEnv.Field<System.Windows.Forms.ContextMenu>(cards, "Menu");
+					Assert.Single(menu.MenuItems);
+					Ui.Find<ListView>(form, l => l.Name == "listBoxMaterialType").SelectedItems.Clear();
+					OpenFirstCard(form);
+
+					// minimised and restored from the tray: the card menu keeps one entry per card and its chosen card
+					form.Visible = false;
+					form.Visible = true;
+					Ui.Pump(100);
+					Assert.Single(menu.MenuItems);
+					Assert.Equal("品牌B", cards.Text);
+
+					// 返回 goes back to the highlighted category's cards
+					TestEnv.Click(TestEnv.Field<Control>(form, "pictureBack"));
+					Ui.Pump(100);
+					ListView grid = Ui.Find<ListView>(form, l => l.Parent != null && l.Parent.Name == "panelImage");
+					Assert.Equal("品牌B", grid.Items[0].Text);
+				}
+				finally { form.Dispose(); }
+			});
+		}
+
+		[Fact]
+		public void ChoosingAnotherFurnishingKeepsComponentRowForItsNextMaterial()
+		{
+			ArrangeHouse();
+			TestEnv.WritePicture("HouseMaterial", "g2.jpg", 40, 30, Color.Gray);
+			Db.Exec("HouseMaterial", "insert into resource (typeNumber,classCards,Name,price,spec,ImageName) values ('J1','品牌B','简约橱柜',2000,'3米','g2.jpg')");
+			Db.Exec("HouseMaterial", "insert into resourceFx (typeNumber,classCards,houseName,name,materialName,price,spec,unit) values ('J1','品牌B','简约橱柜','台面','人造石',300,'20mm','米')");
+			Ui.Run(() =>
+			{
+				houseMeterial.HouseCustomerMaterial form = OpenHouse();
+				try
+				{
+					OpenFirstCard(form);
+					TestEnv.Click(Buttons(Ui.Find<BELRIZO.MaterialItemList>(form), "选定")[0]);
+					TestEnv.Click(Buttons(Ui.Find<BELRIZO.MaterialItemList>(form), "分项")[0]);
+					Ui.Pump(100);
+					BELRIZO.SubMessage sub = Ui.Find<BELRIZO.SubMessage>(form);
+					Ui.Find<TextBox>(sub).Text = "2";
+					TestEnv.Click(Buttons(sub.SubList, "选定")[0]);
+					TestEnv.Click(TestEnv.Field<Control>(form, "pictureBack"));
+					Ui.Pump(100);
+
+					// another item of the same card: its component row stays under 台面 with the material cleared
+					TestEnv.Click(Buttons(Ui.Find<BELRIZO.MaterialItemList>(form), "选定")[1]);
+					DataTable jj = Db.Query("Customer", "select resourceName,resourceBName,resourceTypeName from resourceJJ");
+					Assert.Equal("台面", jj.Rows[0]["resourceName"]);
+					Assert.Equal("", jj.Rows[0]["resourceBName"]);
+					Assert.Equal("简约橱柜", jj.Rows[0]["resourceTypeName"]);
+
+					TestEnv.Click(Buttons(Ui.Find<BELRIZO.MaterialItemList>(form), "分项")[1]);
+					Ui.Pump(100);
+					Ui.Find<TextBox>(sub).Text = "2";
+					TestEnv.Click(Buttons(sub.SubList, "选定")[0]);
+					jj = Db.Query("Customer", "select resourceName,resourceBName,resourceJE from resourceJJ");
+					Assert.Single(jj.Rows);
+					Assert.Equal("人造石", jj.Rows[0]["resourceBName"]);
+					Assert.Equal(600.0, (double)jj.Rows[0]["resourceJE"]);
 				}
 				finally { form.Dispose(); }
 			});

@@ -1105,7 +1105,7 @@ namespace ZaldeBex.Material
 
 		private void UsageMenu_MenuClick(object sender,string MenuText)
 		{
-			string number=listViewType.SelectedItems[0].SubItems[1].Text;
+			string number=listViewType.Items[(int)listViewType.Tag].SubItems[1].Text;
 			linkLabelMaterialName.Links.Clear();
 			if(TypeCollection.Item(number)!=null)
 			{

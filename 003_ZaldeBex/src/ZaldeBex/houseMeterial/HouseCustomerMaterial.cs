@@ -674,9 +674,10 @@ namespace ZaldeBex.houseMeterial
 
             SubPageForm1.CustomerName = CustomerName;
             SubPageForm1.UserName = UserName;
-            // Requires a selected category; SelectedItems[0] throws otherwise.
-            SubPageForm1.TypeNumber = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
-            SubPageForm1.TypeName = listBoxMaterialType.SelectedItems[0].SubItems[2].Text;
+            // The selected category; with the selection cleared, the highlighted one kept in Tag.
+            ListViewItem TypeItem = listBoxMaterialType.SelectedIndices.Count > 0 ? listBoxMaterialType.SelectedItems[0] : listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())];
+            SubPageForm1.TypeNumber = TypeItem.SubItems[1].Text;
+            SubPageForm1.TypeName = TypeItem.SubItems[2].Text;
             // Card and item name are cleared here; callers set them again after the rebind when a
             // choice exists.
             SubPageForm1.CardName = string.Empty;
@@ -750,12 +751,12 @@ namespace ZaldeBex.houseMeterial
             // kept in CurrPartName. From the item view, go back to the card grid.
             if (IsInSubMessage)
             {
-                LoadMaterialImage(listBoxMaterialType.SelectedItems[0].SubItems[1].Text, this.SelectCardName);
+                LoadMaterialImage(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text, this.SelectCardName);
                 LoadSubForm1(this.CurrPartName);
             }
             else
             {
-                LoadCards(listBoxMaterialType.SelectedItems[0].SubItems[1].Text);
+                LoadCards(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text);
                 Toolbar.Visible = false;
                 pictureBack.Visible = false;
                 panelContextMenu.Visible = false;
@@ -837,7 +838,7 @@ namespace ZaldeBex.houseMeterial
                     sqlstr = "update resourceJJMain set resourceName='{0}',resourceCard='{1}',resourceTypeID='{2}'  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                     sqlstr = string.Format(sqlstr, SqlText(materialImageList.SelectedItem.Name), SqlText(this.CardsMenu.Text), SqlText(materialImageList.SelectedItem.ID));
                     oConn.Customer.ExecuteSql(sqlstr);
-                    sqlstr = "update resourceJJ set resourceSubID='',resourceTypeName='{0}',resourceCard='{1}',resourceName='',resourceUnit='',resourcePrice=0,resourceJe=0,resourceInfo=''  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
+                    sqlstr = "update resourceJJ set resourceSubID='',resourceTypeName='{0}',resourceCard='{1}',resourceBName='',resourceUnit='',resourcePrice=0,resourceJe=0,resourceInfo=''  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                     sqlstr = string.Format(sqlstr, SqlText(materialImageList.SelectedItem.Name), SqlText(this.CardsMenu.Text));
                     oConn.Customer.ExecuteSql(sqlstr);
                     CaleHouse();
@@ -894,8 +895,8 @@ namespace ZaldeBex.houseMeterial
                 SubPageForm2.Visible = true;
             }
 
-            SubPageForm2.TypeNumber = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
-            SubPageForm2.TypeName = listBoxMaterialType.SelectedItems[0].SubItems[2].Text;
+            SubPageForm2.TypeNumber = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
+            SubPageForm2.TypeName = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[2].Text;
             SubPageForm2.PartName = SubPageForm1.PartName;
             SubPageForm2.UserName = UserName;
             SubPageForm2.CardName = this.CardsMenu.Text;
@@ -1184,9 +1185,9 @@ namespace ZaldeBex.houseMeterial
 
         /// <summary>
         /// Runs every time the form is shown again after Load has finished. It rebuilds the
-        /// minimize button and replaces the card list view with a new one filled for the selected
-        /// category. It then drops SubPageForm2, so the next component view creates and wires a new
-        /// SubPage2.
+        /// minimize button and replaces the card list view and the card menu's entries with ones
+        /// filled for the highlighted category. It then drops SubPageForm2, so the next component
+        /// view creates and wires a new SubPage2.
         /// </summary>
         private void HouseCustomerMaterial_VisibleChanged(object sender, EventArgs e)
         {
@@ -1217,11 +1218,15 @@ namespace ZaldeBex.houseMeterial
                     string sqlstr = "select classCards,cardsimage from (";
                     sqlstr += "select classCards from resource  where typenumber='{0}' group by classcards";
                     sqlstr += ") a inner join cards on a.classCards = cards.cardsName  where cards.cardsType='家居' and typenumber='{1}'";
-                    sqlstr = string.Format(sqlstr, SqlText(listBoxMaterialType.SelectedItems[0].SubItems[1].Text),
-                        SqlText(listBoxMaterialType.SelectedItems[0].SubItems[1].Text));
+                    sqlstr = string.Format(sqlstr, SqlText(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text),
+                        SqlText(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text));
                     ImageList LargeImages = new ImageList();
                     LargeImages.ImageSize = new Size(180, 90);
                     listImageCards.LargeImageList = LargeImages;
+                    // The menu is refilled below; the card chosen in it stays.
+                    string CardText = CardsMenu.Text;
+                    CardsMenu.Clear();
+                    CardsMenu.Text = CardText;
 
                     DataTable TempTable = oConn.HouseMaterial.ExecuteReDataTableSql(sqlstr);
                     for (int i = 0; i < TempTable.Rows.Count; i++)
@@ -1248,7 +1253,7 @@ namespace ZaldeBex.houseMeterial
                     if (panelImage.Controls.Count == 0)
                         panelImage.Controls.Add(listImageCards);
 
-                    listImageCards.Tag = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
+                    listImageCards.Tag = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
                     SubPageForm2 = null;
                 }
             }

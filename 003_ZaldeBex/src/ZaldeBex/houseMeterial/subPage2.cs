@@ -519,6 +519,7 @@ namespace ZaldeBex.houseMeterial
             //绑定相应区域的菜单数据
             System.Data.DataTable TempDt = Conn.HouseMaterial.ExecuteReDataTableSql(SqlStr);
 
+            listSubMessage.Tag = null;
             listSubMessage.Items.Clear();
 
             double TempMoney = 0;
@@ -611,7 +612,7 @@ namespace ZaldeBex.houseMeterial
 
                 // Tag holds the index of the selected row. The SubID, Amount, SubName, Cale and
                 // highlighting code read it back with int.Parse, and it stays null until a row has
-                // been selected.
+                // been selected since the last DataBind.
                 listSubMessage.Tag = listSubMessage.SelectedItems[0].Index;
 
                 labelAmount.Text = listSubMessage.SelectedItems[0].SubItems[3].Text;
