@@ -879,6 +879,7 @@ namespace ZaldeBex.Material
 			DataTable odt=Conn.Resource.ExecuteReDataTableSql(sSQLS);
 			ImageList ls=new ImageList();
 			ls.ImageSize=new Size(180,90);
+			if(listImageCards.LargeImageList!=null) listImageCards.LargeImageList.Dispose();
 			listImageCards.LargeImageList=ls;
 			for(int i=0;i<odt.Rows.Count;i++)
 			{

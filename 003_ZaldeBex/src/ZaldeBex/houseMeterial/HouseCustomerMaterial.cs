@@ -490,6 +490,8 @@ namespace ZaldeBex.houseMeterial
             sqlstr = string.Format(sqlstr, SqlText(MaterialType), SqlText(MaterialType));
             ImageList LargeImages = new ImageList();
             LargeImages.ImageSize = new Size(180, 90);
+            if (listImageCards.LargeImageList != null)
+                listImageCards.LargeImageList.Dispose();
             listImageCards.LargeImageList = LargeImages;
 
             DataTable TempTable = oConn.HouseMaterial.ExecuteReDataTableSql(sqlstr);
@@ -539,6 +541,8 @@ namespace ZaldeBex.houseMeterial
             // passed to DataBind to preselect it; it is empty when nothing was saved.
             string SelectedValue = GetImageSelected(number, CardsName, SubPageForm1.PartName);
 
+            if (materialImageList != null)
+                materialImageList.Dispose();
             materialImageList = new MaterialItemList();
             materialImageList.Dock = DockStyle.Fill;
             materialImageList.FilePath = AppDomain.CurrentDomain.BaseDirectory + "\\Data\\HouseMaterial\\";
@@ -1186,8 +1190,8 @@ namespace ZaldeBex.houseMeterial
         /// <summary>
         /// Runs every time the form is shown again after Load has finished. It rebuilds the
         /// minimize button and replaces the card list view and the card menu's entries with ones
-        /// filled for the highlighted category. It then drops SubPageForm2, so the next component
-        /// view creates and wires a new SubPage2.
+        /// filled for the highlighted category. It then disposes and drops SubPageForm2, so the next
+        /// component view creates and wires a new SubPage2.
         /// </summary>
         private void HouseCustomerMaterial_VisibleChanged(object sender, EventArgs e)
         {
@@ -1254,6 +1258,8 @@ namespace ZaldeBex.houseMeterial
                         panelImage.Controls.Add(listImageCards);
 
                     listImageCards.Tag = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
+                    if (SubPageForm2 != null)
+                        SubPageForm2.Dispose();
                     SubPageForm2 = null;
                 }
             }
