@@ -879,6 +879,7 @@ namespace ZaldeBex.Material
 			DataTable odt=Conn.Resource.ExecuteReDataTableSql(sSQLS);
 			ImageList ls=new ImageList();
 			ls.ImageSize=new Size(180,90);
+			if(listImageCards.LargeImageList!=null) listImageCards.LargeImageList.Dispose();
 			listImageCards.LargeImageList=ls;
 			for(int i=0;i<odt.Rows.Count;i++)
 			{
@@ -1105,7 +1106,7 @@ namespace ZaldeBex.Material
 
 		private void UsageMenu_MenuClick(object sender,string MenuText)
 		{
-			string number=listViewType.SelectedItems[0].SubItems[1].Text;
+			string number=listViewType.Items[(int)listViewType.Tag].SubItems[1].Text;
 			linkLabelMaterialName.Links.Clear();
 			if(TypeCollection.Item(number)!=null)
 			{

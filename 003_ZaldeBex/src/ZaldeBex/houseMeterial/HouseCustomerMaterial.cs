@@ -490,6 +490,8 @@ namespace ZaldeBex.houseMeterial
             sqlstr = string.Format(sqlstr, SqlText(MaterialType), SqlText(MaterialType));
             ImageList LargeImages = new ImageList();
             LargeImages.ImageSize = new Size(180, 90);
+            if (listImageCards.LargeImageList != null)
+                listImageCards.LargeImageList.Dispose();
             listImageCards.LargeImageList = LargeImages;
 
             DataTable TempTable = oConn.HouseMaterial.ExecuteReDataTableSql(sqlstr);
@@ -539,6 +541,8 @@ namespace ZaldeBex.houseMeterial
             // passed to DataBind to preselect it; it is empty when nothing was saved.
             string SelectedValue = GetImageSelected(number, CardsName, SubPageForm1.PartName);
 
+            if (materialImageList != null)
+                materialImageList.Dispose();
             materialImageList = new MaterialItemList();
             materialImageList.Dock = DockStyle.Fill;
             materialImageList.FilePath = AppDomain.CurrentDomain.BaseDirectory + "\\Data\\HouseMaterial\\";
@@ -674,9 +678,10 @@ namespace ZaldeBex.houseMeterial
 
             SubPageForm1.CustomerName = CustomerName;
             SubPageForm1.UserName = UserName;
-            // Requires a selected category; SelectedItems[0] throws otherwise.
-            SubPageForm1.TypeNumber = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
-            SubPageForm1.TypeName = listBoxMaterialType.SelectedItems[0].SubItems[2].Text;
+            // The selected category; with the selection cleared, the highlighted one kept in Tag.
+            ListViewItem TypeItem = listBoxMaterialType.SelectedIndices.Count > 0 ? listBoxMaterialType.SelectedItems[0] : listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())];
+            SubPageForm1.TypeNumber = TypeItem.SubItems[1].Text;
+            SubPageForm1.TypeName = TypeItem.SubItems[2].Text;
             // Card and item name are cleared here; callers set them again after the rebind when a
             // choice exists.
             SubPageForm1.CardName = string.Empty;
@@ -750,12 +755,12 @@ namespace ZaldeBex.houseMeterial
             // kept in CurrPartName. From the item view, go back to the card grid.
             if (IsInSubMessage)
             {
-                LoadMaterialImage(listBoxMaterialType.SelectedItems[0].SubItems[1].Text, this.SelectCardName);
+                LoadMaterialImage(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text, this.SelectCardName);
                 LoadSubForm1(this.CurrPartName);
             }
             else
             {
-                LoadCards(listBoxMaterialType.SelectedItems[0].SubItems[1].Text);
+                LoadCards(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text);
                 Toolbar.Visible = false;
                 pictureBack.Visible = false;
                 panelContextMenu.Visible = false;
@@ -837,7 +842,7 @@ namespace ZaldeBex.houseMeterial
                     sqlstr = "update resourceJJMain set resourceName='{0}',resourceCard='{1}',resourceTypeID='{2}'  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                     sqlstr = string.Format(sqlstr, SqlText(materialImageList.SelectedItem.Name), SqlText(this.CardsMenu.Text), SqlText(materialImageList.SelectedItem.ID));
                     oConn.Customer.ExecuteSql(sqlstr);
-                    sqlstr = "update resourceJJ set resourceSubID='',resourceTypeName='{0}',resourceCard='{1}',resourceName='',resourceUnit='',resourcePrice=0,resourceJe=0,resourceInfo=''  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
+                    sqlstr = "update resourceJJ set resourceSubID='',resourceTypeName='{0}',resourceCard='{1}',resourceBName='',resourceUnit='',resourcePrice=0,resourceJe=0,resourceInfo=''  where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                     sqlstr = string.Format(sqlstr, SqlText(materialImageList.SelectedItem.Name), SqlText(this.CardsMenu.Text));
                     oConn.Customer.ExecuteSql(sqlstr);
                     CaleHouse();
@@ -894,8 +899,8 @@ namespace ZaldeBex.houseMeterial
                 SubPageForm2.Visible = true;
             }
 
-            SubPageForm2.TypeNumber = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
-            SubPageForm2.TypeName = listBoxMaterialType.SelectedItems[0].SubItems[2].Text;
+            SubPageForm2.TypeNumber = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
+            SubPageForm2.TypeName = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[2].Text;
             SubPageForm2.PartName = SubPageForm1.PartName;
             SubPageForm2.UserName = UserName;
             SubPageForm2.CardName = this.CardsMenu.Text;
@@ -1184,9 +1189,9 @@ namespace ZaldeBex.houseMeterial
 
         /// <summary>
         /// Runs every time the form is shown again after Load has finished. It rebuilds the
-        /// minimize button and replaces the card list view with a new one filled for the selected
-        /// category. It then drops SubPageForm2, so the next component view creates and wires a new
-        /// SubPage2.
+        /// minimize button and replaces the card list view and the card menu's entries with ones
+        /// filled for the highlighted category. It then disposes and drops SubPageForm2, so the next
+        /// component view creates and wires a new SubPage2.
         /// </summary>
         private void HouseCustomerMaterial_VisibleChanged(object sender, EventArgs e)
         {
@@ -1217,11 +1222,15 @@ namespace ZaldeBex.houseMeterial
                     string sqlstr = "select classCards,cardsimage from (";
                     sqlstr += "select classCards from resource  where typenumber='{0}' group by classcards";
                     sqlstr += ") a inner join cards on a.classCards = cards.cardsName  where cards.cardsType='家居' and typenumber='{1}'";
-                    sqlstr = string.Format(sqlstr, SqlText(listBoxMaterialType.SelectedItems[0].SubItems[1].Text),
-                        SqlText(listBoxMaterialType.SelectedItems[0].SubItems[1].Text));
+                    sqlstr = string.Format(sqlstr, SqlText(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text),
+                        SqlText(listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text));
                     ImageList LargeImages = new ImageList();
                     LargeImages.ImageSize = new Size(180, 90);
                     listImageCards.LargeImageList = LargeImages;
+                    // The menu is refilled below; the card chosen in it stays.
+                    string CardText = CardsMenu.Text;
+                    CardsMenu.Clear();
+                    CardsMenu.Text = CardText;
 
                     DataTable TempTable = oConn.HouseMaterial.ExecuteReDataTableSql(sqlstr);
                     for (int i = 0; i < TempTable.Rows.Count; i++)
@@ -1248,7 +1257,9 @@ namespace ZaldeBex.houseMeterial
                     if (panelImage.Controls.Count == 0)
                         panelImage.Controls.Add(listImageCards);
 
-                    listImageCards.Tag = listBoxMaterialType.SelectedItems[0].SubItems[1].Text;
+                    listImageCards.Tag = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
+                    if (SubPageForm2 != null)
+                        SubPageForm2.Dispose();
                     SubPageForm2 = null;
                 }
             }
