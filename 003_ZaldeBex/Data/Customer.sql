@@ -8,7 +8,7 @@ CREATE TABLE info (
     subCode        TEXT COLLATE NOCASE,            -- designer / user code (UserName)
     workMode       TEXT COLLATE NOCASE,            -- 'A' or 'B'
     ProductClass   TEXT COLLATE NOCASE,            -- 基础工程, 墙漆工程, 木做工程, 安装工程, 水电工程, 非标工程
-    ProductNumber  TEXT COLLATE NOCASE,            -- GUID text for 非标工程 rows
+    ProductNumber  TEXT COLLATE NOCASE,            -- "rnd" and a GUID for 非标工程 rows
     ProductName    TEXT COLLATE NOCASE,
     ProductSpec    TEXT COLLATE NOCASE,
     ProductModel   TEXT COLLATE NOCASE,            -- only read (LoadProduct); never written here

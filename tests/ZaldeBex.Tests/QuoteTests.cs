@@ -14,6 +14,7 @@ namespace ZaldeBex.Tests
 {
 	/// <summary>
 	/// The quote screens as the launcher opens them: saving a mode-A quote, removing a work part in mode B,
+	/// a non-standard line saved in mode B, the undo menu and mode B's parts across mode and customer changes,
 	/// the customer dialogs, and Material's main-material quantities.
 	/// </summary>
 	public class QuoteTests : IDisposable
@@ -225,6 +226,112 @@ namespace ZaldeBex.Tests
 			DataTable row = Db.Query("Customer", "select customerHomeStyle,customerHomeArea from customer where customerName='王五' and subCode=?", User);
 			Assert.Equal(1, row.Rows.Count);
 			Assert.Equal("95", row.Rows[0][1]);
+		}
+
+		/// <summary>Answers the next message box with this button.</summary>
+		static void AnswerBox(DialogResult answer)
+		{
+			Ui.WhenShown(f => f.GetType().Name.Contains("MessageBox"), f => { f.DialogResult = answer; f.Close(); });
+		}
+
+		/// <summary>Deletes the first line of the list, answering the question with Yes.</summary>
+		static void DeleteFirstLine(QuotedPrice q)
+		{
+			(TestEnv.Field<ListView>(q, "ListViewBJD")).Items[0].Checked = true;
+			AnswerBox(DialogResult.Yes);
+			ToolbarClick(q, "删除");
+		}
+
+		/// <summary>Clicks every entry of the undo menu, answering each question with Yes.</summary>
+		static void RestoreAll(QuotedPrice q)
+		{
+			foreach (MenuItem item in TestEnv.Field<System.Windows.Forms.ContextMenu>(q, "UndoMenu").MenuItems.Cast<MenuItem>().ToList())
+			{
+				AnswerBox(DialogResult.Yes);
+				item.PerformClick();
+			}
+		}
+
+		[Fact]
+		public void DeletedLineIsNotRestoredIntoAnotherModeOrCustomer()
+		{
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('李四',?,'两室','90','2023-01-01 10:00:00')", User);
+			Line("A", "基础工程", "P1", "地面找平", 3, 10);
+			Line("A", "墙漆工程", "P2", "乳胶漆", 4, 30);
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				DeleteFirstLine(q);
+				Assert.Single(TestEnv.Field<System.Windows.Forms.ContextMenu>(q, "UndoMenu").MenuItems);
+				// Mode B, its save prompt declined: the line deleted from mode A is no longer offered.
+				AnswerBox(DialogResult.No);
+				(TestEnv.Field<MenuItem>(q, "menuItemB")).PerformClick();
+				RestoreAll(q);
+				Assert.Equal(0, q.xTable.Rows.Count);
+				(TestEnv.Field<MenuItem>(q, "menuItemA")).PerformClick();
+				DeleteFirstLine(q);
+				// Another customer, unsaved changes discarded: 张三's line stays out of 李四's quote.
+				AnswerBox(DialogResult.No);
+				TestEnv.Field<System.Windows.Forms.ContextMenu>(q, "contextMenuCustomer").MenuItems.Cast<MenuItem>().First(i => i.Text == "李四").PerformClick();
+				RestoreAll(q);
+				Assert.Equal("李四", q.CustomerName);
+				Assert.Equal(0, q.xTable.Rows.Count);
+			});
+		}
+
+		[Fact]
+		public void ModeBAfterCustomerChangedInModeA_ShowsThatCustomersParts()
+		{
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('李四',?,'两室','90','2023-01-01 10:00:00')", User);
+			Db.Exec("Customer", "insert into info (customerName,subCode,workMode,ProductClass,ProductNumber,ProductName,ProductAmount,ProductPrice,replaceFlag) values ('李四',?,'B','基础工程','P1','地面找平',3,10,0)", User);
+			Line("B", "基础工程", "P1", "地面找平", 2, 10);
+			Db.Exec("Customer", "insert into customerPart (userName,customerName,customerPart,partSort) values (?,'张三','客厅',1),(?,'李四','餐厅',1)", User, User);
+			Db.Exec("Customer", "insert into partInfo (productNumber,workPart,productAmount,subCode,customerName) values ('P1','客厅',2,?,'张三'),('P1','餐厅',3,?,'李四')", User, User);
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				ListView list = TestEnv.Field<ListView>(q, "ListViewBJD");
+				list.Items[0].Selected = true;
+				Ui.Pump(100);
+				(TestEnv.Field<MenuItem>(q, "menuItemA")).PerformClick();
+				TestEnv.Field<System.Windows.Forms.ContextMenu>(q, "contextMenuCustomer").MenuItems.Cast<MenuItem>().First(i => i.Text == "李四").PerformClick();
+				(TestEnv.Field<MenuItem>(q, "menuItemB")).PerformClick();
+				list.Items[0].Selected = true;
+				Ui.Pump(100);
+				DataTable parts = q.ControlModeB.CustomerParts;
+				Assert.Equal(1, parts.Rows.Count);
+				Assert.Equal("餐厅", parts.Rows[0][0]);
+				Assert.Equal("3", parts.Rows[0][1].ToString());
+			});
+		}
+
+		[Fact]
+		public void NoStandardItemSavedTwiceInModeB_KeepsOnePartRow()
+		{
+			Line("B", "墙漆工程", "P2", "乳胶漆", 0, 30);
+			Db.Exec("Customer", "insert into customerPart (userName,customerName,customerPart,partSort) values (?,'张三','客厅',1)", User);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Ui.DismissMessageBoxes(texts);
+				Ui.WhenShown<noStandard>(n =>
+				{
+					try
+					{
+						TestEnv.Field<TextBox>(n, "textBoxName").Text = "吊顶修补";
+						TestEnv.Field<TextBox>(n, "textBoxPrice").Text = "150";
+						ClickDialog(n, "确定");
+					}
+					finally { n.Close(); }
+				});
+				TestEnv.Click(TestEnv.Field<Panel>(q, "panelButton6").Controls[0]);
+				Assert.Equal(2, q.xTable.Rows.Count);
+				ToolbarClick(q, "保存");
+				ToolbarClick(q, "保存");
+			});
+			Assert.Equal(2, texts.FindAll(t => t == "数据保存成功").Count);
+			Assert.Equal(1, Db.Query("Customer", "select * from partInfo where workPart='非标项目' and customerName='张三'").Rows.Count);
 		}
 
 		[Fact]

@@ -899,9 +899,9 @@ namespace ZaldeBex.Work {
         }
 
         /// <summary>
-        /// The schema is cloned from xTable only the first time. Later calls just empty the restore
-        /// list, which means deleted items cannot be restored after a mode change or after deleting
-        /// a customer.
+        /// The schema is cloned from xTable only the first time. Later calls empty the restore list
+        /// and rebuild its menu, which means deleted items cannot be restored after a mode change or
+        /// after a change of customer.
         /// </summary>
         private void InitDeleteTable() {
             if (this.xTableDelete == null) {
@@ -915,6 +915,7 @@ namespace ZaldeBex.Work {
                 }
             } else {
                 this.xTableDelete.Rows.Clear();
+                this.InitUndoMenu();
             }
         }
 
@@ -1265,6 +1266,7 @@ namespace ZaldeBex.Work {
                 this.LoadCustomer();
                 this.LoadProduct();
                 this.InitListView();
+                this.InitDeleteTable();
                 this.Cale(string.Empty);
                 if ((this.WorkMode == WorkModes.A) && (this.ControlModeA != null)) {
                     this.ControlModeA.SetFocus(false);
@@ -1484,8 +1486,9 @@ namespace ZaldeBex.Work {
         }
 
         /// <summary>
-        /// ModeB and its part cache are created only once and then just shown or hidden. Mode A's
-        /// control is hidden while B is shown.
+        /// ModeB and its part cache are created only once. Later calls load the current customer's
+        /// parts into it again and empty the cache, as the customer or the stored quote may have
+        /// changed while mode A was shown. Mode A's control is hidden while B is shown.
         /// </summary>
         private void InitModeB() {
             if (this.ControlModeB == null) {
@@ -1502,6 +1505,9 @@ namespace ZaldeBex.Work {
                 this.ControlModeB.DataGridChanged += new ModeB.DataGridChangedEventHandler(this.ControlModeB_DataGridChanged);
                 this.ControlModeB.ClearData += new ModeB.ClearDataEventHandler(this.ControlModeB_ClearData);
                 this.panelMode.Controls.Add(this.ControlModeB);
+            } else {
+                this.PartCollection.Clear();
+                this.ControlModeB.LoadCustomerPart(this.UserName, this.CustomerName);
             }
             this.ControlModeB.Visible = true;
             if (this.ControlModeA != null) {
@@ -1635,8 +1641,8 @@ namespace ZaldeBex.Work {
                 } catch {
                     return false;
                 }
-                this.IsChangeData = false;
             }
+            this.IsChangeData = false;
             return true;
         }
 
@@ -1719,10 +1725,10 @@ namespace ZaldeBex.Work {
             noStandard standard = (noStandard) sender;
             if (!IsChange) {
                 DataRow row = this.xTable.NewRow();
-                // A new non-standard item gets a GUID as its product number, so it never matches
-                // an existing entry. Its quantity is fixed at 1, so its line amount equals its
-                // price.
-                row["ProductNumber"] = Guid.NewGuid().ToString();
+                // A new non-standard item gets "rnd" and a GUID as its product number, so it never
+                // matches an existing entry and SaveB replaces its part row. Its quantity is fixed
+                // at 1, so its line amount equals its price.
+                row["ProductNumber"] = "rnd" + Guid.NewGuid().ToString();
                 row["ProductName"] = standard.ProductCName;
                 row["ProductClass"] = "非标工程";
                 row["ProductSpec"] = string.Empty;
@@ -1734,7 +1740,7 @@ namespace ZaldeBex.Work {
                 row["Memo1"] = standard.ProductMemo;
                 row["replaceFlag"] = false;
                 this.xTable.Rows.Add(row);
-                this.InitListView();
+                this.InitListView("非标工程");
                 this.Cale(string.Empty);
                 this.ListViewBJD.EnsureVisible(this.ListViewBJD.Items.Count - 1);
                 standard.ClearContent();
@@ -1755,7 +1761,7 @@ namespace ZaldeBex.Work {
                     this.Cale(string.Empty);
                     this.ListViewBJD.EnsureVisible(selectedIndex);
                     this.ListViewBJD.Items[selectedIndex].Selected = true;
-                    this.InitListView("非标工程");
+                    this.SelectType.SelectedIndex = 6;
                 }
             }
             this.IsChangeData = true;
@@ -1785,6 +1791,7 @@ namespace ZaldeBex.Work {
                     RemovePart = workPart
                 };
                 data.ShowDialog();
+                data.Dispose();
                 this.Cale(string.Empty);
                 base.Activate();
                 this.ControlModeB.DataSource = null;
@@ -1807,6 +1814,7 @@ namespace ZaldeBex.Work {
                     this.LoadCustomer();
                     this.LoadProduct();
                     this.InitListView();
+                    this.InitDeleteTable();
                     this.Cale(string.Empty);
                     if ((this.WorkMode == WorkModes.A) && (this.ControlModeA != null)) {
                         this.ControlModeA.SetFocus(false);
@@ -1893,6 +1901,7 @@ namespace ZaldeBex.Work {
                 this.LoadCustomer();
                 this.LoadProduct();
                 this.InitListView();
+                this.InitDeleteTable();
                 this.Cale(string.Empty);
                 if ((this.WorkMode == WorkModes.A) && (this.ControlModeA != null)) {
                     this.ControlModeA.SetFocus(false);
@@ -1901,6 +1910,7 @@ namespace ZaldeBex.Work {
                     this.ControlModeB.LoadCustomerPart(this.UserName, this.CustomerName);
                 }
             }
+            saveAs.Dispose();
         }
 
         public delegate void ChangeOptionEventHandler(object sender, EventArgs e);
