@@ -161,8 +161,8 @@ namespace Interop.Runtime
         }
 
         /// <summary>
-        /// Returns the number of affected rows, or 0 when the statement throws. ThrowError is
-        /// empty, so errors do not reach the caller.
+        /// Returns the number of affected rows. A statement that fails closes the connection and
+        /// reaches the caller through ThrowError, as a failed Open does.
         /// </summary>
         public int ExecuteSql(string Sql)
         {
@@ -179,6 +179,8 @@ namespace Interop.Runtime
             }
             catch (Exception e)
             {
+                cmd.Dispose();
+                conn.Dispose();
                 ThrowError(e, Sql);
             }
             cmd.Dispose();
@@ -188,11 +190,12 @@ namespace Interop.Runtime
 
         private void ThrowError(Exception e, string sql)
         {
+            throw new DataException(e.Message + " (" + sql + ")", e);
         }
 
         /// <summary>
-        /// Returns a DataTable even on failure; it may be empty or partly filled. Query errors are
-        /// swallowed in the same way as in ExecuteSql.
+        /// Returns the filled DataTable. A query that fails reaches the caller in the same way as
+        /// in ExecuteSql, so no empty or partly filled table is returned for it.
         /// </summary>
         public DataTable ExecuteReDataTableSql(string Sql)
         {
@@ -211,6 +214,8 @@ namespace Interop.Runtime
             }
             catch (Exception e)
             {
+                cmd.Dispose();
+                conn.Dispose();
                 ThrowError(e, Sql);
             }
             cmd.Dispose();

@@ -108,6 +108,23 @@ namespace ZaldeBex.Tests
 		}
 
 		[Fact]
+		public void ModeAQuoteWithALineThatCannotBeWrittenSaysSaveFailed()
+		{
+			// A line without a second price makes the insert of the saved quote fail.
+			Line("A", "基础工程", "P1", "地面找平", 2, 10);
+			Db.Exec("Customer", "update info set ProductPrice1=null");
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Ui.DismissMessageBoxes(texts);
+				ToolbarClick(q, "保存");
+			});
+			Assert.Contains("数据保存失败", texts);
+			Assert.DoesNotContain("数据保存成功", texts);
+		}
+
+		[Fact]
 		public void RemovingWorkPartDropsItsQuantitiesAndLineAmount()
 		{
 			Line("B", "基础工程", "P1", "地面找平", 5, 10);

@@ -1681,7 +1681,12 @@ namespace ZaldeBex.Work {
                 strSql = strSql + this.xTable.Rows[i]["ProductPrice1"].ToString() + ",";
                 strSql = strSql + this.xTable.Rows[i]["replaceFlag"].ToString() + ",'";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["Memo1"].ToString()) + "')";
-                this.Conn.Customer.ExecuteSql(strSql);
+                // As in SaveA, the first failed insert returns false.
+                try {
+                    this.Conn.Customer.ExecuteSql(strSql);
+                } catch {
+                    return false;
+                }
                 // Each non-standard item gets a single part row with the fixed part name 非标项目 and
                 // quantity 1.
                 if (this.xTable.Rows[i]["ProductClass"].ToString() == "非标工程") {
@@ -1701,6 +1706,10 @@ namespace ZaldeBex.Work {
                         DataTable partDataTable = part.PartDataTable;
                         if (partDataTable != null) {
                             for (int j = 0; j < partDataTable.Rows.Count; j++) {
+                                // A part with no quantity gets no row.
+                                if (partDataTable.Rows[j][1].ToString() == string.Empty) {
+                                    continue;
+                                }
                                 strSql = "insert into partinfo (productnumber,workpart,productAmount,subCode,customerName) ";
                                 strSql += " values ('{0}','{1}',{2},'{3}','{4}')";
                                 strSql = string.Format(strSql, new object[] { SqlText(str4), SqlText(partDataTable.Rows[j][0].ToString()), partDataTable.Rows[j][1].ToString(), SqlText(this.UserName), SqlText(this.CustomerName) });
