@@ -46,7 +46,7 @@ namespace Interop.Runtime
                     pixelColor = Picture.GetPixel(x, y);
 
                     //如果当前像素是透明的 
-                    if (pixelColor == TransparentColor || x == Width - 1) 
+                    if (pixelColor.ToArgb() == TransparentColor.ToArgb()) 
                     {
                         //如果当前不在行区域内，那么将创建一个矩形并将其合并到region当中 
                         if (!InRgn)
@@ -64,10 +64,16 @@ namespace Interop.Runtime
                             r.X = x; 
                             r.Y = y; 
                         }
+                        // The row's last pixel ends the run and is part of it.
+                        if (x == Width - 1)
+                        {
+                            r.Width = x + 1 - r.X;
+                            rgn.Union(r);
+                        }
                     } 
                       
                     //如果当前像素是透明的则InRgn置为True,否则置为False 
-                    InRgn = pixelColor == TransparentColor; 
+                    InRgn = pixelColor.ToArgb() == TransparentColor.ToArgb(); 
                 } 
             }
             //返回该对象 
@@ -123,10 +129,11 @@ namespace Interop.Runtime
             string value=string.Empty;
             try
             {
-                // The key is opened writable, which needs rights to HKLM. Any failure, including a
-                // missing key, is caught and gives string.Empty.
-                Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Bralano\Admin", true);
+                // The key is opened read-only, so no rights to write HKLM are needed. Any failure,
+                // including a missing key, is caught and gives string.Empty.
+                Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Bralano\Admin", false);
                 value=(string)software.GetValue("");
+                software.Close();
             }
             catch (Exception er)
             {
@@ -143,8 +150,9 @@ namespace Interop.Runtime
             {
                 // This works the same way as GetValue on the parent key. It reads the key's
                 // default value, or gives string.Empty on any failure.
-                Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Bralano", true);
+                Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Bralano", false);
                 value = (string)software.GetValue("");
+                software.Close();
             }
             catch (Exception er)
             {

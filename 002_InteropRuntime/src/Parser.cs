@@ -62,10 +62,10 @@ namespace Interop.Runtime
 
             int height1 = 0;
             height = 0;
-            // Body rows are added while their total height stays within maxlines. A single row
-            // taller than maxlines is never drawn, and the same page repeats without end.
+            // Body rows are added while their total height stays within maxlines. The first row
+            // of a page is always drawn, so a row taller than maxlines gets a page of its own.
             if (table["tablebody"].ChildNodes.Count > 0)
-                while (height1 + int.Parse(table["tablebody"].ChildNodes[count].Attributes["height"].InnerText) <= int.Parse(table.Attributes["maxlines"].InnerText))
+                while (height1 == 0 || height1 + int.Parse(table["tablebody"].ChildNodes[count].Attributes["height"].InnerText) <= int.Parse(table.Attributes["maxlines"].InnerText))
                 {
                     XmlNode tr = table["tablebody"].ChildNodes[count];
                     height = int.Parse(tr.Attributes["height"].InnerText);
@@ -107,6 +107,7 @@ namespace Interop.Runtime
                 isMore = false;
             }
             posX = yp;
+            pen.Dispose();
             return isMore;
 
         }
@@ -126,6 +127,7 @@ namespace Interop.Runtime
             int y = int.Parse(table.Attributes["y"].InnerText);
 
             g.DrawLine(pen, x, y, x + width, y);
+            pen.Dispose();
         }
         private void DrawTR(int x, int y, XmlNode tr, System.Drawing.Pen pen, System.Drawing.Graphics g)
         {
@@ -149,6 +151,7 @@ namespace Interop.Runtime
         {
             System.Drawing.Brush bkBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
             g.FillRectangle(bkBrush, x, y, width, height);
+            bkBrush.Dispose();
             System.Drawing.Font fnt = new System.Drawing.Font("宋体", 9);
             System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
@@ -170,6 +173,9 @@ namespace Interop.Runtime
             format.LineAlignment = System.Drawing.StringAlignment.Center;
             System.Drawing.RectangleF rect = new System.Drawing.RectangleF(x, y, width, height);
             g.DrawString(td.InnerText, fnt, brush, rect, format);
+            fnt.Dispose();
+            brush.Dispose();
+            format.Dispose();
 
         }
     }
@@ -191,6 +197,8 @@ namespace Interop.Runtime
             System.Drawing.Font fnt = new System.Drawing.Font("宋体", 9);
             System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
             g.DrawString(text.InnerText, fnt, brush, float.Parse(text.Attributes["x"].InnerText), float.Parse(text.Attributes["y"].InnerText));
+            fnt.Dispose();
+            brush.Dispose();
             return false;
         }
     }
@@ -204,11 +212,12 @@ namespace Interop.Runtime
         {
             PrintElement printElement = null;
 
-            // Only "table" makes an element. "text" and unknown names give null, so callers must
-            // check for null.
+            // "text" and "table" make an element. Unknown names give null, so callers must check
+            // for null.
             switch (element.Name)
             {
                 case "text":
+                    printElement = new Text(element);
                     break;
                 case "table":
                     printElement = new Table(element);

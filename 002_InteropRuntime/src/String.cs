@@ -131,8 +131,9 @@ namespace Interop.Runtime
         {
             string temp = "";
             // i advances by the byte width of each char, so a double-byte char can carry the total
-            // past length. For example, "a中b" with length 2 gives "a中", which is 3 bytes.
-            for (int i = 0, j = 0; i < length; i += String.GetLength(str.Substring(j, 1)), j++)
+            // past length. For example, "a中b" with length 2 gives "a中", which is 3 bytes. A length
+            // past the end of str gives the whole of str.
+            for (int i = 0, j = 0; i < length && j < str.Length; i += String.GetLength(str.Substring(j, 1)), j++)
             {
                 temp += str.Substring(j, 1);
             }
