@@ -266,6 +266,110 @@ namespace ZaldeBex.Tests
 			Assert.Contains("保存成功", texts);
 		}
 
+		/// <summary>Material for 张三 with one main material, T1, and its usage when one is given.</summary>
+		static WorkMaterial OpenMaterial(string usage = null)
+		{
+			Db.Clear("Resource");
+			Db.Exec("Resource", "insert into ResourceType (TypeNumber,TypeName,unit,type) values ('T1','地砖','平方米','主材')");
+			if (usage != null) Db.Exec("Resource", "insert into ResourceUsage (TypeNumber,TypeUsage) values ('T1',?)", usage);
+			WorkMaterial m = new WorkMaterial { UserName = User, CustomerName = "张三", WorkMode = "A" };
+			m.Show();
+			Ui.Pump();
+			return m;
+		}
+
+		static void TypeAmount(WorkMaterial m, int row, string text)
+		{
+			DataGrid grid = TestEnv.Field<DataGrid>(m, "dataGrid");
+			grid.CurrentCell = new DataGridCell(row, 4);
+			((DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles["TypeAmount"]).TextBox.Text = text;
+		}
+
+		static void ChooseCustomer(WorkMaterial m, string name)
+		{
+			TestEnv.Field<System.Windows.Forms.ContextMenu>(m, "contextMenuCustomer").MenuItems.Cast<MenuItem>().First(i => i.Text == name).PerformClick();
+		}
+
+		[Fact]
+		public void MaterialAsksToSaveOnCustomerChangeOnlyAfterUnsavedEdits()
+		{
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('李四',?,'两室','90','2024-02-01 10:00:00')", User);
+			Db.Exec("Customer", "insert into resourceInfo (customerName,subCode,resourceType,ResourceNumber,resourceUsage,resourceAmount) values ('李四',?,'主材','T1','',9)", User);
+			List<string> texts = new List<string>();
+			Ui.Run(() =>
+			{
+				WorkMaterial m = OpenMaterial();
+				Ui.DismissMessageBoxes(texts);
+				ChooseCustomer(m, "李四");
+				TypeAmount(m, 0, "4");
+				ToolbarClick(m, null);
+				ChooseCustomer(m, "张三");
+				Assert.Empty(texts.Where(t => t.Contains("数据已经改变")));
+				TypeAmount(m, 0, "5");
+				ChooseCustomer(m, "李四");
+			});
+			Assert.Single(texts.Where(t => t.Contains("数据已经改变")));
+		}
+
+		[Fact]
+		public void MaterialSaveThatFails_ShowsNoSuccess()
+		{
+			string db = Path.Combine(TestEnv.AppDir, "Data", "Customer.mdb");
+			List<string> texts = new List<string>();
+			bool closed = false;
+			// The database cannot be opened, so the save stalls (or has not begun) when the user closes its dialog.
+			Record.Exception(() => Ui.Run(() =>
+			{
+				WorkMaterial m = OpenMaterial();
+				TypeAmount(m, 0, "4");
+				Ui.DismissMessageBoxes(texts);
+				Ui.WhenShown<SaveMateral>(d => { TestEnv.Field<System.Windows.Forms.Timer>(d, "timer1").Stop(); d.Close(); closed = true; });
+				File.Move(db, db + ".away");
+				try { ToolbarClick(m, null); }
+				finally { File.Move(db + ".away", db); }
+			}));
+			Assert.True(closed);
+			Assert.DoesNotContain("保存成功", texts);
+		}
+
+		[Fact]
+		public void MaterialQuantityIsSavedBesideOtherTypeWithSameNumberAndUsage()
+		{
+			Db.Exec("Customer", "insert into resourceInfo (customerName,subCode,resourceType,ResourceNumber,resourceUsage,resourceAmount) values ('张三',?,'辅材','T1','客厅',5)", User);
+			Ui.Run(() =>
+			{
+				WorkMaterial m = OpenMaterial("客厅");
+				Assert.Equal("", TestEnv.Field<DataTable>(m, "xTable").Rows[0]["typeAmount"]);
+				TypeAmount(m, 0, "3");
+				Ui.DismissMessageBoxes(new List<string>());
+				ToolbarClick(m, null);
+			});
+			DataTable rows = Db.Query("Customer", "select resourceType,resourceAmount from resourceInfo where ResourceNumber='T1' and resourceUsage='客厅' order by resourceType");
+			Assert.Equal(2, rows.Rows.Count);
+			Assert.Equal(3.0, rows.Select("resourceType='主材'")[0]["resourceAmount"]);
+			Assert.Equal(5.0, rows.Select("resourceType='辅材'")[0]["resourceAmount"]);
+		}
+
+		[Fact]
+		public void DeletingCustomerWithCommaInName_RemovesOnlyThatCustomer()
+		{
+			Db.Exec("Customer", "insert into customer (customerName,subCode,customerHomeStyle,customerHomeArea,subTime) values ('王',?,'','','2024-02-01 10:00:00'),('五',?,'','','2024-02-01 10:00:00'),('王,五',?,'','','2024-02-01 10:00:00')", User, User, User);
+			Ui.Run(() =>
+			{
+				QuotedPrice q = Open();
+				Ui.DismissMessageBoxes(new List<string>());
+				Ui.WhenShown<DeleteCustomer>(d =>
+				{
+					CheckedListBox list = Ui.Find<CheckedListBox>(d);
+					list.SetItemChecked(list.Items.IndexOf("王,五"), true);
+					ClickDialog(d, "确定");
+				});
+				(TestEnv.Field<MenuItem>(q, "menuItemDeleteCustomer")).PerformClick();
+			});
+			DataTable left = Db.Query("Customer", "select customerName from customer where subCode=?", User);
+			Assert.Equal(new[] { "五", "张三", "王" }, left.Rows.Cast<DataRow>().Select(r => r[0].ToString()).OrderBy(n => n, StringComparer.Ordinal));
+		}
+
 		/// <summary>The launcher (gcs.dll naming User as its designer) opens the quote screen as a user does; act
 		/// runs in it. Returns whether the launcher works again, with no quote or material screen left, once 报价
 		/// has returned.</summary>

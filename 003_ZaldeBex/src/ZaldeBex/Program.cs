@@ -82,7 +82,7 @@ namespace ZaldeBex
 			{
 				if(process.Id!=current.Id)
 				{
-					if(Assembly.GetExecutingAssembly().Location.Replace("/", "\\")==current.MainModule.FileName)return process;
+					if(Assembly.GetExecutingAssembly().Location.Replace("/", "\\")==process.MainModule.FileName)return process;
 				}
 			}
 			return null;

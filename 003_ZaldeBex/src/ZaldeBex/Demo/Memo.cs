@@ -375,9 +375,12 @@ namespace ZaldeBex.Demo
 				}
 				else
 				{
-					// With no pictures the previous image is cleared, but the page labels keep
-					// their old text.
+					// With no pictures the previous image is cleared and both page links are
+					// disabled, but the page labels keep their old text.
+					if (this.pictureBoxImage.Image != null) this.pictureBoxImage.Image.Dispose();
 					this.pictureBoxImage.Image = null;
+					this.linkNextPage.Enabled = false;
+					this.linkLastPage.Enabled = false;
 				}
 			}
 			else
@@ -410,6 +413,7 @@ namespace ZaldeBex.Demo
 			{
 				FileStream fileStream = new FileStream(strImageFile, FileMode.Open, FileAccess.Read);
 				Stream stream = Interop.Runtime.Images.GetConvertStream(fileStream);
+				if (this.pictureBoxImage.Image != null) this.pictureBoxImage.Image.Dispose();
 				this.pictureBoxImage.Image = System.Drawing.Image.FromStream(stream);
 			}
 		}

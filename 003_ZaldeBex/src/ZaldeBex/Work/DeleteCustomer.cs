@@ -149,10 +149,10 @@ namespace ZaldeBex.Work
 							{
 								IsIncludeCustomer = true;
 							}
-							customerName += checkedListBox.CheckedItems[i].ToString() + ",";
+							customerName += "'" + SqlText(checkedListBox.CheckedItems[i].ToString()) + "',";
 						}
 						// At least one item is checked here, so there is always a trailing comma
-						// to drop. For example, "A,B," becomes "A,B".
+						// to drop. For example, "'A','B'," becomes "'A','B'".
 						customerName = customerName.Substring(0,customerName.Length-1);
 						DelCustomer(customerName);
 						this.DialogResult = DialogResult.OK;
@@ -164,34 +164,34 @@ namespace ZaldeBex.Work
 
 		private void DelCustomer(string customerName)
 		{
-			// Quotes are doubled first, then each comma becomes "','". For example, "A,B" becomes
-			// ('A','B').
-			string sql = "delete * from resourceJJ where customerName in  ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			// customerName is already a list of quoted names, each with its quotes doubled, so a
+			// comma inside a name stays part of it. For example, 'A','B,C' becomes ('A','B,C').
+			string sql = "delete * from resourceJJ where customerName in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from info where customerName in ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from info where customerName in (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from resourceInfo where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceInfo where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from resourceInfoTC where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceInfoTC where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from resourceJJMain where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceJJMain where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from partinfo where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from partinfo where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
 			//删除用户信息
-			sql = "delete * from customerpart where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and username='" + SqlText(username) + "'";
+			sql = "delete * from customerpart where customerName  in  (" + customerName + ") and username='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from customerinfo where customerName  in  ('" + SqlText(customerName).Replace(",","','") + "') and username='" + SqlText(username) + "'";
+			sql = "delete * from customerinfo where customerName  in  (" + customerName + ") and username='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from customer where customerName in ('" + SqlText(customerName).Replace(",","','") + "') and subcode='" + SqlText(username) + "'";
+			sql = "delete * from customer where customerName in (" + customerName + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 		}
 	}

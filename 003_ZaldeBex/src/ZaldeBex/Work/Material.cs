@@ -73,6 +73,9 @@ namespace ZaldeBex.Work
 				{
 					components.Dispose();
 				}
+				p1.Dispose();
+				p2.Dispose();
+				p3.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -463,12 +466,11 @@ namespace ZaldeBex.Work
         }
         private void panelMain2_Paint(object sender, PaintEventArgs e)
         {
-            // The three nested frames are drawn 0, 3 and 5 pixels in from the clip rectangle, so a
-            // partial repaint draws the frame around the repainted area, not around the whole
-            // panel.
-            e.Graphics.DrawRectangle(p1, e.ClipRectangle);
-            e.Graphics.DrawRectangle(p2, e.ClipRectangle.Left + 3, e.ClipRectangle.Top + 3, e.ClipRectangle.Width - 6, e.ClipRectangle.Height - 6);
-            e.Graphics.DrawRectangle(p1, e.ClipRectangle.Left + 5, e.ClipRectangle.Top + 5, e.ClipRectangle.Width - 10, e.ClipRectangle.Height - 10);
+            // The three nested frames are drawn 0, 3 and 5 pixels in from the panel's client
+            // area, so a partial repaint redraws the part of the whole panel's frame it covers.
+            e.Graphics.DrawRectangle(p1, panelMain1.ClientRectangle);
+            e.Graphics.DrawRectangle(p2, panelMain1.ClientRectangle.Left + 3, panelMain1.ClientRectangle.Top + 3, panelMain1.ClientRectangle.Width - 6, panelMain1.ClientRectangle.Height - 6);
+            e.Graphics.DrawRectangle(p1, panelMain1.ClientRectangle.Left + 5, panelMain1.ClientRectangle.Top + 5, panelMain1.ClientRectangle.Width - 10, panelMain1.ClientRectangle.Height - 10);
         }
         private void InitData()
         {
@@ -487,7 +489,7 @@ namespace ZaldeBex.Work
             }
 
             //读取工程主材表
-            sql = "select ResourceNumber,resourceUsage,ResourceAmount from  ResourceInfo where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "'";
+            sql = "select ResourceNumber,resourceUsage,ResourceAmount from  ResourceInfo where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceType='主材'";
             DataTable xTemp = Conn.Customer.ExecuteReDataTableSql(sql);
             for (int i = 0; i < xTemp.Rows.Count; i++)
             {
@@ -497,6 +499,8 @@ namespace ZaldeBex.Work
                 SetDataTableValue(xTemp.Rows[i][0].ToString()+"|"+xTemp.Rows[i][1].ToString(), (double)xTemp.Rows[i][2]);
             }
             xTemp.Dispose();
+            // The loaded quantities are the saved state, so only later edits count as changes.
+            xTable.AcceptChanges();
 
             // Turning off AllowNew stops the grid from offering a blank row for new entries, so
             // the row set stays the material list read from the database.
@@ -646,8 +650,10 @@ namespace ZaldeBex.Work
             // The save dialog gets this form's live table and connection, not copies.
             SaveForm.xTable = xTable;
             SaveForm.Conn = Conn;
-            SaveForm.ShowDialog();
-            // True is returned as soon as the dialog closes, whatever the user did in it.
+            // True is returned only when the dialog has saved every row; the table then holds the
+            // saved state.
+            if (SaveForm.ShowDialog() != DialogResult.OK) return false;
+            xTable.AcceptChanges();
             return true;
         }
         private SaveMateral SaveForm;
@@ -678,15 +684,16 @@ namespace ZaldeBex.Work
             {
                 return;
             }
-            // Quantities that have been changed but not saved prompt the user: Yes saves first, No
-            // drops the edits, and Cancel keeps the current client.
+            // Quantities that have been changed but not saved prompt the user: Yes saves first (a
+            // save that does not finish keeps the current client), No drops the edits, and Cancel
+            // keeps the current client.
             if (xTable.GetChanges() != null)
             {
                 DialogResult dialogResult = MessageBox.Show("数据已经改变，你确认要保存吗？", "提示", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 switch (dialogResult)
                 {
                     case DialogResult.Yes:
-                        SaveData();
+                        if (!SaveData()) return;
                         break;
                     case DialogResult.Cancel:
                         return;

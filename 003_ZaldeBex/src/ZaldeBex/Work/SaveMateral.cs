@@ -125,14 +125,14 @@ namespace ZaldeBex.Work
 					SqlTest="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
 						+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and "
 						+ "resourceUsage='" + SqlText(xTable.Rows[IntTest]["TypeUsage"].ToString()) + "' and "
-						+ "subCode='" + SqlText(this.UserName) +"'";
+						+ "resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 				}
 				else
 				{
 					// An empty usage leaves usage out of the match, so every usage of this number
-					// for the customer and user is hit.
+					// of type 主材 for the customer and user is hit.
 					SqlTest="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
-						+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and subCode='" 
+						+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and resourceType='主材' and subCode='" 
 						+ SqlText(this.UserName) +"'";
 				}
 
@@ -141,8 +141,7 @@ namespace ZaldeBex.Work
 				StrNumber=xTable.Rows[IntTest]["typeAmount"].ToString();
 				if(StrNumber==string.Empty) StrNumber="0";
 	
-				// The lookup does not filter on resourceType, while the update and delete below
-				// only touch rows of type 主材.
+				// The lookup, like the update and delete below, only matches rows of type 主材.
 				if(TempTable.Rows.Count>0)
 				{					
 					if(xTable.Rows[IntTest]["TypeUsage"].ToString() != string.Empty)
@@ -201,6 +200,8 @@ namespace ZaldeBex.Work
 
 			}
 			
+			// OK tells the caller that every row was saved.
+			this.DialogResult=DialogResult.OK;
 			this.Close();
 		}
 	}
