@@ -25,9 +25,9 @@ namespace Interop.Runtime
             {
                 try
                 {
-                    // Flags 0 plays synchronously, so this call blocks the caller until the sound
-                    // finishes.
-                    PlaySound(file, 0, 0);
+                    // Flag 1 (SND_ASYNC) starts the sound and returns at once, so the caller is not
+                    // blocked while it plays.
+                    PlaySound(file, 0, 1);
                 }
                 catch
                 {

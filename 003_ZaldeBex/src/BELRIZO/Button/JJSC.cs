@@ -30,13 +30,19 @@ namespace BELRIZO.Button {
 
             var ThisEntryAssembly = System.Reflection.Assembly.GetEntryAssembly();
             var imageManager = new System.Resources.ResourceManager("ZaldeBex.Images.ResourceButton", this.GetType().Assembly);
-            // A copy of the resource image is made, so bmp is owned by this control.
-            this.bmp = new Bitmap((Image)imageManager.GetObject("ButtonJJSC"));
+            // A copy of the resource image is made, so bmp is owned by this control and disposed
+            // with it; the resource image itself is disposed at once.
+            using (Image image = (Image)imageManager.GetObject("ButtonJJSC")) this.bmp = new Bitmap(image);
 
             this.BackgroundImage = this.bmp;
 
             this.MouseEnter += new EventHandler(Close_MouseEnter);
             this.MouseLeave += new EventHandler(Close_MouseLeave);
+        }
+
+        protected override void Dispose(bool disposing) {
+            base.Dispose(disposing);
+            if (disposing) bmp.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e) {
