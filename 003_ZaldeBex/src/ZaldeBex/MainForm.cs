@@ -448,9 +448,7 @@ namespace ZaldeBex
 
 		/// <summary>
 		/// Material and QuotedPrice switch to each other through ChangeOption. Each switch builds a
-		/// fresh form and carries over user, customer and work mode. Once the fresh form returns,
-		/// the last form of the other kind is disposed if it has closed; the form that raised
-		/// ChangeOption is still shown then, and closes itself after this handler.
+		/// fresh form and carries over user, customer and work mode.
 		/// </summary>
 		private void MaterialForm_ChangeOption(object sender, EventArgs e)
 		{
@@ -462,7 +460,7 @@ namespace ZaldeBex
 			// Any work mode other than "A" becomes B.
 			QuotePriceForm.WorkMode=(MaterialForm.WorkMode=="A"?Work.QuotedPrice.WorkModes.A:Work.QuotedPrice.WorkModes.B);
 			QuotePriceForm.ShowDialog();
-			if(!MaterialForm.Visible)
+			if(QuotePriceForm.Visible)
 			{
 				if(MaterialForm!=null && MaterialForm.IsDisposed==false) MaterialForm.Dispose();
 			}
@@ -478,7 +476,7 @@ namespace ZaldeBex
 			// MaterialForm_ChangeOption.
 			MaterialForm.WorkMode=QuotePriceForm.WorkMode.ToString();
 			MaterialForm.ShowDialog();
-			if(!QuotePriceForm.Visible)
+			if(MaterialForm.Visible)
 			{
 				if(QuotePriceForm!=null && QuotePriceForm.IsDisposed==false) QuotePriceForm.Dispose();
 			}
