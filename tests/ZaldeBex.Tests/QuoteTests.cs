@@ -436,22 +436,19 @@ namespace ZaldeBex.Tests
 		}
 
 		[Fact]
-		public void MaterialSaveThatFails_ShowsNoSuccess()
+		public void MaterialSaveClosedBeforeItRan_ShowsNoSuccess()
 		{
-			string db = Path.Combine(TestEnv.AppDir, "Data", "Customer.mdb");
 			List<string> texts = new List<string>();
 			bool closed = false;
-			// The database cannot be opened, so the save stalls (or has not begun) when the user closes its dialog.
-			Record.Exception(() => Ui.Run(() =>
+			Ui.Run(() =>
 			{
 				WorkMaterial m = OpenMaterial();
 				TypeAmount(m, 0, "4");
 				Ui.DismissMessageBoxes(texts);
+				// The user closes the save dialog before its save has run.
 				Ui.WhenShown<SaveMateral>(d => { TestEnv.Field<System.Windows.Forms.Timer>(d, "timer1").Stop(); d.Close(); closed = true; });
-				File.Move(db, db + ".away");
-				try { ToolbarClick(m, null); }
-				finally { File.Move(db + ".away", db); }
-			}));
+				ToolbarClick(m, null);
+			});
 			Assert.True(closed);
 			Assert.DoesNotContain("保存成功", texts);
 		}
