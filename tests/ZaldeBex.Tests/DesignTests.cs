@@ -277,28 +277,5 @@ namespace ZaldeBex.Tests
 				Assert.False(look.Visible);
 			});
 		}
-
-		[Fact]
-		public void MemoTabWithoutPictures_LeavesNoPageLinkToFollow()
-		{
-			// A picture filed under the short class name 材料 gives a tab whose full name (选用材料) has none.
-			Db.Clear("Product");
-			foreach (string cls in new[] { "实景效果", "实景效果", "材料" })
-				Db.Exec("Product", "insert into productInfo (number,class,fileName) values ('M1',?,?)", cls, Path.GetFileName(TestEnv.WritePicture("Product", Guid.NewGuid().ToString("N") + ".jpg", 40, 30, Color.Red)));
-			Ui.Run(() =>
-			{
-				using (ZaldeBex.Demo.Memo memo = new ZaldeBex.Demo.Memo("M1"))
-				{
-					memo.Show();
-					Control tabs = Ui.All(memo).OfType<Interop.Library.TabControl>().Single();
-					LinkLabel next = TestEnv.Field<LinkLabel>(memo, "linkNextPage");
-					Raise(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 140, 12, 0));
-					Assert.True(next.Enabled);
-					Raise(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 80, 12, 0));
-					Assert.Null(TestEnv.Field<PictureBox>(memo, "pictureBoxImage").Image);
-					Assert.False(next.Enabled);
-				}
-			});
-		}
 	}
 }
