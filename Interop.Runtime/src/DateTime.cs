@@ -40,25 +40,25 @@ namespace Interop.Runtime
                     break;
                 // Days counts whole days only, so 23 hours 59 minutes gives 0.
                 case DateInterval.Day:
-                    lngDateDiffValue = (long)TS.Days;
+                    lngDateDiffValue = TS.Days;
                     break;
                 case DateInterval.Week:
-                    lngDateDiffValue = (long)(TS.Days / 7);
+                    lngDateDiffValue = TS.Days / 7;
                     break;
                 // Month, quarter and year use fixed lengths of 30, 90 and 365 days, not the
                 // calendar. For example, 364 days gives 12 months, 4 quarters and 0 years.
                 case DateInterval.Month:
-                    lngDateDiffValue = (long)(TS.Days / 30);
+                    lngDateDiffValue = TS.Days / 30;
                     break;
                 case DateInterval.Quarter:
-                    lngDateDiffValue = (long)((TS.Days / 30) / 3);
+                    lngDateDiffValue = TS.Days / 30 / 3;
                     break;
                 case DateInterval.Year:
-                    lngDateDiffValue = (long)(TS.Days / 365);
+                    lngDateDiffValue = TS.Days / 365;
                     break;
             }
             // A value outside the enum gives 0.
-            return (lngDateDiffValue);
+            return lngDateDiffValue;
         }
     }
 

@@ -52,7 +52,7 @@ namespace Interop.Runtime
 
             // A missing section or key gives the "" default, so this cannot tell an absent key
             // from an empty one.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
 

@@ -17,10 +17,9 @@ namespace Interop.Runtime
         {
         }
         /// <summary>
-        /// The return value means "more pages needed". posX gives back the y position reached, not
-        /// an x position.
+        /// The return value means "more pages needed". posY gives back the y position reached.
         /// </summary>
-        public virtual bool Draw(System.Drawing.Graphics g, ref int posX)
+        public virtual bool Draw(System.Drawing.Graphics g, ref int posY)
         {
             return false;
         }
@@ -39,7 +38,7 @@ namespace Interop.Runtime
         /// This draws one page of the table. The attributes x, y, maxlines and border must exist,
         /// and every row and cell needs a height or width, or int.Parse or a null reference throws.
         /// </summary>
-        public override bool Draw(System.Drawing.Graphics g, ref int posX)
+        public override bool Draw(System.Drawing.Graphics g, ref int posY)
         {
             int x = int.Parse(table.Attributes["x"].InnerText);
             int y = int.Parse(table.Attributes["y"].InnerText);
@@ -60,18 +59,18 @@ namespace Interop.Runtime
                 }
             }
 
-            int height1 = 0;
+            int bodyHeight = 0;
             height = 0;
             // Body rows are added while their total height stays within maxlines. The first row
             // of a page is always drawn, so a row taller than maxlines gets a page of its own.
             if (table["tablebody"].ChildNodes.Count > 0)
-                while (height1 == 0 || height1 + int.Parse(table["tablebody"].ChildNodes[count].Attributes["height"].InnerText) <= int.Parse(table.Attributes["maxlines"].InnerText))
+                while (bodyHeight == 0 || bodyHeight + int.Parse(table["tablebody"].ChildNodes[count].Attributes["height"].InnerText) <= int.Parse(table.Attributes["maxlines"].InnerText))
                 {
                     XmlNode tr = table["tablebody"].ChildNodes[count];
                     height = int.Parse(tr.Attributes["height"].InnerText);
                     DrawTR(xp, yp, tr, pen, g);
 
-                    height1 += height;
+                    bodyHeight += height;
                     yp += height;
                     count++;
                     if (count == table["tablebody"].ChildNodes.Count)
@@ -106,7 +105,7 @@ namespace Interop.Runtime
                 pc = 1;
                 isMore = false;
             }
-            posX = yp;
+            posY = yp;
             pen.Dispose();
             return isMore;
 
@@ -189,10 +188,10 @@ namespace Interop.Runtime
             text = Text;
         }
         /// <summary>
-        /// The text is drawn at its own x and y. It never asks for another page and leaves posX
+        /// The text is drawn at its own x and y. It never asks for another page and leaves posY
         /// unchanged.
         /// </summary>
-        public override bool Draw(System.Drawing.Graphics g, ref int posX)
+        public override bool Draw(System.Drawing.Graphics g, ref int posY)
         {
             System.Drawing.Font fnt = new System.Drawing.Font("宋体", 9);
             System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);

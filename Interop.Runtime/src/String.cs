@@ -150,7 +150,7 @@ namespace Interop.Runtime
             {
                 // Printable ASCII from '!' to '~' passes through unchanged. Spaces, controls and
                 // everything else go through GetPYChar.
-                if ((int)c >= 33 && (int)c <= 126)
+                if (c >= 33 && c <= 126)
                 {
                     tempstr += c.ToString();
                 }
@@ -167,10 +167,9 @@ namespace Interop.Runtime
         /// </summary>
         public static string GetPYChar(string c)
         {
-            byte[] array = new byte[2];
             // The check depends on the system ANSI code page being a GB double-byte encoding.
             // Under another code page, the returned letters have no meaning.
-            array = System.Text.Encoding.Default.GetBytes(c);
+            byte[] array = System.Text.Encoding.Default.GetBytes(c);
             if (array.Length < 2) return "*";
             // The two bytes are joined big-endian into one code and looked up in ascending range
             // limits. A code below 0xB0A1, a code at or above 0xD7FA, or a single-byte char gives
