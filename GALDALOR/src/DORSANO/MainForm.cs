@@ -30,7 +30,7 @@ namespace GALDALOR.DORSANO
 		private System.ComponentModel.IContainer components;
 		private System.Data.DataTable dt;
 		SqlConnection Conn=new SqlConnection();
-		private int MaxSortID=0;
+		private int MaxImageSort=0;
 		private string FilePath=string.Empty;
 		public MainForm()
 		{
@@ -56,7 +56,7 @@ namespace GALDALOR.DORSANO
 		#region 加载数据
 		private void LoadType()
 		{
-			IntTree();
+			InitTree();
 
 		}
 		#endregion
@@ -371,7 +371,7 @@ namespace GALDALOR.DORSANO
 				}
 			}
 			if(dt.Rows.Count>0)
-				MaxSortID=(int)dt.Rows[dt.Rows.Count-1]["ImageSort"];
+				MaxImageSort=(int)dt.Rows[dt.Rows.Count-1]["ImageSort"];
 			// This counts database rows, including those whose file is missing, so it can exceed
 			// the number of thumbnails.
 			ImageCount.Text="图像数："+dt.Rows.Count.ToString();
@@ -442,7 +442,7 @@ namespace GALDALOR.DORSANO
 				string[] filenames=openFileDialog1.FileNames;
 				for(int i=0;i<filenames.Length;i++)
 				{
-					SaveImage(filenames[i].ToString());
+					SaveImage(filenames[i]);
 				}
 				InitListView(treeView1.SelectedNode.Tag.ToString());
 				if(listViewService.Items.Count>0)
@@ -471,8 +471,8 @@ namespace GALDALOR.DORSANO
 			fs.Write(bimg,0,bimg.Length);
 			fs.Close();
 			
-			this.MaxSortID++;
-			string aa=filename.Substring(filename.LastIndexOf("\\")+1);
+			this.MaxImageSort++;
+			string name=filename.Substring(filename.LastIndexOf("\\")+1);
 			// "0" is used when no node is selected.
 			string node="0";
 			if(treeView1.SelectedNode!=null)
@@ -480,10 +480,10 @@ namespace GALDALOR.DORSANO
 				node=treeView1.SelectedNode.Tag.ToString();
 			}
 
-			string sel="insert into resource (TypeNumber,imageName,ImageSort,name) values ('"+SqlText(node)+"','{0}',{1},'{2}')";
-			sel=string.Format(sel,SqlText(fname),MaxSortID.ToString(),SqlText(aa));
+			string sql="insert into resource (TypeNumber,imageName,ImageSort,name) values ('"+SqlText(node)+"','{0}',{1},'{2}')";
+			sql=string.Format(sql,SqlText(fname),MaxImageSort.ToString(),SqlText(name));
 
-			Conn.Production.ExecuteSql(sel);
+			Conn.Production.ExecuteSql(sql);
 		}
 		private void SetLink(bool flag)
 		{
@@ -516,13 +516,13 @@ namespace GALDALOR.DORSANO
 				
 				ListViewItem tarItem=listViewService.Items[targetindex];
 				string tarsort=tarItem.SubItems[2].Text;
-				string taID=tarItem.SubItems[1].Text;
+				string tarID=tarItem.SubItems[1].Text;
 
 				// Both updates must run. Between them the two rows share one sort value, and only
 				// the ID tiebreak orders them.
 				string sql="update resource set imagesort = "+tarsort+" where ID="+curID;
 				Conn.Production.ExecuteSql(sql);
-				sql="update resource set imagesort = "+cursort+" where ID="+taID;
+				sql="update resource set imagesort = "+cursort+" where ID="+tarID;
 				Conn.Production.ExecuteSql(sql);
 				InitListView(treeView1.SelectedNode.Tag.ToString());
 				// The list has been rebuilt, so the selection is set again by position so that it
@@ -543,11 +543,11 @@ namespace GALDALOR.DORSANO
 				
 				ListViewItem tarItem=listViewService.Items[targetindex];
 				string tarsort=tarItem.SubItems[2].Text;
-				string taID=tarItem.SubItems[1].Text;
+				string tarID=tarItem.SubItems[1].Text;
 
 				string sql="update resource set imagesort = "+tarsort+" where ID="+curID;
 				Conn.Production.ExecuteSql(sql);
-				sql="update resource set imagesort = "+cursort+" where ID="+taID;
+				sql="update resource set imagesort = "+cursort+" where ID="+tarID;
 				Conn.Production.ExecuteSql(sql);
 				InitListView(treeView1.SelectedNode.Tag.ToString());
 				listViewService.Items[targetindex].Selected=true;
@@ -563,7 +563,7 @@ namespace GALDALOR.DORSANO
 					for(int i=0;i<listViewService.SelectedItems.Count;i++)
 					{
 						DeleteFile(listViewService.SelectedItems[i].Tag.ToString());
-						Conn.Production.ExecuteSql("delete * from resource where [id]="+listViewService.SelectedItems[i].SubItems[1].Text.ToString());
+						Conn.Production.ExecuteSql("delete * from resource where [id]="+listViewService.SelectedItems[i].SubItems[1].Text);
 					}
 					InitListView(treeView1.SelectedNode.Tag.ToString());
 				}
@@ -592,7 +592,7 @@ namespace GALDALOR.DORSANO
 		}
 		#endregion
 		#region 树形菜单
-		public void IntTree()
+		public void InitTree()
 		{
 			listViewService.Items.Clear();
 			buttonDelete.Enabled=false;
@@ -606,14 +606,12 @@ namespace GALDALOR.DORSANO
 			string sql="select * from ResourceType order by typename";
 			DataTable dt=Conn.Production.ExecuteReDataTableSql(sql);
 			TreeNode tn;
-			string num;
 			for(int j=0;j<dt.Rows.Count;j++)
 			{
 				tn=new TreeNode();
 				tn.Text=dt.Rows[j]["TypeName"].ToString();
-				num=dt.Rows[j]["TypeNumber"].ToString();
 				// The Tag holds TypeNumber, the key matched against resource.typenumber.
-				tn.Tag=num;
+				tn.Tag=dt.Rows[j]["TypeNumber"].ToString();
 				treeView1.Nodes[0].Nodes.Add(tn);
 
 			}
@@ -681,7 +679,7 @@ namespace GALDALOR.DORSANO
 				string sql="delete * from ResourceType where [Typenumber]  = '"+SqlText(treeView1.SelectedNode.Tag.ToString())+"'";
 				Conn.Production.ExecuteSql(sql);
 				// Rebuilds the whole tree and clears the list, which drops the current selection.
-				IntTree();
+				InitTree();
 			}
 		}
 

@@ -281,10 +281,10 @@ namespace GALDALOR.GCBJ
 			DialogResult dia = this.openFileDialog1.ShowDialog();
 			if(dia==DialogResult.OK)
 			{
-				string[] s = this.openFileDialog1.FileNames;
-				for(int i=0;i<s.Length;i++)
+				string[] filenames = this.openFileDialog1.FileNames;
+				for(int i=0;i<filenames.Length;i++)
 				{
-					SaveImage(s[i].ToString());
+					SaveImage(filenames[i]);
 				}
 				InitListView();
 				if(this.listViewService.Items.Count>0)
@@ -313,16 +313,16 @@ namespace GALDALOR.GCBJ
 			
 			for(int i=0;i<dt.Rows.Count;i++)
 			{
-				Image image1=GetImage(dt.Rows[i]["ImageName"].ToString());
-				if(image1 != null)
+				Image image=GetImage(dt.Rows[i]["ImageName"].ToString());
+				if(image != null)
 				{	
-					imageList.Images.Add(image1);
+					imageList.Images.Add(image);
 			
-					ListViewItem lt = new ListViewItem(dt.Rows[i]["Name"].ToString(),imageList.Images.Count-1);
-					lt.SubItems.Add(dt.Rows[i]["ID"].ToString());
+					ListViewItem item = new ListViewItem(dt.Rows[i]["Name"].ToString(),imageList.Images.Count-1);
+					item.SubItems.Add(dt.Rows[i]["ID"].ToString());
 					
-					lt.Tag=dt.Rows[i]["ImageName"].ToString();
-					this.listViewService.Items.Add(lt);
+					item.Tag=dt.Rows[i]["ImageName"].ToString();
+					this.listViewService.Items.Add(item);
 					
 				}
 			}
@@ -340,8 +340,8 @@ namespace GALDALOR.GCBJ
 				if(!File.Exists(FilePath+"small_"+filename))//没有小图
 				{
 					fs=new FileStream(FilePath+filename,FileMode.Open,FileAccess.Read);
-					Stream ss=Interop.Runtime.Images.GetConvertStream(fs);
-					return Public.GetThumImage(ss,FilePath+"small_"+filename);
+					Stream stream=Interop.Runtime.Images.GetConvertStream(fs);
+					return Public.GetThumImage(stream,FilePath+"small_"+filename);
 				}
 				else
 				{
@@ -364,7 +364,7 @@ namespace GALDALOR.GCBJ
 				for(int i=0;i<listViewService.SelectedItems.Count;i++)
 				{
 					DeleteFile(listViewService.SelectedItems[i].Tag.ToString());
-					Conn.Product.ExecuteSql("delete * from productInfo where [id]="+listViewService.SelectedItems[i].SubItems[1].Text.ToString());
+					Conn.Product.ExecuteSql("delete * from productInfo where [id]="+listViewService.SelectedItems[i].SubItems[1].Text);
 				}
 				InitListView();
 			}
@@ -397,16 +397,16 @@ namespace GALDALOR.GCBJ
 		private void SaveImage(string filename)
 		{
 			FileStream fs = new FileStream(filename,FileMode.Open,FileAccess.Read);
-			byte[] fv = new byte[(int)fs.Length];
-			fs.Read(fv,0,fv.Length);
+			byte[] bimg = new byte[(int)fs.Length];
+			fs.Read(bimg,0,bimg.Length);
 			fs.Close();
-			fv  = Images.Convert(fv);
+			bimg = Images.Convert(bimg);
 
 			// The copy is stored under a name from Public.GetFileName, not the picked file's name.
 			// CreateNew throws rather than overwrite an existing file.
 			string name = Public.GetFileName();
 			fs = new FileStream(FilePath + name,FileMode.CreateNew,FileAccess.Write);
-			fs.Write(fv, 0, fv.Length);
+			fs.Write(bimg, 0, bimg.Length);
 			fs.Close();
 
 
