@@ -97,7 +97,7 @@ namespace ZaldeBex.Tests
 			List<Form> shown = new List<Form>();
 			FromLauncher<Base.Production>("ButtonDORSANO", shown.Add);
 			// the quote screen's "当前是 A 模式" notice is owned by it
-			FromLauncher<Work.QuotedPrice>("ButtonJSGJ", f => { shown.Add(f); foreach (Form o in f.OwnedForms) o.Close(); });
+			FromLauncher<Work.QuotedPrice>("ButtonYSGJ", f => { shown.Add(f); foreach (Form o in f.OwnedForms) o.Close(); });
 			FromLauncher<Demo.SelectCustomer>("ButtonKHYS", shown.Add);
 			Assert.Equal(3, shown.Count);
 			string path = Environment.GetEnvironmentVariable("PATH"), log = Path.GetTempFileName();

@@ -509,7 +509,7 @@ namespace ZaldeBex.Tests
 					main.Show();
 					Ui.Pump();
 					Ui.WhenShown<QuotedPrice>(act);
-					TestEnv.Click(TestEnv.Field<Control>(main, "ButtonJSGJ"));
+					TestEnv.Click(TestEnv.Field<Control>(main, "ButtonYSGJ"));
 					Ui.Pump();
 					usable = main.Enabled && main.CanFocus;
 					foreach (Form f in Application.OpenForms) usable &= !(f is QuotedPrice || f is WorkMaterial) || !f.Visible;

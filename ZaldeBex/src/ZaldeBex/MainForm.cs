@@ -408,7 +408,7 @@ namespace ZaldeBex
 
 		private BELRIZO.Button.DORSANO ButtonDORSANO = new  BELRIZO.Button.DORSANO();
 		private BELRIZO.Button.KHYS ButtonKHYS = new  BELRIZO.Button.KHYS();
-		private BELRIZO.Button.YSGJ ButtonJSGJ = new  BELRIZO.Button.YSGJ();
+		private BELRIZO.Button.YSGJ ButtonYSGJ = new  BELRIZO.Button.YSGJ();
 		private BELRIZO.Button.ZBXX ButtonZBXX = new  BELRIZO.Button.ZBXX();
 		private BELRIZO.Button.JJSC ButtonJJSC = new  BELRIZO.Button.JJSC();
 		/// <summary>
@@ -428,17 +428,17 @@ namespace ZaldeBex
 			ButtonKHYS.Click+=new EventHandler(ButtonKHYS_Click);
 			ButtonZBXX.Click+=new EventHandler(ButtonZBXX_Click);
 			ButtonJJSC.Click+=new EventHandler(ButtonJJSC_Click);
-			ButtonJSGJ.Click+=new EventHandler(ButtonJSGJ_Click);
+			ButtonYSGJ.Click+=new EventHandler(ButtonYSGJ_Click);
 
 			panelDORSANO.Controls.Add(ButtonDORSANO);
 			panelKHYS.Controls.Add(ButtonKHYS);
-			panelYSGJ.Controls.Add(ButtonJSGJ);
+			panelYSGJ.Controls.Add(ButtonYSGJ);
 			panelJJSC.Controls.Add(ButtonJJSC);
 			panelZBXX.Controls.Add(ButtonZBXX);
 		}
 
 		//报价
-		private void ButtonJSGJ_Click(object sender, System.EventArgs e)
+		private void ButtonYSGJ_Click(object sender, System.EventArgs e)
 		{
 			QuotePriceForm=new Work.QuotedPrice();
 			QuotePriceForm.UserName=UserName;
