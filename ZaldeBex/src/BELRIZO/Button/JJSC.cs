@@ -28,7 +28,6 @@ namespace BELRIZO.Button {
             Width = 79;
             Height = 102;
 
-            var ThisEntryAssembly = System.Reflection.Assembly.GetEntryAssembly();
             var imageManager = new System.Resources.ResourceManager("ZaldeBex.Images.ResourceButton", this.GetType().Assembly);
             // A copy of the resource image is made, so bmp is owned by this control and disposed
             // with it; the resource image itself is disposed at once.
@@ -36,8 +35,8 @@ namespace BELRIZO.Button {
 
             this.BackgroundImage = this.bmp;
 
-            this.MouseEnter += new EventHandler(Close_MouseEnter);
-            this.MouseLeave += new EventHandler(Close_MouseLeave);
+            this.MouseEnter += new EventHandler(JJSC_MouseEnter);
+            this.MouseLeave += new EventHandler(JJSC_MouseLeave);
         }
 
         protected override void Dispose(bool disposing) {
@@ -57,7 +56,7 @@ namespace BELRIZO.Button {
             }
         }
 
-        private void Close_MouseEnter(object sender, EventArgs e) {
+        private void JJSC_MouseEnter(object sender, EventArgs e) {
             Image = null;
             Image = bmp;
             IsOver = true;
@@ -66,7 +65,7 @@ namespace BELRIZO.Button {
             Interop.Runtime.WavePlayer.PlaySound(AppDomain.CurrentDomain.BaseDirectory + "\\wav\\ir_end.wav");
         }
 
-        private void Close_MouseLeave(object sender, EventArgs e) {
+        private void JJSC_MouseLeave(object sender, EventArgs e) {
             Image = null;
             Image = bmp;
             IsOver = false;
