@@ -56,10 +56,10 @@ namespace ZaldeBex.Demo
 			get {return m_CustomerName;}
 		}
 		
-		private string zaldeBexMode = string.Empty;
+		private string m_WorkMode = string.Empty;
 		public string WorkMode
 		{
-			get {return zaldeBexMode;}
+			get {return m_WorkMode;}
 		}
 	
 
@@ -263,11 +263,11 @@ namespace ZaldeBex.Demo
 			}		
 			m_CustomerName = this.listViewCustomer.SelectedItems[0].SubItems[1].Text;
 
-			zaldeBexMode = this.listViewCustomer.SelectedItems[0].SubItems[2].Text.Substring(0,1);
+			m_WorkMode = this.listViewCustomer.SelectedItems[0].SubItems[2].Text.Substring(0,1);
 			
 			// Any other first character becomes "A". For example, an empty stored mode displays
 			// "模式", gives "模", and is treated as "A".
-			if (zaldeBexMode!="A" && zaldeBexMode !="B" ) zaldeBexMode = "A";
+			if (m_WorkMode!="A" && m_WorkMode !="B" ) m_WorkMode = "A";
 			
 			this.DialogResult = DialogResult.OK;
 			this.Close();
