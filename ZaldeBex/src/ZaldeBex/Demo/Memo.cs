@@ -247,7 +247,7 @@ namespace ZaldeBex.Demo
 			this.Close();
 		}
 
-		private void NsMemo_MouseDown(object sender, MouseEventArgs e)
+		private void Memo_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -276,7 +276,7 @@ namespace ZaldeBex.Demo
 			BELRIZO.Button.Close clo = new BELRIZO.Button.Close();
 			clo.Click += new EventHandler(this.close_Click);
 			panelClose.Controls.Add(clo);
-			this.MouseDown += new MouseEventHandler(NsMemo_MouseDown);
+			this.MouseDown += new MouseEventHandler(Memo_MouseDown);
 
 			this.pictureBoxImage.Paint += new System.Windows.Forms.PaintEventHandler(this.pictureBoxImage_Paint);
 			this.textBoxGY.GotFocus += new System.EventHandler(this.textBoxGY_GotFocus);
@@ -425,20 +425,20 @@ namespace ZaldeBex.Demo
 
 				float pictureHeight = this.pictureBoxImage.Image.Height; //图片的高度
 
-				float pictureBorderLeft = this.pictureBoxImage.Width; //图片框的宽度
-				float pictureBorderTop = this.pictureBoxImage.Height;//图片框的高度
+				float boxWidth = this.pictureBoxImage.Width; //图片框的宽度
+				float boxHeight = this.pictureBoxImage.Height;//图片框的高度
 
 				e.Graphics.Clear(System.Drawing.Color.Black);
 				// The picture is scaled to fit and letterboxed. For example, a 912x304 image in
 				// the 456x304 box has the wider ratio (3 > 1.5), so it is drawn 456 wide and 152
 				// high at y = 76.
-				if (pictureWidth / pictureHeight >= pictureBorderLeft / pictureBorderTop)//宽>=框的宽高比      按框的宽画，按宽度比例计算高度
+				if (pictureWidth / pictureHeight >= boxWidth / boxHeight)//宽>=框的宽高比      按框的宽画，按宽度比例计算高度
 				{
-					e.Graphics.DrawImage(this.pictureBoxImage.Image, 0, (pictureBorderTop - pictureHeight * pictureBorderLeft / pictureWidth) / 2, pictureBorderLeft, pictureHeight * pictureBorderLeft / pictureWidth);
+					e.Graphics.DrawImage(this.pictureBoxImage.Image, 0, (boxHeight - pictureHeight * boxWidth / pictureWidth) / 2, boxWidth, pictureHeight * boxWidth / pictureWidth);
 				}
 				else//宽<框的宽高比      按框的高画
 				{
-					e.Graphics.DrawImage(this.pictureBoxImage.Image, (pictureBorderLeft - pictureBorderTop * pictureWidth / pictureHeight) / 2, 0, pictureBorderTop * pictureWidth / pictureHeight, pictureBorderTop);
+					e.Graphics.DrawImage(this.pictureBoxImage.Image, (boxWidth - boxHeight * pictureWidth / pictureHeight) / 2, 0, boxHeight * pictureWidth / pictureHeight, boxHeight);
 				}
 			}
 		}
