@@ -210,7 +210,7 @@ namespace ZaldeBex.Base
 					OnClosed();
 					break;
 				default :
-				playMenu.Show(((ImageButton)sender),new Point(0,0));
+				playMenu.Show(ib,new Point(0,0));
 					break;
 			}
 			

@@ -891,7 +891,7 @@ namespace ZaldeBex.Material
 
 				MemoryStream stream = new MemoryStream(bytes,0,bytes.Length);
 
-				Bitmap img = new Bitmap((Stream) stream);
+				Bitmap img = new Bitmap(stream);
 
 				ls.Images.Add(img);
 				li.SubItems.Add(odt.Rows[i]["classCards"].ToString());
@@ -1175,7 +1175,7 @@ namespace ZaldeBex.Material
 
 			// The usage filter is only added when the usage list is showing. A type without named
 			// usages therefore updates every row of that type for this customer and user.
-			if(this.panelUsage.Visible) updatesql+=" and ResourceUsage='"+SqlText(this.UsageMenu.Text.ToString())+"'";
+			if(this.panelUsage.Visible) updatesql+=" and ResourceUsage='"+SqlText(this.UsageMenu.Text)+"'";
 			switch(ButtonText)
 			{
 				case "选定":

@@ -831,7 +831,7 @@ namespace ZaldeBex.houseMeterial
             // number to save under.
             if (listBoxMaterialType.Tag != null)
             {
-                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text.ToString();
+                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
                 string sqlstr = "select * from  resourceJJMain where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                 DataTable TempTable = oConn.Customer.ExecuteReDataTableSql(sqlstr);
                 // An existing main row means the item for this category and part is being
@@ -863,7 +863,7 @@ namespace ZaldeBex.houseMeterial
         {
             if (listBoxMaterialType.Tag != null)
             {
-                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text.ToString();
+                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
                 // When SubPageForm1.PartName is empty the part condition is left out, so the main
                 // rows for every part of this category are deleted, not just one.
                 string sqlstr = "delete * from  resourceJJMain where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "'" +
