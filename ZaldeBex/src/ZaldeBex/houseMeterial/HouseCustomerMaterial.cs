@@ -505,8 +505,8 @@ namespace ZaldeBex.houseMeterial
                 // ImageIndex = i matches row i.
                 byte[] byteimage = (byte[])TempTable.Rows[i]["cardsimage"];
                 MemoryStream stream = new MemoryStream(byteimage, 0, byteimage.Length);     //将byte[]数组输出为流
-                System.Drawing.Bitmap ImageIndex1 = new Bitmap(stream);
-                LargeImages.Images.Add(ImageIndex1);
+                System.Drawing.Bitmap CardImage = new Bitmap(stream);
+                LargeImages.Images.Add(CardImage);
                 ListViewItem newItem = (ListViewItem)item.Clone();
                 newItem.ImageIndex = i;
                 // Item text and SubItems[1] both carry the card name; double-click reads
@@ -982,7 +982,7 @@ namespace ZaldeBex.houseMeterial
             }
             string Amount = "0";
             string SubPart = SubPageForm2.PartName;
-            string GCLEdition = string.Empty;
+            string MaterialName = string.Empty;
             string SubName = SubPageForm2.SubName;
             string price = "0";
             string Unit = string.Empty;
@@ -998,7 +998,7 @@ namespace ZaldeBex.houseMeterial
             // saved empty, while Amount still comes from the message view.
             if (materialImageListSubMessage.SubList.SelectedItem != null)
             {
-                GCLEdition = materialImageListSubMessage.SubList.SelectedItem.Name;
+                MaterialName = materialImageListSubMessage.SubList.SelectedItem.Name;
                 price = materialImageListSubMessage.SubList.SelectedItem.Price;
                 memo = materialImageListSubMessage.SubList.SelectedItem.Spec;
                 Unit = materialImageListSubMessage.SubList.SelectedItem.Unit;
@@ -1023,7 +1023,7 @@ namespace ZaldeBex.houseMeterial
             DataTable TempTable = oConn.Customer.ExecuteReDataTableSql(sqlstring);
             if (TempTable.Rows.Count > 0)
             {
-                sqlstring = "update resourcejj set resourceBName='" + SqlText(GCLEdition) + "',";
+                sqlstring = "update resourcejj set resourceBName='" + SqlText(MaterialName) + "',";
                 sqlstring = sqlstring + " resourceTypeName='" + SqlText(HouseName) + "',";
                 sqlstring = sqlstring + " resourceUnit='" + SqlText(Unit) + "',";
                 // price and Amount go into the SQL unquoted and so must be numeric literals.
@@ -1038,7 +1038,7 @@ namespace ZaldeBex.houseMeterial
             }
             else
             {
-                sqlstring = " insert into resourceJJ (resourceSubID,resourcePart,resourceNumber,resourceTypeName,resourceCard,resourceName,resourceBName,resourceUnit,resourcePrice,resourceAmount,resourceJE,ResourceInfo,customerName,subCode) values ('" + SqlText(resourceSubID) + "','" + SqlText(SubPart) + "','" + SqlText(NumberStr) + "','" + SqlText(HouseName) + "','" + SqlText(CardName) + "','" + SqlText(SubName) + "','" + SqlText(GCLEdition) + "','" + SqlText(Unit) + "'," + price + "," + Amount + "," + Je.ToString() + ",'" + SqlText(memo) + "','" + SqlText(CustomerName) + "','" + SqlText(UserName) + "')";
+                sqlstring = " insert into resourceJJ (resourceSubID,resourcePart,resourceNumber,resourceTypeName,resourceCard,resourceName,resourceBName,resourceUnit,resourcePrice,resourceAmount,resourceJE,ResourceInfo,customerName,subCode) values ('" + SqlText(resourceSubID) + "','" + SqlText(SubPart) + "','" + SqlText(NumberStr) + "','" + SqlText(HouseName) + "','" + SqlText(CardName) + "','" + SqlText(SubName) + "','" + SqlText(MaterialName) + "','" + SqlText(Unit) + "'," + price + "," + Amount + "," + Je.ToString() + ",'" + SqlText(memo) + "','" + SqlText(CustomerName) + "','" + SqlText(UserName) + "')";
                 oConn.Customer.ExecuteSql(sqlstring);
             }
 
@@ -1241,8 +1241,8 @@ namespace ZaldeBex.houseMeterial
 
                         byte[] byteimage = (byte[])TempTable.Rows[i]["cardsimage"];
                         MemoryStream stream = new MemoryStream(byteimage, 0, byteimage.Length);     //将byte[]数组输出为流
-                        System.Drawing.Bitmap ImageIndex1 = new Bitmap(stream);
-                        LargeImages.Images.Add(ImageIndex1);
+                        System.Drawing.Bitmap CardImage = new Bitmap(stream);
+                        LargeImages.Images.Add(CardImage);
                         ListViewItem newItem = (ListViewItem)item.Clone();
                         newItem.ImageIndex = i;
                         newItem.Text = newItem.SubItems[1].Text;
