@@ -225,10 +225,10 @@ namespace ZaldeBex.houseMeterial
 		// 计算出子项列表
 		private void Cale()
 		{
-			string TypeName = "select resourceName from ResourceName where resourceNumber='"
+			string sqlName = "select resourceName from ResourceName where resourceNumber='"
 				+ SqlText(_TypeNumber) + "'";
 
-			System.Data.DataTable MessageTable = Conn.HouseMaterial.ExecuteReDataTableSql(TypeName);
+			System.Data.DataTable MessageTable = Conn.HouseMaterial.ExecuteReDataTableSql(sqlName);
 			listSubMessage.Items.Clear();
 
 			double JE = 0;
