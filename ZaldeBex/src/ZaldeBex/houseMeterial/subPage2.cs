@@ -407,20 +407,20 @@ namespace ZaldeBex.houseMeterial
         /// </summary>
         private void CaleData()
         {
-            double avalue = 0;
+            double total = 0;
 
             for (int i = 0; i < listSubMessage.Items.Count; i++)
             {
                 // Cells that are not numeric are skipped. For example "12.5", "" and "30" total
                 // 42.5.
-                string A = listSubMessage.Items[i].SubItems[2].Text;
-                if (Interop.Runtime.String.IsNumeric(A))
+                string cellText = listSubMessage.Items[i].SubItems[2].Text;
+                if (Interop.Runtime.String.IsNumeric(cellText))
                 {
-                    avalue = avalue + double.Parse(A);
+                    total = total + double.Parse(cellText);
                 }
             }
 
-            labelHJ.Text = avalue.ToString();
+            labelHJ.Text = total.ToString();
         }
 
         /// <summary>
