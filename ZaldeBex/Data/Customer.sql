@@ -94,7 +94,7 @@ CREATE TABLE resourceJJ (
     resourceBName     TEXT COLLATE NOCASE,         -- chosen material name
     resourceUnit      TEXT COLLATE NOCASE,
     resourcePrice     DOUBLE DEFAULT 0,
-    resourceAmount    DOUBLE DEFAULT 0,            -- ToString() (subPage2.cs:469)
+    resourceAmount    DOUBLE DEFAULT 0,            -- ToString() (SubPage2.cs:469)
     resourceJE        DOUBLE DEFAULT 0,
     resourceInfo      TEXT COLLATE NOCASE          -- chosen material's spec (memo)
 );

@@ -12,7 +12,7 @@ using Microsoft.Win32;
 namespace ZaldeBex.houseMeterial
 {
     /// <summary>
-    /// subPage2 的摘要说明。
+    /// SubPage2 的摘要说明。
     /// </summary>
     public class SubPage2 : System.Windows.Forms.UserControl
     {
