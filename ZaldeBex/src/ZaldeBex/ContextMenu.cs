@@ -174,13 +174,12 @@ namespace ZaldeBex
 			}
 			set
 			{
-				string f=value;
-				if(f.Length>5)
-					this.labelName.Text=f.Substring(0,5)+"..";
+				if(value.Length>5)
+					this.labelName.Text=value.Substring(0,5)+"..";
 				else
-					this.labelName.Text=f;
-				labelName.Tag=f;
-				this.toolTip.SetToolTip(this.labelName,f);
+					this.labelName.Text=value;
+				labelName.Tag=value;
+				this.toolTip.SetToolTip(this.labelName,value);
 			}
 		}
 		public string Value
