@@ -210,10 +210,10 @@ namespace ZaldeBex
 					array=new ArrayList();
 				array.Add(Value);
 			}
-			item.Click+=new EventHandler(m_Click);
+			item.Click+=new EventHandler(menuItem_Click);
 			Menu.MenuItems.Add(item);
 		}
-		private void m_Click(object sender, System.EventArgs e)
+		private void menuItem_Click(object sender, System.EventArgs e)
 		{
 			MenuItem item=(MenuItem)sender;
 			
