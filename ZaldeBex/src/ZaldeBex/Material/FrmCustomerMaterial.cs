@@ -30,7 +30,7 @@ namespace ZaldeBex.Material
 		private System.Windows.Forms.ColumnHeader columnUnit;
 		private System.Windows.Forms.ListView listViewType;
 		private System.Windows.Forms.Label labelJE;
-		private bool IsFindish=false;
+		private bool IsFinish=false;
 		private bool IsError=false;
 		private ContextMenu CardsMenu;
 		private System.Windows.Forms.Panel panelUsage;
@@ -679,8 +679,8 @@ namespace ZaldeBex.Material
 			labelMin.BackColor=Color.Transparent;
 			LoadMaterialType();
 			
-			// Handlers check IsFindish, so selection events raised during loading do nothing.
-			IsFindish=true;
+			// Handlers check IsFinish, so selection events raised during loading do nothing.
+			IsFinish=true;
 		}
 
 		private void closeButton_Click(object sender, System.EventArgs e) 
@@ -978,7 +978,7 @@ namespace ZaldeBex.Material
 		private Interop.Library.Button pictureBack;
 		private void listImageCards_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if(IsFindish)
+			if(IsFinish)
 			{
 				if(Toolbar!=null)
 				{
@@ -1061,7 +1061,7 @@ namespace ZaldeBex.Material
 		private void listViewType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			pictureBack.Visible=false;
-			if(IsFindish)
+			if(IsFinish)
 			{
 				if(Toolbar!=null)
 				{

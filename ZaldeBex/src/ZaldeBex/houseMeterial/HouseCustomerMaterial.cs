@@ -50,7 +50,7 @@ namespace ZaldeBex.houseMeterial
         private string m_CustomerName = string.Empty;
         private string m_UserName = string.Empty;
         Interop.Runtime.SqlConnection oConn = new Interop.Runtime.SqlConnection();
-        bool IsFindish = false;
+        bool IsFinish = false;
         private string SelectCardName = string.Empty;
         private string TypeName = string.Empty;
         private bool IsInSubMessage = false;
@@ -371,9 +371,9 @@ namespace ZaldeBex.houseMeterial
             SubPageForm1 = new ZaldeBex.houseMeterial.SubPage1();
             SubPageForm1.WorkPartSelectedIndexChange += new SubPage1.WorkPartSelectedIndexChangeEventHandler(SubPageForm1_WorkPartSelectedIndexChange);
 
-            // Set only after SubPageForm1 exists, because the list handlers guarded by IsFindish
+            // Set only after SubPageForm1 exists, because the list handlers guarded by IsFinish
             // call into it; selecting item 0 below can then load the first category.
-            IsFindish = true;
+            IsFinish = true;
             if (listBoxMaterialType.Items.Count > 0)
             {
                 listBoxMaterialType.Items[0].Selected = true;
@@ -596,7 +596,7 @@ namespace ZaldeBex.houseMeterial
         private void listImageCards_SelectedIndexChanged(object sender, System.EventArgs e)
         {
 
-            if (IsFindish)
+            if (IsFinish)
             {
                 if (listImageCards.SelectedIndices.Count > 0)
                 {
@@ -607,7 +607,7 @@ namespace ZaldeBex.houseMeterial
 
         private void listBoxMaterialType_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            if (IsFindish)
+            if (IsFinish)
             {
                 pictureBack.Visible = false;
                 IsInSubMessage = false;
@@ -1197,7 +1197,7 @@ namespace ZaldeBex.houseMeterial
         {
             if (this.Visible)
             {
-                if (IsFindish)
+                if (IsFinish)
                 {
                     if (MinButton != null && MinButton.IsDisposed == false)
                         MinButton.Dispose();
