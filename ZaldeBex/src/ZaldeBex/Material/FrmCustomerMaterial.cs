@@ -1018,19 +1018,19 @@ namespace ZaldeBex.Material
 			
 		}
 
-		private ShowImage img;
+		private ShowImage imageViewer;
 
 		private void materialImageList_ImageClick(object sender, System.EventArgs e)
 		{
 			// Only one image viewer is kept. The previous one is disposed before a new modal one
 			// opens.
-			if(img!=null && !img.IsDisposed)
+			if(imageViewer!=null && !imageViewer.IsDisposed)
 			{
-				img.Dispose();
+				imageViewer.Dispose();
 			}
-			img=new Material.ShowImage();
-			img.FileName=materialImageList.SelectedItem.ImagePath;
-			img.ShowDialog();
+			imageViewer=new Material.ShowImage();
+			imageViewer.FileName=materialImageList.SelectedItem.ImagePath;
+			imageViewer.ShowDialog();
 		}
 
 		private void Toolbar_PageChanged(object sender,int PageNo)

@@ -726,9 +726,9 @@ namespace ZaldeBex.houseMeterial
 
         private void materialImageList_ImageClick(object sender, EventArgs e)
         {
-            ShowImage SF = new ShowImage();
-            SF.FileName = materialImageList.SelectedItem.ImagePath;
-            SF.ShowDialog();
+            ShowImage imageViewer = new ShowImage();
+            imageViewer.FileName = materialImageList.SelectedItem.ImagePath;
+            imageViewer.ShowDialog();
         }
 
         private void CardsMenu_MenuClick(object sender, string MenuText)
