@@ -174,13 +174,12 @@ namespace ZaldeBex
 			}
 			set
 			{
-				string f=value;
-				if(f.Length>5)
-					this.labelName.Text=f.Substring(0,5)+"..";
+				if(value.Length>5)
+					this.labelName.Text=value.Substring(0,5)+"..";
 				else
-					this.labelName.Text=f;
-				labelName.Tag=f;
-				this.toolTip.SetToolTip(this.labelName,f);
+					this.labelName.Text=value;
+				labelName.Tag=value;
+				this.toolTip.SetToolTip(this.labelName,value);
 			}
 		}
 		public string Value
@@ -211,10 +210,10 @@ namespace ZaldeBex
 					array=new ArrayList();
 				array.Add(Value);
 			}
-			item.Click+=new EventHandler(m_Click);
+			item.Click+=new EventHandler(menuItem_Click);
 			Menu.MenuItems.Add(item);
 		}
-		private void m_Click(object sender, System.EventArgs e)
+		private void menuItem_Click(object sender, System.EventArgs e)
 		{
 			MenuItem item=(MenuItem)sender;
 			

@@ -30,7 +30,7 @@ namespace ZaldeBex.Material
 		private System.Windows.Forms.ColumnHeader columnUnit;
 		private System.Windows.Forms.ListView listViewType;
 		private System.Windows.Forms.Label labelJE;
-		private bool IsFindish=false;
+		private bool IsFinish=false;
 		private bool IsError=false;
 		private ContextMenu CardsMenu;
 		private System.Windows.Forms.Panel panelUsage;
@@ -679,8 +679,8 @@ namespace ZaldeBex.Material
 			labelMin.BackColor=Color.Transparent;
 			LoadMaterialType();
 			
-			// Handlers check IsFindish, so selection events raised during loading do nothing.
-			IsFindish=true;
+			// Handlers check IsFinish, so selection events raised during loading do nothing.
+			IsFinish=true;
 		}
 
 		private void closeButton_Click(object sender, System.EventArgs e) 
@@ -891,7 +891,7 @@ namespace ZaldeBex.Material
 
 				MemoryStream stream = new MemoryStream(bytes,0,bytes.Length);
 
-				Bitmap img = new Bitmap((Stream) stream);
+				Bitmap img = new Bitmap(stream);
 
 				ls.Images.Add(img);
 				li.SubItems.Add(odt.Rows[i]["classCards"].ToString());
@@ -978,7 +978,7 @@ namespace ZaldeBex.Material
 		private Interop.Library.Button pictureBack;
 		private void listImageCards_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if(IsFindish)
+			if(IsFinish)
 			{
 				if(Toolbar!=null)
 				{
@@ -1018,19 +1018,19 @@ namespace ZaldeBex.Material
 			
 		}
 
-		private ShowImage img;
+		private ShowImage imageViewer;
 
 		private void materialImageList_ImageClick(object sender, System.EventArgs e)
 		{
 			// Only one image viewer is kept. The previous one is disposed before a new modal one
 			// opens.
-			if(img!=null && !img.IsDisposed)
+			if(imageViewer!=null && !imageViewer.IsDisposed)
 			{
-				img.Dispose();
+				imageViewer.Dispose();
 			}
-			img=new Material.ShowImage();
-			img.FileName=materialImageList.SelectedItem.ImagePath;
-			img.ShowDialog();
+			imageViewer=new Material.ShowImage();
+			imageViewer.FileName=materialImageList.SelectedItem.ImagePath;
+			imageViewer.ShowDialog();
 		}
 
 		private void Toolbar_PageChanged(object sender,int PageNo)
@@ -1061,7 +1061,7 @@ namespace ZaldeBex.Material
 		private void listViewType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			pictureBack.Visible=false;
-			if(IsFindish)
+			if(IsFinish)
 			{
 				if(Toolbar!=null)
 				{
@@ -1175,7 +1175,7 @@ namespace ZaldeBex.Material
 
 			// The usage filter is only added when the usage list is showing. A type without named
 			// usages therefore updates every row of that type for this customer and user.
-			if(this.panelUsage.Visible) updatesql+=" and ResourceUsage='"+SqlText(this.UsageMenu.Text.ToString())+"'";
+			if(this.panelUsage.Visible) updatesql+=" and ResourceUsage='"+SqlText(this.UsageMenu.Text)+"'";
 			switch(ButtonText)
 			{
 				case "选定":

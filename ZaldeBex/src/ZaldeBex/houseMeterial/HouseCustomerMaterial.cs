@@ -50,7 +50,7 @@ namespace ZaldeBex.houseMeterial
         private string m_CustomerName = string.Empty;
         private string m_UserName = string.Empty;
         Interop.Runtime.SqlConnection oConn = new Interop.Runtime.SqlConnection();
-        bool IsFindish = false;
+        bool IsFinish = false;
         private string SelectCardName = string.Empty;
         private string TypeName = string.Empty;
         private bool IsInSubMessage = false;
@@ -371,9 +371,9 @@ namespace ZaldeBex.houseMeterial
             SubPageForm1 = new ZaldeBex.houseMeterial.SubPage1();
             SubPageForm1.WorkPartSelectedIndexChange += new SubPage1.WorkPartSelectedIndexChangeEventHandler(SubPageForm1_WorkPartSelectedIndexChange);
 
-            // Set only after SubPageForm1 exists, because the list handlers guarded by IsFindish
+            // Set only after SubPageForm1 exists, because the list handlers guarded by IsFinish
             // call into it; selecting item 0 below can then load the first category.
-            IsFindish = true;
+            IsFinish = true;
             if (listBoxMaterialType.Items.Count > 0)
             {
                 listBoxMaterialType.Items[0].Selected = true;
@@ -505,8 +505,8 @@ namespace ZaldeBex.houseMeterial
                 // ImageIndex = i matches row i.
                 byte[] byteimage = (byte[])TempTable.Rows[i]["cardsimage"];
                 MemoryStream stream = new MemoryStream(byteimage, 0, byteimage.Length);     //将byte[]数组输出为流
-                System.Drawing.Bitmap ImageIndex1 = new Bitmap(stream);
-                LargeImages.Images.Add(ImageIndex1);
+                System.Drawing.Bitmap CardImage = new Bitmap(stream);
+                LargeImages.Images.Add(CardImage);
                 ListViewItem newItem = (ListViewItem)item.Clone();
                 newItem.ImageIndex = i;
                 // Item text and SubItems[1] both carry the card name; double-click reads
@@ -596,7 +596,7 @@ namespace ZaldeBex.houseMeterial
         private void listImageCards_SelectedIndexChanged(object sender, System.EventArgs e)
         {
 
-            if (IsFindish)
+            if (IsFinish)
             {
                 if (listImageCards.SelectedIndices.Count > 0)
                 {
@@ -607,7 +607,7 @@ namespace ZaldeBex.houseMeterial
 
         private void listBoxMaterialType_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            if (IsFindish)
+            if (IsFinish)
             {
                 pictureBack.Visible = false;
                 IsInSubMessage = false;
@@ -726,9 +726,9 @@ namespace ZaldeBex.houseMeterial
 
         private void materialImageList_ImageClick(object sender, EventArgs e)
         {
-            ShowImage SF = new ShowImage();
-            SF.FileName = materialImageList.SelectedItem.ImagePath;
-            SF.ShowDialog();
+            ShowImage imageViewer = new ShowImage();
+            imageViewer.FileName = materialImageList.SelectedItem.ImagePath;
+            imageViewer.ShowDialog();
         }
 
         private void CardsMenu_MenuClick(object sender, string MenuText)
@@ -831,7 +831,7 @@ namespace ZaldeBex.houseMeterial
             // number to save under.
             if (listBoxMaterialType.Tag != null)
             {
-                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text.ToString();
+                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
                 string sqlstr = "select * from  resourceJJMain where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "' and resourceNumber='" + SqlText(NumberStr) + "' and resourcePart='" + SqlText(SubPageForm1.PartName) + "'";
                 DataTable TempTable = oConn.Customer.ExecuteReDataTableSql(sqlstr);
                 // An existing main row means the item for this category and part is being
@@ -863,7 +863,7 @@ namespace ZaldeBex.houseMeterial
         {
             if (listBoxMaterialType.Tag != null)
             {
-                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text.ToString();
+                string NumberStr = listBoxMaterialType.Items[int.Parse(listBoxMaterialType.Tag.ToString())].SubItems[1].Text;
                 // When SubPageForm1.PartName is empty the part condition is left out, so the main
                 // rows for every part of this category are deleted, not just one.
                 string sqlstr = "delete * from  resourceJJMain where customerName='" + SqlText(CustomerName) + "' and subCode='" + SqlText(UserName) + "'" +
@@ -982,7 +982,7 @@ namespace ZaldeBex.houseMeterial
             }
             string Amount = "0";
             string SubPart = SubPageForm2.PartName;
-            string GCLEdition = string.Empty;
+            string MaterialName = string.Empty;
             string SubName = SubPageForm2.SubName;
             string price = "0";
             string Unit = string.Empty;
@@ -998,7 +998,7 @@ namespace ZaldeBex.houseMeterial
             // saved empty, while Amount still comes from the message view.
             if (materialImageListSubMessage.SubList.SelectedItem != null)
             {
-                GCLEdition = materialImageListSubMessage.SubList.SelectedItem.Name;
+                MaterialName = materialImageListSubMessage.SubList.SelectedItem.Name;
                 price = materialImageListSubMessage.SubList.SelectedItem.Price;
                 memo = materialImageListSubMessage.SubList.SelectedItem.Spec;
                 Unit = materialImageListSubMessage.SubList.SelectedItem.Unit;
@@ -1023,7 +1023,7 @@ namespace ZaldeBex.houseMeterial
             DataTable TempTable = oConn.Customer.ExecuteReDataTableSql(sqlstring);
             if (TempTable.Rows.Count > 0)
             {
-                sqlstring = "update resourcejj set resourceBName='" + SqlText(GCLEdition) + "',";
+                sqlstring = "update resourcejj set resourceBName='" + SqlText(MaterialName) + "',";
                 sqlstring = sqlstring + " resourceTypeName='" + SqlText(HouseName) + "',";
                 sqlstring = sqlstring + " resourceUnit='" + SqlText(Unit) + "',";
                 // price and Amount go into the SQL unquoted and so must be numeric literals.
@@ -1038,7 +1038,7 @@ namespace ZaldeBex.houseMeterial
             }
             else
             {
-                sqlstring = " insert into resourceJJ (resourceSubID,resourcePart,resourceNumber,resourceTypeName,resourceCard,resourceName,resourceBName,resourceUnit,resourcePrice,resourceAmount,resourceJE,ResourceInfo,customerName,subCode) values ('" + SqlText(resourceSubID) + "','" + SqlText(SubPart) + "','" + SqlText(NumberStr) + "','" + SqlText(HouseName) + "','" + SqlText(CardName) + "','" + SqlText(SubName) + "','" + SqlText(GCLEdition) + "','" + SqlText(Unit) + "'," + price + "," + Amount + "," + Je.ToString() + ",'" + SqlText(memo) + "','" + SqlText(CustomerName) + "','" + SqlText(UserName) + "')";
+                sqlstring = " insert into resourceJJ (resourceSubID,resourcePart,resourceNumber,resourceTypeName,resourceCard,resourceName,resourceBName,resourceUnit,resourcePrice,resourceAmount,resourceJE,ResourceInfo,customerName,subCode) values ('" + SqlText(resourceSubID) + "','" + SqlText(SubPart) + "','" + SqlText(NumberStr) + "','" + SqlText(HouseName) + "','" + SqlText(CardName) + "','" + SqlText(SubName) + "','" + SqlText(MaterialName) + "','" + SqlText(Unit) + "'," + price + "," + Amount + "," + Je.ToString() + ",'" + SqlText(memo) + "','" + SqlText(CustomerName) + "','" + SqlText(UserName) + "')";
                 oConn.Customer.ExecuteSql(sqlstring);
             }
 
@@ -1197,7 +1197,7 @@ namespace ZaldeBex.houseMeterial
         {
             if (this.Visible)
             {
-                if (IsFindish)
+                if (IsFinish)
                 {
                     if (MinButton != null && MinButton.IsDisposed == false)
                         MinButton.Dispose();
@@ -1241,8 +1241,8 @@ namespace ZaldeBex.houseMeterial
 
                         byte[] byteimage = (byte[])TempTable.Rows[i]["cardsimage"];
                         MemoryStream stream = new MemoryStream(byteimage, 0, byteimage.Length);     //将byte[]数组输出为流
-                        System.Drawing.Bitmap ImageIndex1 = new Bitmap(stream);
-                        LargeImages.Images.Add(ImageIndex1);
+                        System.Drawing.Bitmap CardImage = new Bitmap(stream);
+                        LargeImages.Images.Add(CardImage);
                         ListViewItem newItem = (ListViewItem)item.Clone();
                         newItem.ImageIndex = i;
                         newItem.Text = newItem.SubItems[1].Text;
