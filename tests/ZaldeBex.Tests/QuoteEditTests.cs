@@ -33,7 +33,7 @@ namespace ZaldeBex.Tests
 		/// <summary>Clicks the base dialog's skinned button with this caption (确定 / 取消).</summary>
 		static void Press(Form dialog, string caption)
 		{
-			TestEnv.Click(Ui.All(dialog).OfType<BELRIZO.Button.Button1>().First(b => b.ButtonText == caption));
+			TestEnv.Click(Ui.All(dialog).OfType<BELRIZO.Button.SmallButton>().First(b => b.ButtonText == caption));
 		}
 
 		/// <summary>Customer 李四 of designer u1 and three products; optionally one saved mode-A line (P2, amount 2).</summary>

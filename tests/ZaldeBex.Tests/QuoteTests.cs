@@ -47,7 +47,7 @@ namespace ZaldeBex.Tests
 
 		static void ClickDialog(Form f, string caption)
 		{
-			TestEnv.Click(Ui.Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption));
+			TestEnv.Click(Ui.Find<BELRIZO.Button.SmallButton>(f, b => b.ButtonText == caption));
 		}
 
 		static void ToolbarClick(Form f, string tip)
@@ -148,7 +148,7 @@ namespace ZaldeBex.Tests
 					TestEnv.Click(Ui.Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonRight"));
 					ClickDialog(w, "确定");
 				});
-				TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				TestEnv.Click(Ui.Find<BELRIZO.Button.LargeButton>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
 				Ui.Pump(300);
 				Assert.Equal(2.0, Row(q, "P1")["ProductAmount"]);
 				Assert.Equal(20.0, Row(q, "P1")["ProductJe"]);
@@ -196,7 +196,7 @@ namespace ZaldeBex.Tests
 					TestEnv.Click(Ui.Find<System.Windows.Forms.Button>(w, b => b.Name == "buttonLeft"));
 					ClickDialog(w, "确定");
 				});
-				TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
+				TestEnv.Click(Ui.Find<BELRIZO.Button.LargeButton>(q.ControlModeB, b => b.ButtonText == "选择工程部位"));
 				ToolbarClick(q, "保存");
 			});
 			Assert.True(texts.Exists(t => t.Contains("已经存在")));
@@ -520,9 +520,9 @@ namespace ZaldeBex.Tests
 			return usable;
 		}
 
-		static void ClickButton3(Form f, string caption)
+		static void ClickLargeButton(Form f, string caption)
 		{
-			TestEnv.Click(Ui.Find<BELRIZO.Button.Button3>(f, b => b.ButtonText == caption));
+			TestEnv.Click(Ui.Find<BELRIZO.Button.LargeButton>(f, b => b.ButtonText == caption));
 		}
 
 		[Fact]
@@ -532,8 +532,8 @@ namespace ZaldeBex.Tests
 			Ui.DismissMessageBoxes(texts);
 			bool usable = FromLauncherQuote(q =>
 			{
-				Ui.WhenShown<WorkMaterial>(m => TestEnv.Click(Ui.Find<BELRIZO.Button.Close1>(m)));
-				ClickButton3(q, "进入材料报价");
+				Ui.WhenShown<WorkMaterial>(m => TestEnv.Click(Ui.Find<BELRIZO.Button.WorkWindowClose>(m)));
+				ClickLargeButton(q, "进入材料报价");
 			});
 			Assert.Contains("您确定要退出《工作通道》吗？", texts);
 			Assert.True(usable);
@@ -559,7 +559,7 @@ namespace ZaldeBex.Tests
 					Ui.WhenShown<QuotedPrice>(q2 =>
 					{
 						seen.Add(q2.CustomerName + ":" + (q2.xTable.Rows.Count == 1 ? q2.xTable.Rows[0]["ProductNumber"] : q2.xTable.Rows.Count));
-						TestEnv.Click(Ui.Find<BELRIZO.Button.Close1>(q2));
+						TestEnv.Click(Ui.Find<BELRIZO.Button.WorkWindowClose>(q2));
 					});
 					try
 					{
@@ -567,9 +567,9 @@ namespace ZaldeBex.Tests
 						TestEnv.Field<System.Windows.Forms.ContextMenu>(m, "contextMenuCustomer").MenuItems.Cast<MenuItem>().First(i => i.Text == "张三").PerformClick();
 						seen.Add(TestEnv.Field<DataTable>(m, "xTable").Rows[0]["typeAmount"].ToString());
 					}
-					finally { ClickButton3(m, "进入工程报价"); }
+					finally { ClickLargeButton(m, "进入工程报价"); }
 				});
-				ClickButton3(q, "进入材料报价");
+				ClickLargeButton(q, "进入材料报价");
 			});
 			Assert.Equal(new[] { "李四", "9", "7", "张三:P1" }, seen);
 			Assert.True(usable);

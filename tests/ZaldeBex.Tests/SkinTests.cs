@@ -27,9 +27,9 @@ namespace ZaldeBex.Tests
 			m.Invoke(o, new object[] { arg });
 		}
 
-		static BELRIZO.Button.Button1 DialogButton(Form f, string caption)
+		static BELRIZO.Button.SmallButton DialogButton(Form f, string caption)
 		{
-			return Ui.Find<BELRIZO.Button.Button1>(f, b => b.ButtonText == caption);
+			return Ui.Find<BELRIZO.Button.SmallButton>(f, b => b.ButtonText == caption);
 		}
 
 		static MouseEventArgs Mouse(int x, int y)

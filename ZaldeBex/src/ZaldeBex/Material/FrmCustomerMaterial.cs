@@ -671,7 +671,7 @@ namespace ZaldeBex.Material
 
 		listViewType.Leave+=new EventHandler(listViewType_Leave);
 
-			BELRIZO.Button.Close1 close1=new BELRIZO.Button.Close1();
+			BELRIZO.Button.WorkWindowClose close1=new BELRIZO.Button.WorkWindowClose();
 			close1.Click+=new EventHandler(closeButton_Click);
 			this.panelClose.Controls.Add(close1);
 
@@ -1234,12 +1234,12 @@ namespace ZaldeBex.Material
 				// The minimize button is recreated each time the form becomes visible, and the old
 				// one is disposed first.
 				if(MinButton!=null && !MinButton.IsDisposed)MinButton.Dispose();
-				MinButton=new BELRIZO.Button.Min1();
+				MinButton=new BELRIZO.Button.WorkWindowMin();
 				MinButton.Click+=new EventHandler(MinButton_Click);
 				panelMin.Controls.Add(MinButton);
 			}
 		}
-		private BELRIZO.Button.Min1 MinButton;
+		private BELRIZO.Button.WorkWindowMin MinButton;
 
 		private void MinButton_Click(object sender,EventArgs e)
 		{

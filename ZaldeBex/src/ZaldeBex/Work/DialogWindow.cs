@@ -23,7 +23,7 @@ namespace ZaldeBex.Work
 
 		private void AddButton(string text, int x)
 		{
-			BELRIZO.Button.Button1 button = new BELRIZO.Button.Button1(text);
+			BELRIZO.Button.SmallButton button = new BELRIZO.Button.SmallButton(text);
 			button.Bounds = new Rectangle(x, 392, 75, 25);
 			button.Click += new EventHandler(button_Click);
 			Controls.Add(button);
@@ -31,7 +31,7 @@ namespace ZaldeBex.Work
 
 		private void button_Click(object sender, EventArgs e)
 		{
-			if (ButtonClick != null) ButtonClick(this, ((BELRIZO.Button.Button1)sender).ButtonText);
+			if (ButtonClick != null) ButtonClick(this, ((BELRIZO.Button.SmallButton)sender).ButtonText);
 		}
 	}
 }

@@ -369,30 +369,30 @@ namespace ZaldeBex.Work
 		}
         private void InitButton()
         {
-            BELRIZO.Button.Button2 button2 = new BELRIZO.Button.Button2("选择客户");
+            BELRIZO.Button.MediumButton button2 = new BELRIZO.Button.MediumButton("选择客户");
             button2.Click += new EventHandler(button2_Click);
             panelCustomer.Controls.Add(button2);
 
-            BELRIZO.Button.Close1 closeButton = new BELRIZO.Button.Close1();
+            BELRIZO.Button.WorkWindowClose closeButton = new BELRIZO.Button.WorkWindowClose();
             closeButton.Click += new EventHandler(closeButton_Click);
             panelClose.Controls.Add(closeButton);
 
             labelClose.BackColor = Color.Transparent;
             labelMin.BackColor = Color.Transparent;
 
-            BELRIZO.Button.Button3 button3 = new BELRIZO.Button.Button3("客 户 管 理");
+            BELRIZO.Button.LargeButton button3 = new BELRIZO.Button.LargeButton("客 户 管 理");
             button3.Click += new EventHandler(button3_Click);
             panelCustomerManage.Controls.Add(button3);
 
-            button3 = new BELRIZO.Button.Button3("进入工程报价");
+            button3 = new BELRIZO.Button.LargeButton("进入工程报价");
             button3.Click += new EventHandler(button3_Click);
             panelGoToMaterial.Controls.Add(button3);
         }
         private void button3_Click(object sender, EventArgs e)
         {
-            BELRIZO.Button.Button3 button3 = (BELRIZO.Button.Button3)sender;
+            BELRIZO.Button.LargeButton button3 = (BELRIZO.Button.LargeButton)sender;
             string s = button3.ButtonText;
-            // Both Button3 instances use this handler, and the button's text decides the action,
+            // Both LargeButton instances use this handler, and the button's text decides the action,
             // so changing either caption would break the matching case.
             switch (s)
             {
@@ -412,7 +412,7 @@ namespace ZaldeBex.Work
       
         private void button2_Click(object sender, EventArgs e)
         {
-            BELRIZO.Button.Button2 button2 = (BELRIZO.Button.Button2)sender;
+            BELRIZO.Button.MediumButton button2 = (BELRIZO.Button.MediumButton)sender;
             contextMenuCustomer.Show(button2, new Point(0, button2.Height));
         }
         private void closeButton_Click(object sender, EventArgs e)
@@ -705,7 +705,7 @@ namespace ZaldeBex.Work
             LoadCustomer();
             InitData();
         }
-        private BELRIZO.Button.Min1 MinButton;
+        private BELRIZO.Button.WorkWindowMin MinButton;
         private void Material_VisibleChanged(object sender, EventArgs e)
         {
             if (Visible)
@@ -713,7 +713,7 @@ namespace ZaldeBex.Work
                 // A new minimise button is built each time the form becomes visible, and the old
                 // one is disposed first so that buttons do not pile up in panelMin.
                 if (MinButton != null && !MinButton.IsDisposed) MinButton.Dispose();
-                MinButton = new BELRIZO.Button.Min1();
+                MinButton = new BELRIZO.Button.WorkWindowMin();
                 MinButton.Click+=new EventHandler(MinButton_Click);
                 panelMin.Controls.Add(MinButton);
             }

@@ -94,7 +94,7 @@ namespace ZaldeBex.Work
 		}
 		private void ModeB_Load(object sender, System.EventArgs e)
 		{
-			BELRIZO.Button.Button3 from1ststyle=new BELRIZO.Button.Button3("选择工程部位");
+			BELRIZO.Button.LargeButton from1ststyle=new BELRIZO.Button.LargeButton("选择工程部位");
 			from1ststyle.Location = new System.Drawing.Point(56,8);
 
 			from1ststyle.Click +=new EventHandler(button_Click);

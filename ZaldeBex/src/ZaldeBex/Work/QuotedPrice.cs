@@ -90,7 +90,7 @@ namespace ZaldeBex.Work {
         private string username = string.Empty;
         private int WorkPartNumeric = 0;
         private DeleteCustomer DeleteCustomerForm;
-        private Min1 MinButton;
+        private WorkWindowMin MinButton;
 
         public event ChangeOptionEventHandler ChangeOption;
 
@@ -605,48 +605,48 @@ namespace ZaldeBex.Work {
         private void InitButton() {
             // The button texts double as dispatch keys in button1_Click and button3_Click, so a
             // change here must be made there as well.
-            Button2 button = new Button2("选择客户");
+            MediumButton button = new MediumButton("选择客户");
             if (!this.IsChangeCustomer) {
                 button.Enabled = false;
             } else {
                 button.Click += new EventHandler(this.button2_Click);
             }
             this.panelCustomer.Controls.Add(button);
-            Close1 close = new Close1();
+            WorkWindowClose close = new WorkWindowClose();
             close.Click += new EventHandler(this.closeButton_Click);
             this.panelClose.Controls.Add(close);
             this.labelClose.BackColor = Color.Transparent;
             this.labelMin.BackColor = Color.Transparent;
-            Button3 item = new Button3("客 户 管 理");
+            LargeButton item = new LargeButton("客 户 管 理");
             if (!this.IsChangeCustomer) {
                 item.Enabled = false;
             } else {
                 item.Click += new EventHandler(this.button3_Click);
             }
             this.panelCustomerManage.Controls.Add(item);
-            item = new Button3("进入材料报价");
+            item = new LargeButton("进入材料报价");
             if (!this.IsChangeCustomer) {
                 item.Enabled = false;
             } else {
                 item.Click += new EventHandler(this.button3_Click);
             }
             this.panelGoToMaterial.Controls.Add(item);
-            Button1 button1 = new Button1("基础工程");
+            SmallButton button1 = new SmallButton("基础工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton1.Controls.Add(button1);
-            button1 = new Button1("墙漆工程");
+            button1 = new SmallButton("墙漆工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton2.Controls.Add(button1);
-            button1 = new Button1("木做工程");
+            button1 = new SmallButton("木做工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton3.Controls.Add(button1);
-            button1 = new Button1("安装工程");
+            button1 = new SmallButton("安装工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton4.Controls.Add(button1);
-            button1 = new Button1("水电工程");
+            button1 = new SmallButton("水电工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton5.Controls.Add(button1);
-            button1 = new Button1("非标工程");
+            button1 = new SmallButton("非标工程");
             button1.Click += new EventHandler(this.button1_Click);
             this.panelButton6.Controls.Add(button1);
         }
@@ -792,12 +792,12 @@ namespace ZaldeBex.Work {
         }
 
         private void button2_Click(object sender, EventArgs e) {
-            Button2 button = (Button2) sender;
+            MediumButton button = (MediumButton) sender;
             this.contextMenuCustomer.Show(button, new Point(0, button.Height));
         }
 
         private void button3_Click(object sender, EventArgs e) {
-            Button3 button = (Button3) sender;
+            LargeButton button = (LargeButton) sender;
             string buttonText = button.ButtonText;
             if (buttonText != null) {
                 if (!(buttonText == "客 户 管 理")) {
@@ -826,7 +826,7 @@ namespace ZaldeBex.Work {
         }
 
         private void button1_Click(object sender, EventArgs e) {
-            Button1 button = (Button1) sender;
+            SmallButton button = (SmallButton) sender;
             string buttonText = button.ButtonText;
             if (buttonText == "木做工程") {
                 // In mode B, an item can only be added once the customer has at least one work
@@ -1887,7 +1887,7 @@ namespace ZaldeBex.Work {
                 if ((this.MinButton != null) && !this.MinButton.IsDisposed) {
                     this.MinButton.Dispose();
                 }
-                this.MinButton = new Min1();
+                this.MinButton = new WorkWindowMin();
                 this.MinButton.Click += new EventHandler(this.MinButton_Click);
                 this.panelMin.Controls.Add(this.MinButton);
             }

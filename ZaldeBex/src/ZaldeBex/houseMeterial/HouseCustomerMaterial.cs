@@ -40,7 +40,7 @@ namespace ZaldeBex.houseMeterial
         private System.Windows.Forms.Label labelClose;
         private System.Windows.Forms.Label labelMin;
         private System.Windows.Forms.Panel panelMin;
-        private BELRIZO.Button.Min1 MinButton;
+        private BELRIZO.Button.WorkWindowMin MinButton;
 
 		/// <summary>
 		/// Required designer variable.
@@ -389,7 +389,7 @@ namespace ZaldeBex.houseMeterial
 
             panelItem.Controls.Add(SubPageForm1);
 
-            BELRIZO.Button.Close1 CloseButton = new BELRIZO.Button.Close1();
+            BELRIZO.Button.WorkWindowClose CloseButton = new BELRIZO.Button.WorkWindowClose();
             CloseButton.Click += new EventHandler(closeButton_Click);
             panelClose.Controls.Add(CloseButton);
 
@@ -1201,7 +1201,7 @@ namespace ZaldeBex.houseMeterial
                 {
                     if (MinButton != null && MinButton.IsDisposed == false)
                         MinButton.Dispose();
-                    MinButton = new BELRIZO.Button.Min1();
+                    MinButton = new BELRIZO.Button.WorkWindowMin();
                     MinButton.Click += new EventHandler(MinButton_Click);
                     panelMin.Controls.Add(MinButton);
 

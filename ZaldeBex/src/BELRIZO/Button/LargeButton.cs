@@ -1,8 +1,8 @@
 namespace BELRIZO.Button
 {
 	/// <summary>客户管理、进入报价等按钮，103×31。</summary>
-	public class Button3 : CaptionButton
+	public class LargeButton : CaptionButton
 	{
-		public Button3(string text) : base(text, 103, 31) { }
+		public LargeButton(string text) : base(text, 103, 31) { }
 	}
 }

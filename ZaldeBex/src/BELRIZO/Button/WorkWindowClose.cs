@@ -1,8 +1,8 @@
 namespace BELRIZO.Button
 {
 	/// <summary>工作窗口（1024×768）的关闭按钮，24×24。</summary>
-	public class Close1 : TitleButton
+	public class WorkWindowClose : TitleButton
 	{
-		public Close1() : base(true, 24, 24) { }
+		public WorkWindowClose() : base(true, 24, 24) { }
 	}
 }
