@@ -30,7 +30,7 @@ namespace ZaldeBex.Work
 	/// <summary>
 	/// 只读的彩色文本列：不论是否选中，单元格总是用其 TextBox 的颜色绘制。
 	/// </summary>
-	public class DataGridColorTextBoxColumn1 : DataGridColorTextBoxColumn
+	public class DataGridFixedColorTextBoxColumn : DataGridColorTextBoxColumn
 	{
 		protected override bool IsSelected(int rowNum)
 		{

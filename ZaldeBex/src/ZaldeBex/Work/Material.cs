@@ -51,8 +51,8 @@ namespace ZaldeBex.Work
         /// 必需的设计器变量。
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-		private DataGridColorTextBoxColumn1 capStyle;
-		private DataGridColorTextBoxColumn1 capStyle00;
+		private DataGridFixedColorTextBoxColumn capStyle;
+		private DataGridFixedColorTextBoxColumn capStyle00;
         private DataTable xTable = null;
 	
 		public Material()
@@ -513,7 +513,7 @@ namespace ZaldeBex.Work
             dataGridTableStyle.GridLineColor = System.Drawing.Color.FromArgb(116, 164, 189);
             dataGridTableStyle.HeaderBackColor = System.Drawing.Color.FromArgb(238, 236, 239);
             //表头0
-            capStyle00 = new DataGridColorTextBoxColumn1();
+            capStyle00 = new DataGridFixedColorTextBoxColumn();
             capStyle00.MappingName = "sort";
             capStyle00.ReadOnly = true;
             capStyle00.Width = 40;
@@ -521,7 +521,7 @@ namespace ZaldeBex.Work
             capStyle00.TextBox.ForeColor = Color.Black;
             capStyle00.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头1
-            capStyle = new DataGridColorTextBoxColumn1();
+            capStyle = new DataGridFixedColorTextBoxColumn();
             capStyle.MappingName = "TypeNumber";
             capStyle.TextBox.GotFocus += new EventHandler(TextBox_GotFocus);
             capStyle.ReadOnly = true;
@@ -530,7 +530,7 @@ namespace ZaldeBex.Work
             capStyle.HeaderText = "编号";
             capStyle.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头2
-            DataGridColorTextBoxColumn1 capStyle2 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle2 = new DataGridFixedColorTextBoxColumn();
             capStyle2.MappingName = "TypeName";
             capStyle2.TextBox.GotFocus += new EventHandler(TextBox_GotFocus);
             capStyle2.ReadOnly = true;
@@ -538,7 +538,7 @@ namespace ZaldeBex.Work
             capStyle2.Width = 200;
             capStyle2.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头3
-            DataGridColorTextBoxColumn1 capStyle3 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle3 = new DataGridFixedColorTextBoxColumn();
             capStyle3.MappingName = "TypeUsage";
             capStyle3.ReadOnly = true;
             capStyle3.HeaderText = "用途";
@@ -553,7 +553,7 @@ namespace ZaldeBex.Work
             capStyle4.TextBox.KeyPress += new KeyPressEventHandler(TextBox_KeyPress);
             capStyle4.TextBox.TextChanged +=new EventHandler(TextBox_TextChanged);
             //表头5
-            DataGridColorTextBoxColumn1 capStyle5 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle5 = new DataGridFixedColorTextBoxColumn();
             capStyle5.MappingName = "unit";
             capStyle5.HeaderText = "单位";
             capStyle5.Width = 60;

@@ -148,7 +148,7 @@ namespace ZaldeBex.Work
 			this.DataGrid.DataSource = CustomerParts;
 			DataGridTableStyle ts=new DataGridTableStyle();
 			ts.RowHeadersVisible =false;
-			DataGridColorTextBoxColumn1 pc=new DataGridColorTextBoxColumn1();
+			DataGridFixedColorTextBoxColumn pc=new DataGridFixedColorTextBoxColumn();
 			pc.MappingName ="customerPart";
 			pc.ReadOnly =true;
 			pc.HeaderText ="工程部位";
