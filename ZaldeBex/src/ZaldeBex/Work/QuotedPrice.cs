@@ -665,9 +665,9 @@ namespace ZaldeBex.Work {
             if (File.Exists(path)) {
                 try {
                     IniFile file = new IniFile(path);
-                    string str2 = file.IniReadValue("Work", "WorkPartNumeric");
-                    if (str2 != "") {
-                        this.WorkPartNumeric = int.Parse(str2);
+                    string text = file.IniReadValue("Work", "WorkPartNumeric");
+                    if (text != "") {
+                        this.WorkPartNumeric = int.Parse(text);
                     }
                 } catch {
                 }
@@ -735,7 +735,6 @@ namespace ZaldeBex.Work {
         }
 
         private void toolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e) {
-            string str;
             DialogResult result;
             string toolTipText = e.Button.ToolTipText;
             // Toolbar buttons are told apart by their tooltip text, so those strings must match
@@ -745,16 +744,15 @@ namespace ZaldeBex.Work {
                     base.ShowMessage("请选择要删除的材料。");
                     return;
                 }
-                str = "你确认要删除所选择的记录吗？";
-                result = MessageBox.Show(str, "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                result = MessageBox.Show("你确认要删除所选择的记录吗？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (result == DialogResult.Yes) {
                     this.IsChangeData = true;
                     this.SelectedIndex = -1;
                     for (int i = 0; i < this.ListViewBJD.CheckedItems.Count; i++) {
-                        // LoadUndoMenu reads the product number from hidden sub-item 1 before the
+                        // MoveToDeleteTable reads the product number from hidden sub-item 1 before the
                         // list item is removed. Once the item is gone, its row can no longer be
                         // found.
-                        this.LoadUndoMenu(this.ListViewBJD.CheckedItems[i].SubItems[1].Text);
+                        this.MoveToDeleteTable(this.ListViewBJD.CheckedItems[i].SubItems[1].Text);
                         this.ListViewBJD.CheckedItems[i].Remove();
                         // Removing an item shrinks CheckedItems, so the next checked item moves
                         // into slot i. Stepping i back keeps it from being skipped.
@@ -773,8 +771,7 @@ namespace ZaldeBex.Work {
                     base.ShowMessage("没有客户，不能保存。");
                     return;
                 }
-                str = "你确认要保存当前报价单吗？";
-                result = MessageBox.Show(str, "保存", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                result = MessageBox.Show("你确认要保存当前报价单吗？", "保存", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                 if (result == DialogResult.OK) {
                     if (this.WorkMode != WorkModes.A) {
                         if (this.SaveB()) {
@@ -924,7 +921,7 @@ namespace ZaldeBex.Work {
         /// copied by name and values by ordinal. AcceptChanges then drops the deleted row for good,
         /// so every later xTable row index moves down by one.
         /// </summary>
-        private void LoadUndoMenu(string ProductNumber) {
+        private void MoveToDeleteTable(string ProductNumber) {
             for (int i = 0; i < this.xTable.Rows.Count; i++) {
                 if (this.xTable.Rows[i]["ProductNumber"].ToString() == ProductNumber) {
                     DataRow row = this.xTableDelete.NewRow();
@@ -944,11 +941,11 @@ namespace ZaldeBex.Work {
             this.UndoMenu.MenuItems.Clear();
             for (int i = 0; i < this.xTableDelete.Rows.Count; i++) {
                 MenuItem item = new MenuItem(this.xTableDelete.Rows[i]["ProductName"].ToString());
-                // Each item is added at the position equal to its row index. QuotedPrice_Click
+                // Each item is added at the position equal to its row index. UndoMenuItem_Click
                 // uses item.Index directly as the xTableDelete row index, so the two must stay in
                 // step.
                 this.UndoMenu.MenuItems.Add(this.UndoMenu.MenuItems.Count, item);
-                this.UndoMenu.MenuItems[this.UndoMenu.MenuItems.Count - 1].Click += new EventHandler(this.QuotedPrice_Click);
+                this.UndoMenu.MenuItems[this.UndoMenu.MenuItems.Count - 1].Click += new EventHandler(this.UndoMenuItem_Click);
             }
         }
 
@@ -1029,60 +1026,59 @@ namespace ZaldeBex.Work {
         /// row whose class matches none of the six names still adds to the grand total.
         /// </summary>
         private void Cale(string Class) {
-            double result = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
-            double num4 = 0.0;
-            double num5 = 0.0;
-            double num6 = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
+            double amount = 0.0;
+            double total = 0.0;
+            double basicTotal = 0.0;
+            double wallPaintTotal = 0.0;
+            double woodworkTotal = 0.0;
+            double installationTotal = 0.0;
+            double plumbingTotal = 0.0;
+            double nonStandardTotal = 0.0;
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^\s*$");
             for (int i = 0; i < this.xTable.Rows.Count; i++) {
                 string input = this.xTable.Rows[i]["ProductJE"].ToString();
                 if (regex.IsMatch(input)) {
                     input = "0";
                 }
-                result = double.Parse(input);
-                num2 += result;
-                string strA = this.xTable.Rows[i]["ProductClass"].ToString();
-                switch (strA) {
+                amount = double.Parse(input);
+                total += amount;
+                switch (this.xTable.Rows[i]["ProductClass"].ToString()) {
                     case "基础工程":
-                        num3 += result;
+                        basicTotal += amount;
                         break;
 
                     case "墙漆工程":
-                        num4 += result;
+                        wallPaintTotal += amount;
                         break;
 
                     case "木做工程":
-                        num5 += result;
+                        woodworkTotal += amount;
                         break;
 
                     case "安装工程":
-                        num6 += result;
+                        installationTotal += amount;
                         break;
 
                     case "水电工程":
-                        num7 += result;
+                        plumbingTotal += amount;
                         break;
 
                     case "非标工程":
-                        num8 += result;
+                        nonStandardTotal += amount;
                         break;
                 }
             }
             // Example: rows of 120 基础工程, 80 墙漆工程 and a blank amount give GCJE "200", GCJE1 "120",
             // GCJE2 "80", and the other four labels empty.
-            this.GCJE.Text = num2.ToString();
+            this.GCJE.Text = total.ToString();
             // A zero subtotal is shown as an empty label rather than "0". The grand total always
             // shows its number.
-            this.GCJE1.Text = (num3.ToString() == "0") ? "" : num3.ToString();
-            this.GCJE2.Text = (num4.ToString() == "0") ? "" : num4.ToString();
-            this.GCJE3.Text = (num5.ToString() == "0") ? "" : num5.ToString();
-            this.GCJE4.Text = (num6.ToString() == "0") ? "" : num6.ToString();
-            this.GCJE5.Text = (num7.ToString() == "0") ? "" : num7.ToString();
-            this.GCJE6.Text = (num8.ToString() == "0") ? "" : num8.ToString();
+            this.GCJE1.Text = (basicTotal.ToString() == "0") ? "" : basicTotal.ToString();
+            this.GCJE2.Text = (wallPaintTotal.ToString() == "0") ? "" : wallPaintTotal.ToString();
+            this.GCJE3.Text = (woodworkTotal.ToString() == "0") ? "" : woodworkTotal.ToString();
+            this.GCJE4.Text = (installationTotal.ToString() == "0") ? "" : installationTotal.ToString();
+            this.GCJE5.Text = (plumbingTotal.ToString() == "0") ? "" : plumbingTotal.ToString();
+            this.GCJE6.Text = (nonStandardTotal.ToString() == "0") ? "" : nonStandardTotal.ToString();
             // Refreshes the amount label of the selected item, since the row's ProductJe may have
             // just changed.
             if (this.ListViewBJD.SelectedIndices.Count > 0) {
@@ -1091,10 +1087,9 @@ namespace ZaldeBex.Work {
             }
         }
 
-        private void QuotedPrice_Click(object sender, EventArgs e) {
+        private void UndoMenuItem_Click(object sender, EventArgs e) {
             MenuItem item = (MenuItem) sender;
-            string text = "你确认要恢复此条记录吗？";
-            DialogResult result = MessageBox.Show(text, "恢复删除", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            DialogResult result = MessageBox.Show("你确认要恢复此条记录吗？", "恢复删除", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (result == DialogResult.Yes) {
                 this.IsChangeData = true;
                 DataRow row = this.xTable.NewRow();
@@ -1158,8 +1153,7 @@ namespace ZaldeBex.Work {
         }
 
         private void SelectType_SelectedIndexChanged(object sender, EventArgs e) {
-            string innerText = this.SelectType.Items[this.SelectType.SelectedIndex].ToString();
-            this.InitListView(innerText);
+            this.InitListView(this.SelectType.Items[this.SelectType.SelectedIndex].ToString());
         }
 
         public void InitListView() {
@@ -1285,9 +1279,9 @@ namespace ZaldeBex.Work {
             DataTable table = this.Conn.Customer.ExecuteReDataTableSql(strSql);
             if (table.Rows.Count > 0) {
                 this.CustomerName = table.Rows[0]["customerName"].ToString();
-                string str2 = table.Rows[0]["workmode"].ToString().ToUpper();
-                if (str2 != null) {
-                    if (!(str2 == "A")) {
+                string mode = table.Rows[0]["workmode"].ToString().ToUpper();
+                if (mode != null) {
+                    if (!(mode == "A")) {
                         this.WorkMode = WorkModes.B;
                     } else {
                         this.WorkMode = WorkModes.A;
@@ -1608,18 +1602,18 @@ namespace ZaldeBex.Work {
             // deleted first, and then each xTable row is inserted again.
             strSql = "delete * from  info where customerName='" + SqlText(this.CustomerName) + "' and subCode='" + SqlText(this.UserName) + "' and WorkMode='A' ";
             this.Conn.Customer.ExecuteSql(strSql);
-            string str2 = string.Empty;
-            string str3 = string.Empty;
+            string productJe = string.Empty;
+            string productAmount = string.Empty;
             for (int i = 0; i < this.xTable.Rows.Count; i++) {
-                str2 = this.xTable.Rows[i]["productJe"].ToString();
-                str3 = this.xTable.Rows[i]["ProductAmount"].ToString();
+                productJe = this.xTable.Rows[i]["productJe"].ToString();
+                productAmount = this.xTable.Rows[i]["ProductAmount"].ToString();
                 // An empty amount or quantity is written as 0, because the values go into the SQL
                 // unquoted.
-                if (str2 == string.Empty) {
-                    str2 = "0";
+                if (productJe == string.Empty) {
+                    productJe = "0";
                 }
-                if (str3 == string.Empty) {
-                    str3 = "0";
+                if (productAmount == string.Empty) {
+                    productAmount = "0";
                 }
                 strSql = "insert into info (customerName,subCode,productName,productClass,productNumber,productSpec,productUnit,productAmount,productPrice,productJe,productPrice1,memo1,workMode,replaceFlag) ";
                 strSql = strSql + " values ('" + SqlText(this.CustomerName) + "','" + SqlText(this.UserName) + "','";
@@ -1628,9 +1622,9 @@ namespace ZaldeBex.Work {
                 strSql = strSql + SqlText(this.xTable.Rows[i]["ProductNumber"].ToString()) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["ProductSpec"].ToString()) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["productUnit"].ToString()) + "',";
-                strSql = strSql + str3 + ",";
+                strSql = strSql + productAmount + ",";
                 strSql = strSql + this.xTable.Rows[i]["ProductPrice"].ToString() + ",";
-                strSql = strSql + str2 + ",";
+                strSql = strSql + productJe + ",";
                 strSql = strSql + this.xTable.Rows[i]["ProductPrice1"].ToString() + ",'";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["Memo1"].ToString()) + "','" + this.WorkMode.ToString() + "',";
                 strSql = strSql + this.xTable.Rows[i]["replaceFlag"].ToString() + ")";
@@ -1661,29 +1655,29 @@ namespace ZaldeBex.Work {
                 this.ControlModeB.SaveWorkPart();
                 this.IsChangeWorkPart = false;
             }
-            string str2 = string.Empty;
-            string str3 = string.Empty;
-            string str4 = string.Empty;
+            string productJe = string.Empty;
+            string productAmount = string.Empty;
+            string productNumber = string.Empty;
             for (int i = 0; i < this.xTable.Rows.Count; i++) {
-                str2 = this.xTable.Rows[i]["productJe"].ToString();
-                str3 = this.xTable.Rows[i]["ProductAmount"].ToString();
-                str4 = this.xTable.Rows[i]["ProductNumber"].ToString();
-                if (str2 == string.Empty) {
-                    str2 = "0";
+                productJe = this.xTable.Rows[i]["productJe"].ToString();
+                productAmount = this.xTable.Rows[i]["ProductAmount"].ToString();
+                productNumber = this.xTable.Rows[i]["ProductNumber"].ToString();
+                if (productJe == string.Empty) {
+                    productJe = "0";
                 }
-                if (str3 == string.Empty) {
-                    str3 = "0";
+                if (productAmount == string.Empty) {
+                    productAmount = "0";
                 }
                 strSql = "insert into info  (customerName,subCode,productName,productClass,productNumber,productSpec,productUnit,productAmount,productPrice,productJe,workMode,productPrice1,replaceFlag,memo1) ";
                 strSql = strSql + " values ('" + SqlText(this.CustomerName) + "','" + SqlText(this.UserName) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["ProductName"].ToString()) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["ProductClass"].ToString()) + "','";
-                strSql = strSql + SqlText(str4) + "','";
+                strSql = strSql + SqlText(productNumber) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["ProductSpec"].ToString()) + "','";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["productUnit"].ToString()) + "',";
-                strSql = strSql + str3 + ",";
+                strSql = strSql + productAmount + ",";
                 strSql = strSql + this.xTable.Rows[i]["ProductPrice"].ToString() + ",";
-                strSql = strSql + str2 + ",'" + this.WorkMode.ToString() + "',";
+                strSql = strSql + productJe + ",'" + this.WorkMode.ToString() + "',";
                 strSql = strSql + this.xTable.Rows[i]["ProductPrice1"].ToString() + ",";
                 strSql = strSql + this.xTable.Rows[i]["replaceFlag"].ToString() + ",'";
                 strSql = strSql + SqlText(this.xTable.Rows[i]["Memo1"].ToString()) + "')";
@@ -1696,18 +1690,18 @@ namespace ZaldeBex.Work {
                 // Each non-standard item gets a single part row with the fixed part name 非标项目 and
                 // quantity 1.
                 if (this.xTable.Rows[i]["ProductClass"].ToString() == "非标工程") {
-                    string str5 = "insert into partinfo (productnumber,workpart,productAmount,subCode,customerName) ";
-                    str5 += " values ('{0}','{1}',{2},'{3}','{4}')";
-                    strSql = string.Format(str5, new object[] { SqlText(this.xTable.Rows[i]["productnumber"].ToString()), "非标项目", 1, SqlText(this.UserName), SqlText(this.CustomerName) });
+                    string format = "insert into partinfo (productnumber,workpart,productAmount,subCode,customerName) ";
+                    format += " values ('{0}','{1}',{2},'{3}','{4}')";
+                    strSql = string.Format(format, new object[] { SqlText(this.xTable.Rows[i]["productnumber"].ToString()), "非标项目", 1, SqlText(this.UserName), SqlText(this.CustomerName) });
                     this.Conn.Customer.ExecuteSql(strSql);
                 }
                 // Part rows are replaced only for products found in PartCollection. Products whose
                 // parts were never loaded keep their stored part rows.
                 if ((this.PartCollection != null) && (this.xTable.Rows[i]["ProductClass"].ToString() != "非标工程")) {
-                    Part part = this.PartCollection.Items(str4);
+                    Part part = this.PartCollection.Items(productNumber);
                     if (part != null) {
                         strSql = "delete * from partinfo where subcode='{0}' and customerName='{1}' and productNumber='{2}'";
-                        strSql = string.Format(strSql, SqlText(this.UserName), SqlText(this.CustomerName), SqlText(str4));
+                        strSql = string.Format(strSql, SqlText(this.UserName), SqlText(this.CustomerName), SqlText(productNumber));
                         this.Conn.Customer.ExecuteSql(strSql);
                         DataTable partDataTable = part.PartDataTable;
                         if (partDataTable != null) {
@@ -1718,7 +1712,7 @@ namespace ZaldeBex.Work {
                                 }
                                 strSql = "insert into partinfo (productnumber,workpart,productAmount,subCode,customerName) ";
                                 strSql += " values ('{0}','{1}',{2},'{3}','{4}')";
-                                strSql = string.Format(strSql, new object[] { SqlText(str4), SqlText(partDataTable.Rows[j][0].ToString()), partDataTable.Rows[j][1].ToString(), SqlText(this.UserName), SqlText(this.CustomerName) });
+                                strSql = string.Format(strSql, new object[] { SqlText(productNumber), SqlText(partDataTable.Rows[j][0].ToString()), partDataTable.Rows[j][1].ToString(), SqlText(this.UserName), SqlText(this.CustomerName) });
                                 this.Conn.Customer.ExecuteSql(strSql);
                             }
                             partDataTable.Dispose();
