@@ -91,7 +91,7 @@ namespace ZaldeBex.Work
 			this.Controls.Add(this.checkedListBox);
 			this.Name = "DeleteCustomer";
 			this.Text = "CustomerManage";
-			this.Load += new System.EventHandler(this.CustomerManage_Load);
+			this.Load += new System.EventHandler(this.DeleteCustomer_Load);
 			this.Controls.SetChildIndex(this.checkedListBox, 0);
 			this.Controls.SetChildIndex(this.labelTitle, 0);
 			this.ResumeLayout(false);
@@ -104,10 +104,10 @@ namespace ZaldeBex.Work
 			return value == null ? string.Empty : value.Replace("'", "''");
 		}
 
-		private void CustomerManage_Load(object sender, System.EventArgs e)
+		private void DeleteCustomer_Load(object sender, System.EventArgs e)
 		{
 			this.labelTitle.BackColor = Color.Transparent;
-			ButtonClick+=new ButtonClickEventHandler(CustomerManage_ButtonClick);
+			ButtonClick+=new ButtonClickEventHandler(DeleteCustomer_ButtonClick);
 			// The fixed demo customer "演示客户" is never offered for deletion.
 			string sql="SELECT customerName from customer where subCode='" + SqlText(UserName) + "' and customerName<>'演示客户'";
 			DataTable dt = Conn.Customer.ExecuteReDataTableSql(sql);
@@ -125,7 +125,7 @@ namespace ZaldeBex.Work
 		}
 
 
-		private void CustomerManage_ButtonClick(object sender, string buttonText)
+		private void DeleteCustomer_ButtonClick(object sender, string buttonText)
 		{
 			switch (buttonText)
 			{
@@ -140,7 +140,7 @@ namespace ZaldeBex.Work
 					}
 					if (MessageBox.Show("你确定要删除所选择的客户吗？","确定",MessageBoxButtons.OKCancel,MessageBoxIcon.Question)==DialogResult.OK)
 					{
-						string customerName = string.Empty;
+						string customerNames = string.Empty;
 						for (int i = 0; i < checkedListBox.CheckedItems.Count; i++)
 						{
 							// CustomerName is the customer the caller has open. Deleting it sets
@@ -149,12 +149,12 @@ namespace ZaldeBex.Work
 							{
 								IsIncludeCustomer = true;
 							}
-							customerName += "'" + SqlText(checkedListBox.CheckedItems[i].ToString()) + "',";
+							customerNames += "'" + SqlText(checkedListBox.CheckedItems[i].ToString()) + "',";
 						}
 						// At least one item is checked here, so there is always a trailing comma
 						// to drop. For example, "'A','B'," becomes "'A','B'".
-						customerName = customerName.Substring(0,customerName.Length-1);
-						DelCustomer(customerName);
+						customerNames = customerNames.Substring(0,customerNames.Length-1);
+						DelCustomer(customerNames);
 						this.DialogResult = DialogResult.OK;
 						this.Close();
 					}
@@ -162,36 +162,36 @@ namespace ZaldeBex.Work
 			}
 		}
 
-		private void DelCustomer(string customerName)
+		private void DelCustomer(string customerNames)
 		{
-			// customerName is already a list of quoted names, each with its quotes doubled, so a
+			// customerNames is already a list of quoted names, each with its quotes doubled, so a
 			// comma inside a name stays part of it. For example, 'A','B,C' becomes ('A','B,C').
-			string sql = "delete * from resourceJJ where customerName in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			string sql = "delete * from resourceJJ where customerName in  (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from info where customerName in (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from info where customerName in (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from resourceInfo where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceInfo where customerName  in  (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from resourceInfoTC where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceInfoTC where customerName  in  (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from resourceJJMain where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from resourceJJMain where customerName  in  (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from partinfo where customerName  in  (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from partinfo where customerName  in  (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
 			//删除用户信息
-			sql = "delete * from customerpart where customerName  in  (" + customerName + ") and username='" + SqlText(username) + "'";
+			sql = "delete * from customerpart where customerName  in  (" + customerNames + ") and username='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 			
-			sql = "delete * from customerinfo where customerName  in  (" + customerName + ") and username='" + SqlText(username) + "'";
+			sql = "delete * from customerinfo where customerName  in  (" + customerNames + ") and username='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 
-			sql = "delete * from customer where customerName in (" + customerName + ") and subcode='" + SqlText(username) + "'";
+			sql = "delete * from customer where customerName in (" + customerNames + ") and subcode='" + SqlText(username) + "'";
 			Conn.Customer.ExecuteSql(sql);
 		}
 	}

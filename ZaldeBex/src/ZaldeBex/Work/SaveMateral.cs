@@ -77,12 +77,12 @@ namespace ZaldeBex.Work
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "正在保存数据，请稍候......";
-			this.Load += new System.EventHandler(this.ClearData_Load);
+			this.Load += new System.EventHandler(this.SaveMateral_Load);
 			this.ResumeLayout(false);
 
 		}
 	 
-		private void ClearData_Load(object sender, System.EventArgs e)
+		private void SaveMateral_Load(object sender, System.EventArgs e)
 		{
 			this.timer1.Start();
 		}
@@ -105,7 +105,7 @@ namespace ZaldeBex.Work
 
 		private void timer1_Tick(object sender, System.EventArgs e)
 		{
-			int IntTest;
+			int i;
 			// Stopping the timer first makes the whole save run once, on the first tick after
 			// Load; otherwise each tick would run it again.
 			this.timer1.Stop();
@@ -113,74 +113,74 @@ namespace ZaldeBex.Work
 			this.progressBar1.Maximum=xTable.Rows.Count;
 
 		
-			string SqlTest=string.Empty;
-			string StrNumber;
+			string sql=string.Empty;
+			string amount;
 			DataTable TempTable;
-			for(IntTest=0; IntTest<xTable.Rows.Count; IntTest++)
+			for(i=0; i<xTable.Rows.Count; i++)
 			{
-				this.progressBar1.Value=IntTest+1;
+				this.progressBar1.Value=i+1;
 
-				if(xTable.Rows[IntTest]["TypeUsage"].ToString() != string.Empty)
+				if(xTable.Rows[i]["TypeUsage"].ToString() != string.Empty)
 				{
-					SqlTest="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
-						+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and "
-						+ "resourceUsage='" + SqlText(xTable.Rows[IntTest]["TypeUsage"].ToString()) + "' and "
+					sql="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
+						+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) + "' and "
+						+ "resourceUsage='" + SqlText(xTable.Rows[i]["TypeUsage"].ToString()) + "' and "
 						+ "resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 				}
 				else
 				{
 					// An empty usage leaves usage out of the match, so every usage of this number
 					// of type 主材 for the customer and user is hit.
-					SqlTest="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
-						+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and resourceType='主材' and subCode='" 
+					sql="select * from Resourceinfo where customerName='" + SqlText(this.CustomerName) + "' and "
+						+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) + "' and resourceType='主材' and subCode='" 
 						+ SqlText(this.UserName) +"'";
 				}
 
-				TempTable=Conn.Customer.ExecuteReDataTableSql(SqlTest); 
+				TempTable=Conn.Customer.ExecuteReDataTableSql(sql); 
 		
-				StrNumber=xTable.Rows[IntTest]["typeAmount"].ToString();
-				if(StrNumber==string.Empty) StrNumber="0";
+				amount=xTable.Rows[i]["typeAmount"].ToString();
+				if(amount==string.Empty) amount="0";
 	
 				// The lookup, like the update and delete below, only matches rows of type 主材.
 				if(TempTable.Rows.Count>0)
 				{					
-					if(xTable.Rows[IntTest]["TypeUsage"].ToString() != string.Empty)
+					if(xTable.Rows[i]["TypeUsage"].ToString() != string.Empty)
 					{
 						// Only the exact text "0" or an empty cell deletes; an amount like "0.00"
 						// takes the update path and stores zero.
-						if(StrNumber=="0" || StrNumber=="")
+						if(amount=="0" || amount=="")
 						{
-							SqlTest="delete * from ResourceInfo where customerName='" + SqlText(this.CustomerName) + "' and "
-								+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and "
-								+ "resourceUsage='" + SqlText(xTable.Rows[IntTest]["TypeUsage"].ToString()) + "' and "
+							sql="delete * from ResourceInfo where customerName='" + SqlText(this.CustomerName) + "' and "
+								+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) + "' and "
+								+ "resourceUsage='" + SqlText(xTable.Rows[i]["TypeUsage"].ToString()) + "' and "
 								+ "resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 						}
 						else
 						{
 							// resourceJE is worked out in SQL from the stored price, e.g. amount 3
 							// at price 2.5 gives 7.5.
-							SqlTest="update ResourceInfo set resourceAmount=" + SqlNumber(xTable.Rows[IntTest]["typeAmount"].ToString()) + ","
-								+ "resourceJE=" + SqlNumber(xTable.Rows[IntTest]["typeAmount"].ToString()) + "*resourcePrice where "
+							sql="update ResourceInfo set resourceAmount=" + SqlNumber(xTable.Rows[i]["typeAmount"].ToString()) + ","
+								+ "resourceJE=" + SqlNumber(xTable.Rows[i]["typeAmount"].ToString()) + "*resourcePrice where "
 								+ "customerName='" + SqlText(this.CustomerName) + "' and "
-								+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "' and "
-								+ "resourceUsage='" + SqlText(xTable.Rows[IntTest]["TypeUsage"].ToString()) + "'"
+								+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) + "' and "
+								+ "resourceUsage='" + SqlText(xTable.Rows[i]["TypeUsage"].ToString()) + "'"
 								+ " and resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 						}
 					}
 					else
 					{
-						if(StrNumber=="0" || StrNumber=="")
+						if(amount=="0" || amount=="")
 						{
-							SqlTest="delete * from ResourceInfo where customerName='" + SqlText(this.CustomerName) + "' and "
-								+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) 
+							sql="delete * from ResourceInfo where customerName='" + SqlText(this.CustomerName) + "' and "
+								+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) 
 								+ "' and resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 						}
 						else
 						{
-							SqlTest="update ResourceInfo set resourceAmount=" + SqlNumber(xTable.Rows[IntTest]["typeAmount"].ToString()) + ","
-								+ "resourceJE=" + SqlNumber(xTable.Rows[IntTest]["typeAmount"].ToString()) + "*resourcePrice where "
+							sql="update ResourceInfo set resourceAmount=" + SqlNumber(xTable.Rows[i]["typeAmount"].ToString()) + ","
+								+ "resourceJE=" + SqlNumber(xTable.Rows[i]["typeAmount"].ToString()) + "*resourcePrice where "
 								+ "customerName='" + SqlText(this.CustomerName) + "' and "
-								+ "resourceNumber='" + SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) 
+								+ "resourceNumber='" + SqlText(xTable.Rows[i]["TypeNumber"].ToString()) 
 								+ "' and resourceType='主材' and subCode='" + SqlText(this.UserName) +"'";
 						}
 					}
@@ -189,14 +189,14 @@ namespace ZaldeBex.Work
 				{
 					// This insert runs even when the amount is zero, and it sets no price or
 					// resourceJE.
-					SqlTest="insert into "
+					sql="insert into "
 						+ " Resourceinfo (customerName,resourceType,resourceNumber,resourceUsage,resourceAmount,subCode ) "
 						+ "values('"+ SqlText(this.CustomerName) + "','主材','"
-						+ SqlText(xTable.Rows[IntTest]["TypeNumber"].ToString()) + "','" 
-						+ SqlText(xTable.Rows[IntTest]["TypeUsage"].ToString())  + "'," + SqlNumber(StrNumber) + ",'" + SqlText(this.UserName) + "')";
+						+ SqlText(xTable.Rows[i]["TypeNumber"].ToString()) + "','" 
+						+ SqlText(xTable.Rows[i]["TypeUsage"].ToString())  + "'," + SqlNumber(amount) + ",'" + SqlText(this.UserName) + "')";
 				}
 				TempTable.Dispose();
-				Conn.Customer.ExecuteSql(SqlTest);	
+				Conn.Customer.ExecuteSql(sql);	
 
 			}
 			
