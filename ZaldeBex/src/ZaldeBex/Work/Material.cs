@@ -359,7 +359,7 @@ namespace ZaldeBex.Work
             // The form registers itself in the shared form list, and every exit path removes it
             // again.
             MainForm.Forms.Add(this);
-            panelMain1.Paint+=new PaintEventHandler(panelMain2_Paint);
+            panelMain1.Paint+=new PaintEventHandler(panelMain1_Paint);
             InitButton();
             LoadCustomer();//加载客户
             InitData();//读取主材表
@@ -391,10 +391,9 @@ namespace ZaldeBex.Work
         private void button3_Click(object sender, EventArgs e)
         {
             BELRIZO.Button.LargeButton button3 = (BELRIZO.Button.LargeButton)sender;
-            string s = button3.ButtonText;
             // Both LargeButton instances use this handler, and the button's text decides the action,
             // so changing either caption would break the matching case.
-            switch (s)
+            switch (button3.ButtonText)
             {
                 case "客 户 管 理":
                     contextMenuCustomerManage.Show(button3, new Point(0, button3.Height));
@@ -464,7 +463,7 @@ namespace ZaldeBex.Work
             }
             xTable.Dispose();
         }
-        private void panelMain2_Paint(object sender, PaintEventArgs e)
+        private void panelMain1_Paint(object sender, PaintEventArgs e)
         {
             // The three nested frames are drawn 0, 3 and 5 pixels in from the panel's client
             // area, so a partial repaint redraws the part of the whole panel's frame it covers.

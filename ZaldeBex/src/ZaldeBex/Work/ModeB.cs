@@ -94,11 +94,11 @@ namespace ZaldeBex.Work
 		}
 		private void ModeB_Load(object sender, System.EventArgs e)
 		{
-			BELRIZO.Button.LargeButton from1ststyle=new BELRIZO.Button.LargeButton("选择工程部位");
-			from1ststyle.Location = new System.Drawing.Point(56,8);
+			BELRIZO.Button.LargeButton partButton=new BELRIZO.Button.LargeButton("选择工程部位");
+			partButton.Location = new System.Drawing.Point(56,8);
 
-			from1ststyle.Click +=new EventHandler(button_Click);
-			this.Controls.Add(from1ststyle );
+			partButton.Click +=new EventHandler(button_Click);
+			this.Controls.Add(partButton );
 		}
 		private DataGridTextBoxColumn Style2;
 		public delegate void DataGridChangedEventHandler(object sender,DataTable dt,double Amount);
@@ -139,10 +139,10 @@ namespace ZaldeBex.Work
 		public void LoadCustomerPart(string UserName,string CustomerName)
 		{
 			this.UserName=UserName;this.CustomerName=CustomerName;
-			string MD=ZaldeBex.Work.Data.PartToString();
-			MD="'"+","+MD+",'";
+			string partOrder=ZaldeBex.Work.Data.PartToString();
+			partOrder="'"+","+partOrder+",'";
 			string sql="select customerPart,'' as partAmount from customerpart where userName='"+Quote(UserName)+"' and customerName='"+Quote(CustomerName)+"' "+
-				"order by  instr("+MD+",','+customerPart+','),partsort";
+				"order by  instr("+partOrder+",','+customerPart+','),partsort";
 			CustomerParts=Conn.Customer.ExecuteReDataTableSql(sql);
 			CustomerParts.DefaultView.AllowNew = false;
 			this.DataGrid.DataSource = CustomerParts;
@@ -228,12 +228,12 @@ namespace ZaldeBex.Work
 				if(text=="0")text="";
 				this.CustomerParts.Rows[this.DataGrid.CurrentCell.RowNumber]["partAmount"]=text;
 				double num=0.0;
-				string textbox="";
+				string amountText="";
 				for(int i=0;i<this.CustomerParts.Rows.Count;i++)
 				{
-					textbox=this.CustomerParts.Rows[i][1].ToString();
-					if(textbox==string.Empty)textbox="0";
-					num+=double.Parse(textbox);
+					amountText=this.CustomerParts.Rows[i][1].ToString();
+					if(amountText==string.Empty)amountText="0";
+					num+=double.Parse(amountText);
 				}
 				OnDataGridChanged(this.CustomerParts,num);
 			}

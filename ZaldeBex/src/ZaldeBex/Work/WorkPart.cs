@@ -150,17 +150,17 @@ namespace ZaldeBex.Work
 			
 			// Areas already stored for the customer start on the right and are recorded in
 			// PartList. All others start on the left.
-			ArrayList RA = Data.GetPart();
-			for(int i=0;i<RA.Count;i++)
+			ArrayList parts = Data.GetPart();
+			for(int i=0;i<parts.Count;i++)
 			{
-				if(IsHasSelected(RA[i].ToString())==true)
+				if(IsHasSelected(parts[i].ToString())==true)
 				{
-					listBoxRight.Items.Add(RA[i].ToString());
-					PartList.Add(RA[i].ToString());
+					listBoxRight.Items.Add(parts[i].ToString());
+					PartList.Add(parts[i].ToString());
 				}
 				else
 				{
-					listBoxLeft.Items.Add(RA[i].ToString());
+					listBoxLeft.Items.Add(parts[i].ToString());
 				}
 			}
 
