@@ -51,8 +51,8 @@ namespace ZaldeBex.Work
         /// 必需的设计器变量。
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-		private DataGridColorTextBoxColumn1 capStyle;
-		private DataGridColorTextBoxColumn1 capStyle00;
+		private DataGridFixedColorTextBoxColumn capStyle;
+		private DataGridFixedColorTextBoxColumn capStyle00;
         private DataTable xTable = null;
 	
 		public Material()
@@ -359,7 +359,7 @@ namespace ZaldeBex.Work
             // The form registers itself in the shared form list, and every exit path removes it
             // again.
             MainForm.Forms.Add(this);
-            panelMain1.Paint+=new PaintEventHandler(panelMain2_Paint);
+            panelMain1.Paint+=new PaintEventHandler(panelMain1_Paint);
             InitButton();
             LoadCustomer();//加载客户
             InitData();//读取主材表
@@ -369,32 +369,31 @@ namespace ZaldeBex.Work
 		}
         private void InitButton()
         {
-            BELRIZO.Button.Button2 button2 = new BELRIZO.Button.Button2("选择客户");
+            BELRIZO.Button.MediumButton button2 = new BELRIZO.Button.MediumButton("选择客户");
             button2.Click += new EventHandler(button2_Click);
             panelCustomer.Controls.Add(button2);
 
-            BELRIZO.Button.Close1 closeButton = new BELRIZO.Button.Close1();
+            BELRIZO.Button.WorkWindowClose closeButton = new BELRIZO.Button.WorkWindowClose();
             closeButton.Click += new EventHandler(closeButton_Click);
             panelClose.Controls.Add(closeButton);
 
             labelClose.BackColor = Color.Transparent;
             labelMin.BackColor = Color.Transparent;
 
-            BELRIZO.Button.Button3 button3 = new BELRIZO.Button.Button3("客 户 管 理");
+            BELRIZO.Button.LargeButton button3 = new BELRIZO.Button.LargeButton("客 户 管 理");
             button3.Click += new EventHandler(button3_Click);
             panelCustomerManage.Controls.Add(button3);
 
-            button3 = new BELRIZO.Button.Button3("进入工程报价");
+            button3 = new BELRIZO.Button.LargeButton("进入工程报价");
             button3.Click += new EventHandler(button3_Click);
             panelGoToMaterial.Controls.Add(button3);
         }
         private void button3_Click(object sender, EventArgs e)
         {
-            BELRIZO.Button.Button3 button3 = (BELRIZO.Button.Button3)sender;
-            string s = button3.ButtonText;
-            // Both Button3 instances use this handler, and the button's text decides the action,
+            BELRIZO.Button.LargeButton button3 = (BELRIZO.Button.LargeButton)sender;
+            // Both LargeButton instances use this handler, and the button's text decides the action,
             // so changing either caption would break the matching case.
-            switch (s)
+            switch (button3.ButtonText)
             {
                 case "客 户 管 理":
                     contextMenuCustomerManage.Show(button3, new Point(0, button3.Height));
@@ -412,7 +411,7 @@ namespace ZaldeBex.Work
       
         private void button2_Click(object sender, EventArgs e)
         {
-            BELRIZO.Button.Button2 button2 = (BELRIZO.Button.Button2)sender;
+            BELRIZO.Button.MediumButton button2 = (BELRIZO.Button.MediumButton)sender;
             contextMenuCustomer.Show(button2, new Point(0, button2.Height));
         }
         private void closeButton_Click(object sender, EventArgs e)
@@ -464,7 +463,7 @@ namespace ZaldeBex.Work
             }
             xTable.Dispose();
         }
-        private void panelMain2_Paint(object sender, PaintEventArgs e)
+        private void panelMain1_Paint(object sender, PaintEventArgs e)
         {
             // The three nested frames are drawn 0, 3 and 5 pixels in from the panel's client
             // area, so a partial repaint redraws the part of the whole panel's frame it covers.
@@ -513,7 +512,7 @@ namespace ZaldeBex.Work
             dataGridTableStyle.GridLineColor = System.Drawing.Color.FromArgb(116, 164, 189);
             dataGridTableStyle.HeaderBackColor = System.Drawing.Color.FromArgb(238, 236, 239);
             //表头0
-            capStyle00 = new DataGridColorTextBoxColumn1();
+            capStyle00 = new DataGridFixedColorTextBoxColumn();
             capStyle00.MappingName = "sort";
             capStyle00.ReadOnly = true;
             capStyle00.Width = 40;
@@ -521,7 +520,7 @@ namespace ZaldeBex.Work
             capStyle00.TextBox.ForeColor = Color.Black;
             capStyle00.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头1
-            capStyle = new DataGridColorTextBoxColumn1();
+            capStyle = new DataGridFixedColorTextBoxColumn();
             capStyle.MappingName = "TypeNumber";
             capStyle.TextBox.GotFocus += new EventHandler(TextBox_GotFocus);
             capStyle.ReadOnly = true;
@@ -530,7 +529,7 @@ namespace ZaldeBex.Work
             capStyle.HeaderText = "编号";
             capStyle.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头2
-            DataGridColorTextBoxColumn1 capStyle2 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle2 = new DataGridFixedColorTextBoxColumn();
             capStyle2.MappingName = "TypeName";
             capStyle2.TextBox.GotFocus += new EventHandler(TextBox_GotFocus);
             capStyle2.ReadOnly = true;
@@ -538,7 +537,7 @@ namespace ZaldeBex.Work
             capStyle2.Width = 200;
             capStyle2.TextBox.BackColor = System.Drawing.Color.FromArgb(240, 244, 247);
             //表头3
-            DataGridColorTextBoxColumn1 capStyle3 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle3 = new DataGridFixedColorTextBoxColumn();
             capStyle3.MappingName = "TypeUsage";
             capStyle3.ReadOnly = true;
             capStyle3.HeaderText = "用途";
@@ -553,7 +552,7 @@ namespace ZaldeBex.Work
             capStyle4.TextBox.KeyPress += new KeyPressEventHandler(TextBox_KeyPress);
             capStyle4.TextBox.TextChanged +=new EventHandler(TextBox_TextChanged);
             //表头5
-            DataGridColorTextBoxColumn1 capStyle5 = new DataGridColorTextBoxColumn1();
+            DataGridFixedColorTextBoxColumn capStyle5 = new DataGridFixedColorTextBoxColumn();
             capStyle5.MappingName = "unit";
             capStyle5.HeaderText = "单位";
             capStyle5.Width = 60;
@@ -705,7 +704,7 @@ namespace ZaldeBex.Work
             LoadCustomer();
             InitData();
         }
-        private BELRIZO.Button.Min1 MinButton;
+        private BELRIZO.Button.WorkWindowMin MinButton;
         private void Material_VisibleChanged(object sender, EventArgs e)
         {
             if (Visible)
@@ -713,7 +712,7 @@ namespace ZaldeBex.Work
                 // A new minimise button is built each time the form becomes visible, and the old
                 // one is disposed first so that buttons do not pile up in panelMin.
                 if (MinButton != null && !MinButton.IsDisposed) MinButton.Dispose();
-                MinButton = new BELRIZO.Button.Min1();
+                MinButton = new BELRIZO.Button.WorkWindowMin();
                 MinButton.Click+=new EventHandler(MinButton_Click);
                 panelMin.Controls.Add(MinButton);
             }
